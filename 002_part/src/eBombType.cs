@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public enum eBombType
+{
+	BOOM = 0,
+	STALAC = 1,
+}

@@ -1,0 +1,20 @@
+using System;
+
+[Serializable]
+public enum eUIScreens
+{
+	MAIN_PAUSE = 0,
+	BUY_UPGRADES = 1,
+	PLAY = 2,
+	SUPPORT = 3,
+	DEFEAT = 4,
+	VICTORY = 5,
+	HELP = 6,
+	UNLOCKS = 7,
+	BOW_AND_ARROW = 8,
+	POWER_ATTACK_SELECT = 9,
+	POWER_ATTACK_UNLOCK = 10,
+	COMBOS = 11,
+	UNLOCK_CODE = 12,
+	NUM_UI_SCREENS = 13,
+}
