@@ -288,7 +288,7 @@ public partial class AIFollow : InteractiveObject
         mesh = transform.FindChild("unifiedMesh");
     }
 
-    public override void ToggleBossTakingOver(bool isActive)
+    public virtual void ToggleBossTakingOver(bool isActive)
     {
         bossTakingOver = isActive;
     }
@@ -409,17 +409,17 @@ public partial class AIFollow : InteractiveObject
         yield break;
     }
 
-    public override void ToggleIsTriggered(bool isActive)
+    public virtual void ToggleIsTriggered(bool isActive)
     {
         is_triggered = isActive;
     }
 
-    public override void ToggleVisibility()
+    public virtual void ToggleVisibility()
     {
         ToggleVisibility(false);
     }
 
-    public override void ToggleVisibility(bool in_first_time)
+    public virtual void ToggleVisibility(bool in_first_time)
     {
         // A first-time reveal is skipped for cutscene characters. A later toggle still flips them.
         if (in_first_time && isCutsceneCharacter)
@@ -442,7 +442,7 @@ public partial class AIFollow : InteractiveObject
         }
     }
 
-    public override void ForceInvisible()
+    public virtual void ForceInvisible()
     {
         var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
         foreach (Renderer skinnedmesh in sm)
@@ -457,7 +457,7 @@ public partial class AIFollow : InteractiveObject
         }
     }
 
-    public override void ForceVisible()
+    public virtual void ForceVisible()
     {
         var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
         foreach (Renderer skinnedmesh in sm)
@@ -472,7 +472,7 @@ public partial class AIFollow : InteractiveObject
         }
     }
 
-    public override void SetAlpha(float in_alpha)
+    public virtual void SetAlpha(float in_alpha)
     {
         var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
         foreach (Renderer skinnedmesh in sm)
@@ -485,7 +485,7 @@ public partial class AIFollow : InteractiveObject
         }
     }
 
-    public override float Get2DDistance(Vector3 in_source, Vector3 in_dest)
+    public virtual float Get2DDistance(Vector3 in_source, Vector3 in_dest)
     {
         // The distance ignores z, so depth does not count on the 2D play plane.
         return Vector2.Distance(new Vector2(in_source.x, in_source.y), new Vector2(in_dest.x, in_dest.y));

@@ -7,7 +7,7 @@ using Boo.Lang;
 public partial class AIFollow : InteractiveObject
 {
 
-	override protected void ColorEffects()
+	virtual protected void ColorEffects()
 	{
 		if ((Time.time - tint_time) <= 0.1f)
 			mesh.renderer.material.color = Color.Lerp(hit_color, Color.white, (Time.time - tint_time)/0.1f);
@@ -15,7 +15,7 @@ public partial class AIFollow : InteractiveObject
 			mesh.renderer.material.color = Color.white;
 	}
 
-	override protected void FlinchTiming()
+	virtual protected void FlinchTiming()
 	{
 		if (anm == string.Empty ||
 		    !transform.animation.IsPlaying(anm) ||
@@ -53,13 +53,13 @@ public partial class AIFollow : InteractiveObject
 		}
 	}
 
-	override protected void PlayAnim(string in_anim)
+	virtual protected void PlayAnim(string in_anim)
 	{
 		anm = in_anim;
 		if (in_anim.Contains("attack")) transform.animation.Play(anm);
 	}
 
-	override protected void PlayAnimation()
+	virtual protected void PlayAnimation()
 	{
 		// Attack, hit, knockdown and death clips are not replayed while unchanged, so they run
 		// once instead of restarting every frame.
@@ -89,17 +89,17 @@ public partial class AIFollow : InteractiveObject
 		}
 	}
 
-	public override void ForceSFXOff()
+	public virtual void ForceSFXOff()
 	{
 		if (sfx != null) sfx.Stop();
 	}
 
-	override public Boolean HasTiming()
+	virtual public Boolean HasTiming()
 	{
 		return ((enemy_timing.ContainsKey(name)) ? true : false);
 	}
 
-	public override void DoTiming()
+	public virtual void DoTiming()
 	{
 		if (!HasTiming()) return;
 		Boolean did_at_least_one = false;
@@ -163,7 +163,7 @@ public partial class AIFollow : InteractiveObject
 		if (!did_at_least_one) did_special_fx = false;
 	}
 
-	override public void DoFX(string in_name, float in_x_offset, float in_y_offset, float in_z_offset)
+	virtual public void DoFX(string in_name, float in_x_offset, float in_y_offset, float in_z_offset)
 	{
 		float cameraDirection = 1;
 		// Effect x offsets are given for one facing; mirrored scale or reversed animations flip
@@ -173,13 +173,13 @@ public partial class AIFollow : InteractiveObject
 		specialFXManager.StartFX(new Vector3(transform.position.x+in_x_offset*cameraDirection, transform.position.y+in_y_offset, transform.position.z+in_z_offset), in_name);
 	}
 
-	override public void DoFX(string in_name, float in_x_offset, float in_y_offset)
+	virtual public void DoFX(string in_name, float in_x_offset, float in_y_offset)
 	{
 		// The default z of -0.1 puts the effect just in front of the enemy.
 		DoFX(in_name, in_x_offset, in_y_offset, -0.1f);
 	}
 
-	override public Boolean CheckAnimationTime(string in_name, float in_start_time, float in_end_time)
+	virtual public Boolean CheckAnimationTime(string in_name, float in_start_time, float in_end_time)
 	{
 		if (!transform.animation.IsPlaying(in_name)) return false;
 		if (transform.animation[in_name].normalizedTime <  in_start_time) return false;
@@ -187,35 +187,35 @@ public partial class AIFollow : InteractiveObject
 		return true;
 	}
 
-	override public IEnumerator DoMoguraFX()
+	virtual public IEnumerator DoMoguraFX()
 	{
 		yield return new WaitForSeconds(0.6f);
 		specialFXManager.StartFX(new Vector3(transform.position.x, transform.position.y, transform.position.z-0.1f), "debrisRockBrown");
 	}
 
-	override public void DoKappaFX()
+	virtual public void DoKappaFX()
 	{
 		print("Kappa FX go here!");
 	}
 
-	override public void MoguraSurface()
+	virtual public void MoguraSurface()
 	{
 		transform.animation.Play("surface");
 		HandlePauseAnims(true);
 	}
 
-	override public void KappaLeap()
+	virtual public void KappaLeap()
 	{
 		transform.animation.Play("leap");
 		HandlePauseAnims(true);
 	}
 
-	override public void ForceDidHit(Boolean isActive)
+	virtual public void ForceDidHit(Boolean isActive)
 	{
 		didhit = isActive;
 	}
 
-	override public void DoPlayerFlash(Transform in_target, Boolean in_blocked)
+	virtual public void DoPlayerFlash(Transform in_target, Boolean in_blocked)
 	{
 		var which_effect = hit_effect;
 		if (!in_blocked) which_effect = "hitSparksWhite";
@@ -225,24 +225,24 @@ public partial class AIFollow : InteractiveObject
 		if (hit_effect != string.Empty) specialFXManager.StartFX(new Vector3(in_target.position.x, in_target.position.y + 2, in_target.position.z - 0.1f), which_effect);
 	}
 
-	override public void DoPlayerHit()
+	virtual public void DoPlayerHit()
 	{
 		StartCoroutine(DoPlayerHit(false, false, false));
 	}
 
-	override public void DoPlayerHit(Boolean in_knockback, Boolean in_knockdown)
+	virtual public void DoPlayerHit(Boolean in_knockback, Boolean in_knockdown)
 	{
 		StartCoroutine(DoPlayerHit(in_knockback, in_knockdown, false));
 	}
 
-	override public void ForceTargetInfo()
+	virtual public void ForceTargetInfo()
 	{
 		target_go       = GameObject.FindWithTag("Player");
 		target          = target_go.transform;
 		target_position = target.position;
 	}
 
-	override public void ChangeState(object in_state)
+	virtual public void ChangeState(object in_state)
 	{
 		// Once dying, the state is locked so a later change cannot interrupt the death animation.
 		if (anm == death_anim) return;
@@ -251,7 +251,7 @@ public partial class AIFollow : InteractiveObject
 		transform.animation.Play(anm);
 	}
 
-	override public void ChangeState(object in_state, string in_anim)
+	virtual public void ChangeState(object in_state, string in_anim)
 	{
 		anm = in_state as String;
 		transform.animation.Rewind(in_anim);
@@ -325,7 +325,7 @@ public partial class AIFollow : InteractiveObject
 			((NueBossAI)gameObject.GetComponent(typeof(NueBossAI))).GoToIdle();
 	}
 
-	override public IEnumerator OgreStalagtiteRain()
+	virtual public IEnumerator OgreStalagtiteRain()
 	{
 		var plyr = GameObject.FindWithTag("Player");
 
@@ -363,7 +363,7 @@ public partial class AIFollow : InteractiveObject
 		bossTakingOver = false;
 	}
 
-	override public IEnumerator TurnHebiAround()
+	virtual public IEnumerator TurnHebiAround()
 	{
 		// Turn-arounds are limited to one every 3 seconds.
 		if (Time.time - lastHebiTurnAround < 3f) yield break;
@@ -390,13 +390,13 @@ public partial class AIFollow : InteractiveObject
 		bossTakingOver = false;
 	}
 
-	override public void KillHebiLeap()
+	virtual public void KillHebiLeap()
 	{
 		// StopCoroutine by name stops only coroutines started by the string name "HebiLeap".
 		StopCoroutine("HebiLeap");
 	}
 
-	override public IEnumerator HebiLeap()
+	virtual public IEnumerator HebiLeap()
 	{
 		Boolean attack4playing = true;
 		ChangeState("attack4");
@@ -423,7 +423,7 @@ public partial class AIFollow : InteractiveObject
 		ChangeState("idle");
 	}
 
-	override public IEnumerator NekoBossTeleport()
+	virtual public IEnumerator NekoBossTeleport()
 	{
 		bossTakingOver = true;
 
@@ -474,7 +474,7 @@ public partial class AIFollow : InteractiveObject
 		bossTakingOver = false;
 	}
 
-	override public void DoBossDeath(float xPos, float yPos)
+	virtual public void DoBossDeath(float xPos, float yPos)
 	{
 		var mesh  = transform.Find("unifiedMesh").gameObject;
 		mesh.renderer.enabled = true;
@@ -486,7 +486,7 @@ public partial class AIFollow : InteractiveObject
 		((CutsceneManager)cutsceneManager.GetComponent(typeof(CutsceneManager))).BeginNextCutscene(false);
 	}
   
-	override public void DoBossDeathSpecial(float xPos, float yPos, string anim)
+	virtual public void DoBossDeathSpecial(float xPos, float yPos, string anim)
 	{
 		var mesh  = transform.Find("unifiedMesh").gameObject;
 		mesh.renderer.enabled = true;
@@ -497,7 +497,7 @@ public partial class AIFollow : InteractiveObject
 		((CutsceneManager)cutsceneManager.GetComponent(typeof(CutsceneManager))).BeginNextCutscene(false);
 	}
 
-	override public IEnumerator ShowDeathBubble()
+	virtual public IEnumerator ShowDeathBubble()
 	{
 		var death_bubbles = GameObject.FindWithTag("DeathBubbles");
 		var off_x = 4.0f;
@@ -513,7 +513,7 @@ public partial class AIFollow : InteractiveObject
 		}
 	}
 
-	override public void DBGGiveBossHealth()
+	virtual public void DBGGiveBossHealth()
 	{
 		if (!is_boss) { Debug.LogWarning("warning: trying to give non boss health"); return; }
 		// hits is reset to 0, so the bar is refreshed at 0 percent.

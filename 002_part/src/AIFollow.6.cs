@@ -273,7 +273,7 @@ public partial class AIFollow : InteractiveObject
     /// Drops 15 piles within ±2 units of the drop point. Each pile holds 1 to 9 (the int Range
     /// excludes 10), spaced 0.025 to 0.1 s apart.
     /// </summary>
-    public override IEnumerator DoBossDrop(string in_drop_type, UnityEngine.Vector3 in_drop_pos)
+    public virtual IEnumerator DoBossDrop(string in_drop_type, UnityEngine.Vector3 in_drop_pos)
     {
         UnityEngine.MonoBehaviour.print("BOSS DROP");
         UnityEngine.Vector3 temp_drop_pos = in_drop_pos;
@@ -290,7 +290,7 @@ public partial class AIFollow : InteractiveObject
         }
     }
 
-    public override IEnumerator DoBlink()
+    public virtual IEnumerator DoBlink()
     {
         float death_blink = 0.15f;
         // Cleared before any wait so the polling loop in DoDeath cannot start a second blink.
@@ -313,7 +313,7 @@ public partial class AIFollow : InteractiveObject
     /// <summary>
     /// Only stops animations on pause. Nothing is resumed here on unpause.
     /// </summary>
-    public override void HandlePauseAnims(bool paused)
+    public virtual void HandlePauseAnims(bool paused)
     {
         if (paused)
         {
@@ -362,7 +362,7 @@ public partial class AIFollow : InteractiveObject
     /// <summary>
     /// Releases both the attack and movement drag state on the target, then flinches.
     /// </summary>
-    public override void DisableDrag()
+    public virtual void DisableDrag()
     {
         PlayerAttack pa = (PlayerAttack)target.gameObject.GetComponent(typeof(PlayerAttack));
         pa.GetDragged(this.gameObject, false);        PlayerMovement pm = (PlayerMovement)target.gameObject.GetComponent(typeof(PlayerMovement));
@@ -375,7 +375,7 @@ public partial class AIFollow : InteractiveObject
     /// Resets the state DoDeath left behind, so a respawned enemy can die again and its mesh is
     /// visible after the blink and ForceInvisible hid it.
     /// </summary>
-    public override void IAmSpawned()
+    public virtual void IAmSpawned()
     {
         this.isSpawnedEnemy = true;
         this.reached_first_spot = true;

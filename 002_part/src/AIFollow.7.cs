@@ -298,6 +298,67 @@ public partial class AIFollow : InteractiveObject
         }
     }
 
+    public IEnumerator DoPlayerHit(bool knockback, bool knockdown, bool kickback)
+    {
+        return new d(knockdown, kickback, this).GetEnumerator();
+    }
+
+    [Serializable]
+    internal sealed partial class d : GenericGenerator<WaitForSeconds>
+    {
+        internal bool kf;
+        internal bool kg;
+        internal AIFollow kh;
+
+        public d(bool in_knockdown, bool in_kickback, AIFollow self_)
+        {
+            kf = in_knockdown;
+            kg = in_kickback;
+            kh = self_;
+        }
+
+        public override IEnumerator<WaitForSeconds> GetEnumerator()
+        {
+            return new d.e(kf, kg, kh);
+        }
+
+        [Serializable]
+        internal sealed partial class e : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        {
+            internal InteractiveObject jk;
+            internal int jl;
+            internal InteractiveObject jm;
+            internal int jn;
+            internal InteractiveObject jo;
+            internal int jp;
+            internal InteractiveObject jq;
+            internal int jr;
+            internal bool js;
+            internal float jt;
+            internal Vector3 ju;
+            internal float jv;
+            internal Vector3 jw;
+            internal float jx;
+            internal Vector3 jy;
+            internal float jz;
+            internal Vector3 ka;
+            internal float kb;
+            internal Vector3 kc;
+            internal float kd;
+            internal Vector3 ke;
+            internal bool kf;
+            internal bool kg;
+            internal AIFollow kh;
+
+            public e(bool in_knockdown, bool in_kickback, AIFollow self_)
+            {
+                kf = in_knockdown;
+                kg = in_kickback;
+                kh = self_;
+            }
+        }
+    }
+
     [Serializable]
     internal sealed class f : GenericGenerator<WaitForSeconds>
     {

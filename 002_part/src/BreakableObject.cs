@@ -15,7 +15,7 @@ public class BreakableObject : InteractiveObject
 	/// As a coroutine, level_num is set only after the 0.01 second wait; a death before then drops
 	/// coins as level 0.
 	/// </summary>
-	public virtual IEnumerator Start ()
+	public override IEnumerator Start ()
 	{
 		is_active = true;
 
@@ -39,7 +39,7 @@ public class BreakableObject : InteractiveObject
 			level_num = int.Parse (Application.loadedLevelName.Substring (6, underscore_pos-6));
 	}
 
-	public virtual void Update () {}
+	public override void Update () {}
 
 	public override IEnumerator DoDeath ()
 	{

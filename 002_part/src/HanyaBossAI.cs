@@ -151,7 +151,7 @@ public class HanyaBossAI : AIFollow
 		return UnityRuntimeServices.EmptyEnumerator;
 	}
 
-	public override System.Collections.IEnumerator StartLeap()
+	public virtual System.Collections.IEnumerator StartLeap()
 	{
 		ignoreHitsForLeap = true;
 		dont_attack = true;
@@ -183,7 +183,7 @@ public class HanyaBossAI : AIFollow
 		sfxAudioSource.PlayOneShot(hanyaAudioClips[0]);
 	}
 
-	public override void ShowArrowHelpScreen()
+	public virtual void ShowArrowHelpScreen()
 	{
 		StartCoroutine_Auto(uiContainer.ShowBowAndArrowScreen());
 		uiContainer.SetIgnoreUIInput(false);
@@ -191,7 +191,7 @@ public class HanyaBossAI : AIFollow
 		checkArrowUsage = false;
 	}
 
-	public override void StopArrowTimer()
+	public virtual void StopArrowTimer()
 	{
 		checkArrowUsage = false;
 	}

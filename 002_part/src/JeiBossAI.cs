@@ -46,7 +46,7 @@ public class JeiBossAI : AIFollow
         return UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override void tmp()
+    public virtual void tmp()
     {
         JeiBossAI jei = this;
         // s stays 1 unless the boss is left of the player, where it becomes 0. It then picks which
@@ -731,7 +731,7 @@ public class JeiBossAI : AIFollow
     /// Called when a spawned helper dies. When the count reaches zero, the next wave can be
     /// spawned.
     /// </summary>
-    public override void SpawnedEnemyDead()
+    public virtual void SpawnedEnemyDead()
     {
         survivingSpawnEnemies--;
     }

@@ -41,7 +41,7 @@ public class MizuchiHead : AIFollow
 		damage = 20;
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
-	public virtual void Update()
+	public override void Update()
 	{
 		// The boss stays dormant until the player has the required number of kills.
 		if (player.num_kills < enemy_count)

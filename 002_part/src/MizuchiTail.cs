@@ -19,7 +19,7 @@ public class MizuchiTail : AIFollow
 		dont_attack = true;
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
-	public virtual void Update()
+	public override void Update()
 	{
 		// Stays dormant until the player has the required number of kills, like the head.
 		if (player.num_kills < enemy_count)

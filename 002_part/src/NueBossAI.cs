@@ -128,7 +128,7 @@ public class NueBossAI : AIFollow
 			ChangeState(anim);
 		}
 	}
-	public virtual void Update()
+	public override void Update()
 	{
 		if (anm == death_anim || (is_enemy && player.num_kills < enemy_count) || anm == knockdown_anim || already_dead)
 		{
@@ -263,7 +263,7 @@ public class NueBossAI : AIFollow
 			didhit = false;
 		}
 	}
-	public virtual bool IsHit()
+	public override bool IsHit()
 	{
 		// The boss cannot be hit while leaping.
 		return !isLeaping;

@@ -501,7 +501,7 @@ public class SimpleBossAI : InteractiveObject {
 		}
 	}
 	
-	public override System.Collections.IEnumerator DoPlayerHit() {
+	public virtual System.Collections.IEnumerator DoPlayerHit() {
 		var _true = true;
 		// Truncated to whole seconds, so the hit_speed cooldown can be up to one second shorter
 		// than set.
@@ -562,7 +562,7 @@ public class SimpleBossAI : InteractiveObject {
 	/// <summary>
 	/// Once in the death animation no other state can override it.
 	/// </summary>
-	public override void ChangeState(object in_state) {
+	public virtual void ChangeState(object in_state) {
 		if ((this.anm == this.death_anim)) {
 			return ;
 		}
@@ -573,7 +573,7 @@ public class SimpleBossAI : InteractiveObject {
 	/// <summary>
 	/// This overload does not check for death and restarts the clip from the beginning.
 	/// </summary>
-	public override void ChangeState(object in_state, string in_anim) {
+	public virtual void ChangeState(object in_state, string in_anim) {
 		this.anm = ((string)in_state);
 		transform.animation.Rewind(in_anim);
 		transform.animation.Play(in_anim);
@@ -673,7 +673,7 @@ public class SimpleBossAI : InteractiveObject {
 		}
 	}
 	
-	public override System.Collections.IEnumerator DoBlink() {
+	public virtual System.Collections.IEnumerator DoBlink() {
 		float death_blink = (float)0.15;
 		this.not_blinking = false;
 		UnityEngine.GameObject me = ((UnityEngine.GameObject)(((UnityEngine.Transform)transform.Find("unifiedMesh")).gameObject));
@@ -689,7 +689,7 @@ public class SimpleBossAI : InteractiveObject {
 		me.renderer.enabled = false;
 	}
 	
-	public override void HandlePauseAnims(bool paused) {
+	public virtual void HandlePauseAnims(bool paused) {
 		// Speed 0 freezes every animation state; 1 resumes normal playback.
 		float pause_val = ((!paused) ? 1 : 0);
 		{

@@ -83,7 +83,7 @@ public class Skull : InteractiveObject
 		}
 	}
 	
-	override public void Place(float in_x, float in_y) 
+	virtual public void Place(float in_x, float in_y) 
 	{	
 		Vector3 pos = transform.position;
 		pos.x = in_x;

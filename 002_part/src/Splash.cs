@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using pumpkin.display;
 
 [System.Serializable]
 public class Splash : MonoBehaviour	
@@ -299,8 +300,7 @@ public class Splash : MonoBehaviour
 				else if(keyboard.text.ToLower() == "healthgod")
 				{
 					resultText = "Invincibility";					
-					// Unlike the other codes, this one calls Get rather than Set.
-					StorageManager.Get("healthUpgradeLVL", 100);	//may not exist if player has never played before, so create it with max val
+					StorageManager.Set("healthUpgradeLVL", 100);	//may not exist if player has never played before, so create it with max val
 				}
 				else if(keyboard.text.ToLower() == "fightgod")		
 				{

@@ -12,7 +12,7 @@ public class TreeBoss : AIFollow
 	
 	protected ArrayList tentacles = new ArrayList();
 	
-	public IEnumerator Start () 
+	public override IEnumerator Start () 
 	{		
 		StartCoroutine(base.Start());
 		this.tentacles = new ArrayList();
@@ -34,7 +34,7 @@ public class TreeBoss : AIFollow
 		yield break;
 	}
 	
-	public virtual void Update () 
+	public override void Update () 
 	{		
 		// The boss does nothing until the player's kills reach enemy_count.
 		if(player.num_kills < enemy_count) {return;}
@@ -122,7 +122,7 @@ public class TreeBoss : AIFollow
 		in_tentacle.Appear();	
 	}
 	
-	public IEnumerator Flash()
+	public override IEnumerator Flash()
 	{	
 		StartCoroutine(base.Flash());
 		

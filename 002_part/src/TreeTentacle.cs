@@ -79,11 +79,11 @@ public class TreeTentacle : AIFollow
         this.DoTiming();
     }
 
-    public override void StateSimmering()
+    public virtual void StateSimmering()
     {
     }
 
-    public override void StateWaiting()
+    public virtual void StateWaiting()
     {
         // Attacks only once a randomised cooldown has passed and the target is within attack
         // distance. With attack_time 2 and attack_variance 2 the wait is between 2 and 4 seconds,
@@ -102,7 +102,7 @@ public class TreeTentacle : AIFollow
         }
     }
 
-    public override void StateAttacking()
+    public virtual void StateAttacking()
     {
         if (!(this.transform.animation.IsPlaying("attack1") || this.transform.animation.IsPlaying("attack2")))
         {
@@ -113,7 +113,7 @@ public class TreeTentacle : AIFollow
         }
     }
 
-    public override void StateAppearing()
+    public virtual void StateAppearing()
     {
         if (!this.transform.animation.IsPlaying("rise"))
         {
@@ -124,7 +124,7 @@ public class TreeTentacle : AIFollow
         }
     }
 
-    public override void StateFlinching()
+    public virtual void StateFlinching()
     {
         if (!this.transform.animation.IsPlaying("flinch"))
         {
@@ -134,7 +134,7 @@ public class TreeTentacle : AIFollow
         }
     }
 
-    public override void StateRetreating()
+    public virtual void StateRetreating()
     {
         if (!this.transform.animation.IsPlaying("descend"))
         {
@@ -151,14 +151,14 @@ public class TreeTentacle : AIFollow
         return UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override void Flinch()
+    public virtual void Flinch()
     {
         this.PlayAnim("flinch");
         this.dont_attack = true;
         this.state = "flinching";
     }
 
-    public override void Appear()
+    public virtual void Appear()
     {
         // Jitters the spawn point by up to half a unit on x and y.
         this.transform.position = new Vector3(this.transform.position.x + UnityEngine.Random.RandomRange(-0.5f, 0.5f),
@@ -180,7 +180,7 @@ public class TreeTentacle : AIFollow
         this.state = "appearing";
     }
 
-    public override void ShowDirt()
+    public virtual void ShowDirt()
     {
         this.DoFX("debrisRockBrown", this.transform.position.x, this.transform.position.y);
         this.camera_script.DoShake((object) 0.4f);

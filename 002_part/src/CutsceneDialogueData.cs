@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CutsceneDialogueData {
+	public GameObject actor;
+	public string text;
+}

@@ -1,0 +1,19 @@
+using System;
+
+[Serializable]
+public enum eLevelIndexes
+{
+	CROSSROADS = 0,
+	VILLAGE = 1,
+	MANSION = 2,
+	FORREST = 3,
+	DEEP_FORREST = 4,
+	SANSHOBO_TEMPLE = 5,
+	MINES = 6,
+	SWAMP = 7,
+	MIDGE_BOSS = 8,
+	ROAD_TO_ATSUTA = 9,
+	ATSUTA_SHRINE = 10,
+	DEVIL_STRONGHOLD = 11,
+	DEVIL_CAVE = 12,
+}
