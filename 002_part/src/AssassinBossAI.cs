@@ -27,6 +27,8 @@ public class AssassinBossAI : AIFollow
 	{
 		GameObject mcpObject = GameObject.FindGameObjectWithTag("MCP");
 		if(mcpObject != null) _MCP = (MCP)mcpObject.GetComponent(typeof(MCP));
+		GameObject sfxManagerObject = GameObject.FindGameObjectWithTag("SpecialFXManagerInGame");
+		if(sfxManagerObject != null) specialFXManager = (SpecialFXManager)sfxManagerObject.GetComponent(typeof(SpecialFXManager));
 
 		walk_speed = Random.Range(0.8f*moveSpeed,1.2f*moveSpeed);
 

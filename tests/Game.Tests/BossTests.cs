@@ -1,0 +1,75 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The bosses: each one's own cycle, how it hurts the player and how the player's hits hurt it.</summary>
+public class BossTests : GameTest, System.IDisposable
+{
+	public void Dispose() { System.IO.File.WriteAllLines("/tmp/bosslog.txt", Engine.log); }
+
+	const string Level = "Level 1-3 Boss";
+
+	[Fact]
+	public void SimpleBossWakesWalksInKnocksThePlayerDownAndDiesToFrontEnd()
+	{
+		PlayerAttack player = BossKit.Level(Level, 0);
+		SimpleBossAI boss = BossKit.Boss<SimpleBossAI>("bandit_boss", 15, 0, "idle walk attack1 death");
+		boss.is_active = false;
+		boss.is_boss = true;
+		boss.restart_when_dead = true;
+		Engine.Run(0.5f);
+		Assert.Equal(15, boss.transform.position.x, 1);
+		player.transform.position = new Vector3(7, 0, 0);
+		Engine.Run(0.5f);
+		Assert.True(boss.animation.IsPlaying("walk"));
+		Engine.Run(3f);
+		Assert.InRange(boss.transform.position.x, 9, 10.1);
+		Assert.True(BossKit.bossBar.active);
+		Assert.True(Camera.main.orthographicSize > 6);
+		Assert.True(player.animation.IsPlaying("fallDown"));
+		Assert.True(BossKit.Health() < 100);
+
+		for (int i = 0; i < 3; i++) BossKit.Strike(player, boss);
+		Assert.True(boss.already_dead);
+		Engine.Run(2f);
+		Assert.Equal(-999, boss.transform.position.x);
+		Assert.True(BossKit.Count("coin(Clone)") > 0);
+		Engine.Run(2.1f);
+		Assert.Equal("FrontEnd", Application.loadedLevelName);
+		NoFaults();
+	}
+
+	[Fact]
+	public void AssassinLeapsBetweenItsPointsFightsBetweenLeapsAndUsesTheSecondBar()
+	{
+		PlayerAttack player = BossKit.Level(Level, -2, -3.7094f);
+		AIFollow boss = BossKit.Boss<AssassinBossAI>("assassin", 6, -3.7094f, "idle walk leap attack1 death");
+		boss.transform.position = new Vector3(6, -3.7094f, 6);
+		boss.transform.localScale = new Vector3(-1, 1, 1);
+		boss.is_active = false;
+		boss.is_boss = true;
+		boss.attack_distance = 2.5f;
+		boss.y_attack_range = 0.5f;
+		Engine.Run(3f);
+		Assert.InRange(boss.transform.position.x, -1.3f, -0.2f);
+		Assert.True(BossKit.secondBossBar.active);
+		Assert.Equal(91, BossKit.Health());
+		player.transform.position = new Vector3(-7, -1.00843f, 0);
+		Engine.Run(3f);
+		Near(new Vector3(-5.5f, -1, 6), boss.transform.position);
+		Assert.True(boss.animation.IsPlaying("attack1"));
+
+		boss.hitPoints = 2;
+		player.transform.position = new Vector3(-20, -1, 0);
+		for (int i = 0; i < 2; i++) BossKit.Strike(player, boss);
+		Engine.Run(3.4f);
+		Assert.Equal(BossKit.mcp.mainMusicClip, BossKit.mcp.audio.clip);
+		Assert.Equal(15, BossKit.Count("coin(Clone)"));
+		Engine.Run(1f);
+		Assert.Equal("FrontEnd", Application.loadedLevelName);
+		NoFaults();
+	}
+
+	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }
+
+	static void NoFaults() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
+}
