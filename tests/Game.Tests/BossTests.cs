@@ -69,6 +69,70 @@ public class BossTests : GameTest, System.IDisposable
 		NoFaults();
 	}
 
+	[Fact]
+	public void NueAttacksShortLeapsToThePlayerIsStunnedAndCannotBeHitMidLeap()
+	{
+		PlayerAttack player = BossKit.Level(Level, 4);
+		NueBossAI nue = BossKit.Boss<NueBossAI>("nue", 10, 0, "idle attack1 attack2 attack3 attack4 attack5 stun death");
+		nue.attack1_sound = nue.attack2_sound = nue.attack4_sound = new AudioClip { length = 0.5f };
+		nue.is_boss = true;
+		Engine.Run(1.5f);
+		Assert.Equal(NueBossAI.eNueStates.SHORT_ATTACK, nue.nueState);
+		Assert.Contains(nue.anm, new[] { "attack2", "attack3" });
+		player.transform.position = Vector3.zero;
+		Engine.Run(2.57f);
+		Assert.Equal(NueBossAI.eNueStates.LONG_ATTACK, nue.nueState);
+		Assert.True(nue.isLeaping);
+		int flashes = BossKit.Count("hitWhite(Clone)");
+		BossKit.Strike(player, nue);
+		Assert.Equal(flashes, BossKit.Count("hitWhite(Clone)"));
+		Engine.Run(0.5f);
+		Assert.Equal(NueBossAI.eNueStates.STUNNED, nue.nueState);
+		Assert.InRange(nue.transform.position.x, 0, 0.5f);
+		Assert.True(player.animation.IsPlaying("fallDown"));
+		Assert.Equal(91, BossKit.Health());
+		BossKit.Strike(player, nue);
+		Assert.Equal(flashes + 1, BossKit.Count("hitWhite(Clone)"));
+		Engine.Run(0.5f);
+		Assert.Equal(NueBossAI.eNueStates.IDLE, nue.nueState);
+		NoFaults();
+	}
+
+	[Fact]
+	public void RoninApproachesLungesWithAttack4AttacksInReachAndBlocksSomeHits()
+	{
+		PlayerAttack player = BossKit.Level(Level, -3);
+		RoninBossAI ronin = BossKit.Boss<RoninBossAI>("ronin_1", 8, 0, "idle walk attack1 attack4 block death");
+		ronin.is_active = false;
+		ronin.is_boss = true;
+		ronin.attack_distance = 2.5f;
+		Engine.Run(0.5f);
+		Assert.Equal(8, ronin.transform.position.x, 3);
+		player.transform.position = Vector3.zero;
+		Engine.Run(1.5f);
+		Assert.Equal("attack4", ronin.anm);
+		Assert.True(BossKit.bossBar.active);
+		Engine.Run(0.5f);
+		Assert.True(player.animation.IsPlaying("fallDown"));
+		Assert.Equal(92, BossKit.Health());
+		Engine.Run(3f);
+		Assert.InRange(ronin.transform.position.x, 0, 2.5f);
+		Assert.Equal("attack1", ronin.attack_anim);
+
+		int blocks = 0, flashes = BossKit.Count("hitWhite(Clone)");
+		for (int i = 0; i < 8; i++)
+		{
+			BossKit.Strike(player, ronin);
+			bool blocked = ronin.anm == "block", flashed = BossKit.Count("hitWhite(Clone)") > flashes;
+			Assert.NotEqual(blocked, flashed);
+			if (blocked) blocks++;
+			flashes = BossKit.Count("hitWhite(Clone)");
+			Engine.Run(1f);
+		}
+		Assert.InRange(blocks, 1, 4);
+		NoFaults();
+	}
+
 	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }
 
 	static void NoFaults() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
