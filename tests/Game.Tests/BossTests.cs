@@ -133,6 +133,53 @@ public class BossTests : GameTest, System.IDisposable
 		NoFaults();
 	}
 
+	[Fact]
+	public void TreeAttacksEveryFewSecondsRaisesATentacleAndEveryThirdHitForcesAttack2()
+	{
+		PlayerAttack player = BossKit.Level(Level, 1);
+		TreeBoss tree = BossKit.Boss<TreeBoss>("tree", 5, 0, "idle2 attack1 attack2 attack3 death");
+		tree.numberOfAttacks = 3;
+		tree.attack_distance = 4;
+		tree.is_boss = true;
+		tree.transform.localScale = new Vector3(-1, 1, 1);
+		TreeTentacle tentacle = BossKit.Boss<TreeTentacle>("treetentacle", 2.5f, 0, "idle rise descend flinch attack1 attack2 death");
+		tentacle.numberOfAttacks = 2;
+		tentacle.attack_distance = 3;
+		tentacle.y_attack_range = 1;
+		tentacle.hit_anim = "flinch";
+		Renderer tentacleMesh = tentacle.transform.Find("unifiedMesh").renderer;
+		Engine.Run(1.9f);
+		Assert.Equal("simmering", tree.state);
+		Assert.False(tentacleMesh.enabled);
+		Assert.Equal(BossKit.mcp.bossMusicClip, BossKit.mcp.audio.clip);
+		Engine.Run(1.5f);
+		Assert.Equal("idle2", tree.anm);
+		Assert.True(player.animation.IsPlaying("fallDown"));
+		Assert.Equal(92, BossKit.Health());
+		Engine.Run(2.2f);
+		Assert.Equal("attack3", tree.anm);
+		Assert.Equal("appearing", tentacle.state);
+		Assert.True(tentacleMesh.enabled);
+		Engine.Run(1.8f);
+		Assert.Equal(87, BossKit.Health());
+
+		BossKit.Strike(player, tree);
+		BossKit.Strike(player, tree);
+		Assert.Equal("simmering", tree.state);
+		BossKit.Strike(player, tree);
+		Assert.Equal("attacking", tree.state);
+		Assert.True(tree.animation.IsPlaying("attack2"));
+
+		BossKit.Strike(player, tentacle);
+		Assert.Equal("flinching", tentacle.state);
+		Assert.True(tentacle.animation.IsPlaying("flinch"));
+		Engine.Run(2.2f);
+		Assert.Equal("simmering", tentacle.state);
+		Assert.True(tentacle.dont_attack);
+		Assert.False(tentacleMesh.enabled);
+		NoFaults();
+	}
+
 	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }
 
 	static void NoFaults() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
