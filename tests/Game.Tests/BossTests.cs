@@ -180,6 +180,42 @@ public class BossTests : GameTest, System.IDisposable
 		NoFaults();
 	}
 
+	[Fact]
+	public void MizuchiSurfacesWithItsTailAttacksDivesAndTailHitsHurtTheHead()
+	{
+		PlayerAttack player = BossKit.Level(Level, 54.5f, -4.641034f);
+		string clips = "idle rise descend flinch talk attack1 attack2 attack3 death";
+		MizuchiHead head = BossKit.Boss<MizuchiHead>("mizuchi", 55, -3, clips);
+		MizuchiTail tail = BossKit.Boss<MizuchiTail>("mizuchitail", 58, -3, clips);
+		head.is_boss = true;
+		head.numberOfAttacks = 3;
+		head.attack_distance = 3;
+		tail.numberOfAttacks = 2;
+		head.hit_anim = tail.hit_anim = "flinch";
+		Renderer headMesh = head.transform.Find("unifiedMesh").renderer;
+		Engine.Run(2f);
+		Assert.Equal(1, BossKit.Count("bubbles(Clone)"));
+		Assert.False(headMesh.enabled);
+		Near(new Vector3(52.77f, -4.64f, 0), head.transform.position);
+		Engine.Run(1.5f);
+		Assert.Equal("rise", head.anm);
+		Assert.True(headMesh.enabled && tail.transform.Find("unifiedMesh").renderer.enabled);
+		Assert.NotEqual(head.transform.position, tail.transform.position);
+		Assert.Equal(2, BossKit.Count("splashBig(Clone)"));
+		Engine.Run(1.2f);
+		Assert.StartsWith("attack", head.anm);
+		Assert.True(BossKit.Health() < 100);
+
+		BossKit.Strike(player, tail);
+		Engine.Run(0.3f);
+		Assert.Equal(1, head.hits);
+		Assert.Equal("flinch", head.anm);
+		Engine.Run(3f);
+		Assert.Equal("descend", head.anm);
+		Assert.False(headMesh.enabled);
+		NoFaults();
+	}
+
 	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }
 
 	static void NoFaults() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
