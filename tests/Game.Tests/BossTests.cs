@@ -216,6 +216,28 @@ public class BossTests : GameTest, System.IDisposable
 		NoFaults();
 	}
 
+	[Fact]
+	public void JeiFightsAsAnEnemyAndIsPushedBackWhileHurt()
+	{
+		PlayerAttack player = BossKit.Level(Level, 0, -2);
+		JeiBossAI jei = BossKit.Boss<JeiBossAI>("jei-1", 8, -2, "idle walk hit attack1 attack2 attack3 death");
+		jei.is_boss = true;
+		jei.is_active = false;
+		jei.hit_anim = "hit";
+		jei.numberOfAttacks = 3;
+		jei.attack_distance = 3;
+		Engine.Run(2f);
+		Assert.StartsWith("attack", jei.anm);
+		Assert.True(BossKit.Health() < 100);
+		Assert.Equal(-1, jei.transform.localScale.x);
+		float x = jei.transform.position.x;
+		BossKit.Strike(player, jei);
+		Engine.Run(0.7f);
+		Assert.Equal(1, jei.hits);
+		Assert.InRange(jei.transform.position.x - x, 3.5f, 4.5f);
+		NoFaults();
+	}
+
 	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }
 
 	static void NoFaults() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
