@@ -12,8 +12,14 @@ public static class Program
 		Engine.LoadScene("Splash");
 		Engine.Run(0.5f);
 		Console.WriteLine("Ready: click Play | click Extras | click EnterCode | type CODE | click ExtrasBack | key space | wait 1 | quit");
-		string line;
+		string line, shown = "";
 		while ((line = Console.ReadLine()) != null && Scene.Command(line))
+		{
 			Engine.Run(0.25f);
+			GameObject result = GameObject.Find("ResultText");
+			string text = result == null ? "" : result.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<pumpkin.text.TextField>("txt").text;
+			if (text != shown) Console.WriteLine("Result text: " + text);
+			shown = text;
+		}
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static Dictionary<string, Object> assets = new Dictionary<string, Object>();
 		internal static Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-		internal static bool buildingAssets;
 		internal static string pendingLevel;
 		internal static AsyncOperation pendingLoad;
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -206,7 +205,7 @@ namespace UnityEngine
 			for (Type type = from.GetType(); type != typeof(Component) && type != null; type = type.BaseType)
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
 					if (typeof(IDictionary).IsAssignableFrom(f.FieldType) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map));
 				}

@@ -60,7 +60,7 @@ namespace UnityEngine
 		public int layer;
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name) : this(name, !Engine.buildingAssets) { }
+		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool inScene)
 		{
 			this.name = name;
