@@ -96,4 +96,21 @@ public class TitleScreenTests : GameTest
 		Assert.Single(GameObject.FindGameObjectsWithTag("MCP"));
 		Assert.True(mcp == GameObject.FindGameObjectWithTag("MCP"));
 	}
+
+	[Fact]
+	public void TheSaveSurvivesARestartTypedAndStartUpKeepsIt()
+	{
+		StorageManager.Set("maxLevelLoaded", 5);
+		StorageManager.Set("PlayerX", 2.5f);
+		StorageManager.Set("CurrentLevel", "Level 2");
+		Engine.Reset();
+		MCP.thisInstance = null;
+		SplashScene.Register();
+		Engine.LoadScene("Splash");
+		Engine.Run(0.2f);
+		Assert.Equal(5, StorageManager.Get("maxLevelLoaded"));
+		Assert.Equal(2.5f, StorageManager.Get("PlayerX"));
+		Assert.Equal("Level 2", StorageManager.Get("CurrentLevel", ""));
+		Assert.Equal(0, StorageManager.Get("ryoAmount"));
+	}
 }
