@@ -60,7 +60,13 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
-			set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+			set { localRotation = NormalizeSafe(parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value); }
+		}
+		/// <summary>Unity normalizes a set rotation; one too short to normalize, like the default (0, 0, 0, 0), becomes identity.</summary>
+		static Quaternion NormalizeSafe(Quaternion q)
+		{
+			float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return m < 1e-5f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 		public Vector3 lossyScale { get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
