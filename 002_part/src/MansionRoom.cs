@@ -80,7 +80,7 @@ public class MansionRoom : MonoBehaviour
 		{
 			loc.x = 29f;
 		}
-		else if (loc.x > 27f)
+		else if (loc.x > 27f && !Application.loadedLevelName.Contains("3-2"))
 		{
 			loc.x = 27f;
 		}
