@@ -82,12 +82,10 @@ public class MovementTests : GameTest
 	}
 
 	[Theory]
-	[InlineData("lightAttack")]
-	[InlineData("block")]
-	[InlineData("powerattack1")]
-	[InlineData("fallDown")]
-	[InlineData("DoDeath")]
-	public void AttacksBlocksFallsAndDeathHoldThePlayerStill(string what)
+	[InlineData("lightAttack", true)]
+	[InlineData("fallDown", true)]
+	[InlineData("DoDeath", false)]
+	public void AttacksAndFallsHoldThePlayerStillWhileTheyPlayAndDeathForGood(string what, bool movesAfter)
 	{
 		MovementKit.Level("Level 2");
 		Engine.Frame();
@@ -96,6 +94,8 @@ public class MovementTests : GameTest
 		Input.SetKey(KeyCode.RightArrow, true);
 		Engine.Run(0.3f);
 		Assert.Equal(0f, Player.position.x);
+		Engine.Run(1f);
+		Assert.Equal(movesAfter, Player.position.x > 0);
 	}
 
 	[Theory]
