@@ -115,6 +115,17 @@ public static class CombatKit
 		Engine.Frame();
 	}
 
+	/// <summary>A finger on the screen point for a frame, lifted the next.</summary>
+	public static void Tap(Vector3 at)
+	{
+		foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+		{
+			Input.touches = new[] { new Touch { position = at, phase = phase } };
+			Engine.Frame();
+		}
+		Input.touches = new Touch[0];
+	}
+
 	/// <summary>Where a touch button shows on the screen, through the UI camera.</summary>
 	public static Vector3 OnScreen(string tag)
 	{

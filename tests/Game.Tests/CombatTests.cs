@@ -20,9 +20,9 @@ public class CombatTests : GameTest
 			behind = CombatKit.Enemy("bandit_1", -2);
 			high = CombatKit.Enemy("bandit_1", 2, -0.4f);
 			near = CombatKit.Enemy("bandit_2", 3, -2, e => e.hitPoints = 4);
-			far = CombatKit.Enemy("banditthug_1", 5.2f);
+			far = CombatKit.Enemy("banditthug_1", 5.2f, -2, e => e.hitPoints = 20);
 		});
-		CombatKit.Press(CombatKit.OnScreen("Button2"));
+		CombatKit.Tap(CombatKit.OnScreen("Button2"));
 		Assert.True(PlayerAnim.IsPlaying("lightAttack"));
 		Engine.Run(0.2f);
 		Assert.Equal(0, near.hits);
@@ -42,10 +42,13 @@ public class CombatTests : GameTest
 		player.StartCoroutine(player.GetHit(true));
 		Engine.Run(0.5f);
 		player.transform.position = new Vector3(1, -2, 0);
-		Scene.PressKey(KeyCode.Z);
-		Engine.Run(0.3f);
-		Assert.Equal(2, far.hits);
-		Assert.Equal(404, player.GetCurrentScore());
+		for (int i = 0; i < 6; i++)
+		{
+			Scene.PressKey(KeyCode.Z);
+			Engine.Run(0.5f);
+		}
+		Assert.Equal(12, far.hits);
+		Assert.Equal(403 + 1 + 2 + 3 + 4 + 5 + 5, player.GetCurrentScore());
 	}
 
 	static readonly string[] attacks = { "lightAttack", "doubleHit", "heavyAttack", "chopThrust", "overheadChop", "doubleSlash",
