@@ -5,7 +5,6 @@ using Xunit;
 /// <summary>The player's combat (PlayerAttack, the player's arrow, Mastery) against AIFollow enemies in a level.</summary>
 public class CombatTests : GameTest
 {
-
 	static Animation PlayerAnim { get { return GameObject.FindWithTag("Player").animation; } }
 
 	static int Frame(string clip) { return GameObject.Find(clip).GetComponent<MovieClipBehaviour>().movieClip.getCurrentFrame(); }
