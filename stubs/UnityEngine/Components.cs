@@ -281,7 +281,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>An axis-aligned box: center and size scaled by the transform (rotation is not applied).</summary>
+	/// <summary>An axis-aligned box: center and size scaled by the transform (rotation is not applied). As in Unity, a ray
+	/// that starts inside the box does not hit it.</summary>
 	public class BoxCollider : Collider
 	{
 		public Vector3 center;
@@ -304,7 +305,7 @@ namespace UnityEngine
 				if (near > far) return false;
 			}
 			distance = near;
-			return true;
+			return near > 0;
 		}
 	}
 
