@@ -2,10 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The bosses: each one's own cycle, how it hurts the player and how the player's hits hurt it.</summary>
-public class BossTests : GameTest, System.IDisposable
+public class BossTests : GameTest
 {
-	public void Dispose() { System.IO.File.WriteAllLines("/tmp/bosslog.txt", Engine.log); }
-
 	const string Level = "Level 1-3 Boss";
 
 	[Fact]
@@ -235,6 +233,70 @@ public class BossTests : GameTest, System.IDisposable
 		Engine.Run(0.7f);
 		Assert.Equal(1, jei.hits);
 		Assert.InRange(jei.transform.position.x - x, 3.5f, 4.5f);
+		NoFaults();
+	}
+
+	static readonly Vector3 topLeft = new Vector3(0.86401f, 0.54457f, 5.92426f), topRight = new Vector3(17.557f, 0.54457f, 5.92426f);
+
+	/// <summary>Hanya as its scene holds it: its clips, flame effect and sound source; it walks in 5 units to its first ledge.</summary>
+	static HanyaBossAI Hanya(Vector3 ledge)
+	{
+		HanyaBossAI hanya = BossKit.Boss<HanyaBossAI>("Hanya", ledge.x + 5, ledge.y, "idle walk jump=1.2 hit=0.5 attack1 attack2 attack3 attack3_2 attack4 attack4_2 death");
+		hanya.transform.position = ledge + new Vector3(5, 0, 0);
+		hanya.is_active = false;
+		hanya.is_boss = true;
+		hanya.hit_anim = "hit";
+		hanya.attack_distance = 3;
+		hanya.flameVFX = Scene.Make("flame");
+		hanya.flameVFX.transform.parent = hanya.transform;
+		hanya.sfxAudioSource = hanya.gameObject.AddComponent<AudioSource>();
+		hanya.hanyaAudioClips = new[] { new AudioClip(), new AudioClip() };
+		return hanya;
+	}
+
+	[Fact]
+	public void HanyaShootsFromItsLedgesLeapsEverySixSecondsAndFightsOnTheGroundBetweenThreeHits()
+	{
+		PlayerAttack player = BossKit.Level(Level, 3, -3.45543f);
+		HanyaBossAI hanya = Hanya(topLeft);
+		Projectile arrow = GameObject.Find("arrowHanya").GetComponent<Projectile>();
+		Engine.Run(1.6f);
+		Near(topLeft, hanya.transform.position);
+		Assert.True(arrow.is_attacking && arrow.shoot_down);
+		Engine.Run(4.7f);
+		Assert.Equal("jump", hanya.anm);
+		BossKit.Strike(player, hanya);
+		Assert.Equal(0, hanya.hits);
+		Engine.Run(0.4f);
+		Near(topRight, hanya.transform.position);
+
+		for (int i = 0; i < 3; i++) BossKit.Strike(player, hanya);
+		Assert.True(hanya.is_melee);
+		int health = BossKit.Health();
+		Engine.Run(5f);
+		Assert.InRange(hanya.transform.position.y, -3.5f, -3.4f);
+		Assert.True(BossKit.Health() < health);
+		for (int i = 0; i < 3; i++) BossKit.Strike(player, hanya);
+		Assert.False(hanya.is_melee);
+		Engine.Run(1.5f);
+		Near(topLeft, hanya.transform.position);
+		NoFaults();
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void HanyaShowsTheBowHelpAfterAMinuteUnlessTheBowWasUsed(bool shotArrow)
+	{
+		UIContainer ui = InLevelUIKit.Level(Level, true);
+		foreach (string name in new[] { "ThrowingStar", "arrowHanya" }) Scene.Make(name).AddComponent<Projectile>();
+		HanyaBossAI hanya = Hanya(topRight);
+		Engine.Run(30f);
+		if (shotArrow) hanya.StopArrowTimer();
+		Engine.Run(30.5f);
+		Assert.Equal(!shotArrow, InLevelUIKit.Shown("BowAndArrowScreen"));
+		Assert.Equal(!shotArrow, ui.IsPaused());
+		Assert.Equal(shotArrow, hanya.enabled);
 		NoFaults();
 	}
 
