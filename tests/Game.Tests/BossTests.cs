@@ -36,6 +36,35 @@ public class BossTests : GameTest
 		NoFaults();
 	}
 
+	[Theory]
+	[InlineData(false, true, "bandit_x", false, "flinch")]
+	[InlineData(true, true, "bandit_x", true, "")]
+	[InlineData(false, false, "bandit_x", false, "arrow")]
+	[InlineData(false, false, "neko_1", false, "ThrowingStar")]
+	public void SimpleBossFlinchesThePlayerOnlyInReachOrShootsItsArrowOrStar(bool boss, bool melee, string name, bool stepAway, string result)
+	{
+		PlayerAttack player = BossKit.Level(Level, 7);
+		SimpleBossAI ai = BossKit.Boss<SimpleBossAI>(name, 15, 0, "idle walk attack1 attack4 death");
+		ai.is_active = false;
+		ai.is_boss = boss;
+		ai.is_melee = melee;
+		Assert.True(Ever(() => ai.anm.StartsWith("attack"), 3));
+		if (stepAway) player.transform.position = new Vector3(-5, 0, 0);
+		if (!melee)
+		{
+			Projectile shot = GameObject.Find(result).GetComponent<Projectile>();
+			Assert.True(Ever(() => shot.is_attacking, 1.5f));
+		}
+		else
+		{
+			Engine.Run(0.6f);
+			Assert.Equal(result == "flinch", player.animation.IsPlaying("flinch"));
+			Assert.False(player.animation.IsPlaying("fallDown"));
+			Assert.Equal(result == "" ? 100 : 99, BossKit.Health());
+		}
+		NoFaults();
+	}
+
 	[Fact]
 	public void AssassinLeapsBetweenItsPointsFightsBetweenLeapsAndUsesTheSecondBar()
 	{
@@ -301,6 +330,12 @@ public class BossTests : GameTest
 	}
 
 	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }
+
+	static bool Ever(System.Func<bool> condition, float seconds)
+	{
+		for (int i = 0; i < seconds * 60 && !condition(); i++) Engine.Frame();
+		return condition();
+	}
 
 	static void NoFaults() { Assert.DoesNotContain(Engine.log, l => l.StartsWith("Exception")); }
 }
