@@ -65,6 +65,8 @@ namespace UnityEngine
 		/// <summary>The host's shortcut: a clip of that name and length.</summary>
 		public AnimationState AddClip(string name, float length) { AddClip(new AnimationClip(name, length), name); return this[name]; }
 		public int GetClipCount() { return states.Count; }
+		/// <summary>Instantiate's side: the copy has the same clips.</summary>
+		internal void CopyClipsTo(Animation copy) { foreach (AnimationState s in states.Values) copy.AddClip(s.clip, s.name); }
 
 		public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.enabled) return true; return false; } }
 		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }

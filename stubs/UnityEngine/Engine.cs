@@ -169,6 +169,8 @@ namespace UnityEngine
 			copy.name = source.name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
+			foreach (KeyValuePair<Object, Object> pair in map)
+				if (pair.Key is Animation) ((Animation)pair.Key).CopyClipsTo((Animation)pair.Value);
 			if (place != null) place(copy.transform);
 			AwakeHierarchy(copy);
 			return original is GameObject ? copy : map[original];
