@@ -17,7 +17,7 @@ public partial class AIFollow : InteractiveObject
 
         // The mission number is the text after the first six characters of the scene name, cut at
         // the first hyphen if there is one. For example "abcdefgh05-2" gives "05" and "abcdefgh11"
-        // gives "11". It stays a string, so "05" and "5" do not match each other below.
+        // gives "11".
         int hyphen_index = Application.loadedLevelName.IndexOf("-");
         string mission_number = string.Empty;
         if (hyphen_index == -1)
@@ -222,8 +222,8 @@ public partial class AIFollow : InteractiveObject
         }
 
         // The mission multipliers run after the per-name damage overrides, so they scale those
-        // overrides too. For example a shadowdemon in mission "05" deals 70.
-        if (RuntimeServices.EqualityOperator(mission_number, "05") || RuntimeServices.EqualityOperator(mission_number, "11"))
+        // overrides too. For example a shadowdemon in mission "5" deals 70.
+        if (RuntimeServices.EqualityOperator(mission_number, "5") || RuntimeServices.EqualityOperator(mission_number, "11"))
         {
             damage *= 2;
         }

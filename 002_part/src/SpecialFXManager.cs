@@ -110,10 +110,10 @@ public class SpecialFXManager : MonoBehaviour
 			}
 		}
 		//start new fx
-		Transform fx_transform = (Transform)this.GetType().GetField(fxName).GetValue(this);		//cheesy transform lookup
+		Transform fx_transform = this.GetType().GetField(fxName) == null ? null : (Transform)this.GetType().GetField(fxName).GetValue(this);		//cheesy transform lookup
 		// The new copy is made at the origin and moved to loc afterwards. It is not added to
 		// specialFX, so later calls never reuse it.
-		GameObject fx = (GameObject)Object.Instantiate(fx_transform.gameObject, new Vector3(0, 0, 0), Quaternion.Euler(rot_x, rot_y, rot_z));				
+		GameObject fx = fx_transform == null ? null : (GameObject)Object.Instantiate(fx_transform.gameObject, new Vector3(0, 0, 0), Quaternion.Euler(rot_x, rot_y, rot_z));				
 		
 		if(fx != null)
 		{

@@ -1,0 +1,186 @@
+using UnityEngine;
+using Xunit;
+using static EnemyKit;
+
+/// <summary>Enemies and the world: AIFollow and its parts, projectiles, bombs, skulls, breakables, drops, the summoner and effects.</summary>
+public class EnemyTests : GameTest
+{
+	[Fact]
+	public void StatsComeFromTheFileByTrimmedNameAndMission()
+	{
+		Level();
+		AIFollow bandit = Enemy("bandit_1a", 20);
+		Assert.Equal(3, bandit.hitPoints);
+		Assert.Equal(3, Get<int>(bandit, "coin_drop"));
+		Assert.Equal(0.5f, Get<float>(bandit, "coin_drop_odds"));
+		Assert.Equal(4, Get<int>(bandit, "damage"));
+		Enemy("nobody_1", 20);
+		Assert.True(Logged("Warning: nobody_1 does not have base stats!"));
+	}
+
+	[Theory]
+	[InlineData("Level 1", "obakemono_1", 15, 7)]
+	[InlineData("Level 2", "yokaibird", 3, 4)]
+	[InlineData("Level 5-1 Deep Forest", "yokaibird", 2, 8)]
+	public void NameOverridesAndMissionMultipliersApply(string scene, string name, int hitPoints, int damage)
+	{
+		Level(scene);
+		AIFollow enemy = Enemy(name, 20);
+		Assert.Equal(hitPoints, enemy.hitPoints);
+		Assert.Equal(damage, Get<int>(enemy, "damage"));
+	}
+
+	[Fact]
+	public void AnEnemyWaitsForThePlayerWalksInAndAttacks()
+	{
+		PlayerAttack player = Level();
+		AIFollow bandit = Enemy("bandit_1a", 12);
+		Engine.Run(1);
+		Assert.Equal(12f, bandit.transform.position.x);
+		player.transform.position = new Vector3(4, -2, 0);
+		bool attacked = false;
+		for (int i = 0; i < 300 && !attacked; i++)
+		{
+			Engine.Frame();
+			attacked = bandit.animation.IsPlaying("attack1");
+		}
+		Assert.True(attacked);
+		Assert.InRange(bandit.transform.position.x - player.transform.position.x, 1.5f, 4f);
+	}
+
+	/// <summary>Runs frames until the enemy has started and finished one attack clip.</summary>
+	static void OneAttack(AIFollow enemy, string clip)
+	{
+		for (int i = 0; i < 600 && !enemy.animation.IsPlaying(clip); i++) Engine.Frame();
+		for (int i = 0; i < 600 && enemy.animation.IsPlaying(clip); i++) Engine.Frame();
+	}
+
+	[Theory]
+	[InlineData("bandit_1a", 1, "", 3, "flinch")]
+	[InlineData("armoredbandit_2", 2, "", 5, "fallDown")]
+	[InlineData("bandit_1a", 1, "block", 0, "block")]
+	[InlineData("bandit_1a", 1, "spinJump", 0, "spinJump")]
+	public void AMeleeHitLandsOncePerAttackUnlessCancelled(string name, int attack, string guard, int lost, string reaction)
+	{
+		PlayerAttack player = Level();
+		AIFollow enemy = Enemy(name, 3.2f, -2, e => { e.on_screen_move = 0; e.temp_attack_num = attack; });
+		if (guard != "")
+		{
+			player.animation[guard].wrapMode = WrapMode.Loop;
+			player.animation.Play(guard);
+		}
+		Engine.Frame();
+		int health = Health(player);
+		OneAttack(enemy, "attack" + attack);
+		Assert.Equal(health - lost, Health(player));
+		Assert.True(player.animation.IsPlaying(reaction));
+	}
+
+	[Fact]
+	public void ARangedEnemysArrowHitsThePlayerAndParks()
+	{
+		PlayerAttack player = Level();
+		AIFollow archer = Enemy("bandit_2a", 3.2f, -2, e => { e.on_screen_move = 0; e.is_melee = false; });
+		Projectile arrow = GameObject.Find("arrow").GetComponent<Projectile>();
+		Engine.Frame();
+		int health = Health(player);
+		bool flew = false;
+		for (int i = 0; i < 300 && (!flew || arrow.is_attacking); i++)
+		{
+			Engine.Frame();
+			flew |= arrow.is_attacking;
+		}
+		Assert.True(flew);
+		Assert.True(Health(player) < health);
+		Assert.True(player.animation.IsPlaying("flinch"));
+		Assert.Equal(-99f, arrow.transform.position.y);
+	}
+
+	[Theory]
+	[InlineData(false, 1)]
+	[InlineData(true, 15)]
+	public void AKillingHitDiesDropsCoinsHidesAndReturnsToFrontEnd(bool boss, int piles)
+	{
+		StorageManager.Set("damageUpgradeLVL", 14);
+		PlayerAttack player = Level();
+		Drops();
+		AIFollow bandit = Enemy("obakemono_1", 3.2f, -2, e => { e.on_screen_move = 0; e.is_boss = boss; });
+		Engine.Run(0.6f);
+		player.HitEnemy(bandit.gameObject, bandit, false, false, false);
+		Engine.Run(0.3f);
+		Assert.Equal(8, bandit.hits);
+		Assert.True(bandit.animation.IsPlaying("hit"));
+		player.HitEnemy(bandit.gameObject, bandit, false, false, false);
+		Engine.Run(0.3f);
+		Assert.True(bandit.already_dead);
+		Assert.True(bandit.animation.IsPlaying("death"));
+		Assert.Equal("Untagged", bandit.tag);
+		Engine.Run(0.8f);
+		Assert.NotNull(GameObject.Find("bubble(Clone)"));
+		Engine.Run(2f);
+		Assert.Equal(piles, GameObject.FindGameObjectsWithTag("Coin").Length);
+		Assert.Equal(-999f, bandit.transform.position.x);
+		Assert.False(bandit.transform.Find("unifiedMesh").renderer.enabled);
+		Engine.Run(2f);
+		Assert.Equal("FrontEnd", Application.loadedLevelName);
+		Assert.Equal(0, StorageManager.Get("NumKills"));
+	}
+
+	[Fact]
+	public void CoinsBounceInAndFlyToTheRyoMeterWhenNearOrAfterFiveSeconds()
+	{
+		Level();
+		Pickups pickups = Drops();
+		Engine.Frame();
+		pickups.Drop("coin", new Vector3(0.5f, -2, 0), 4);
+		pickups.Drop("coin", new Vector3(6, -2, 0), 7);
+		Assert.Equal(0f, GameObject.Find("coin(Clone)").transform.position.y);
+		Engine.Run(2.5f);
+		Assert.Equal(4, StorageManager.Get("ryoAmount"));
+		Assert.Single(GameObject.FindGameObjectsWithTag("Coin"));
+		Engine.Run(4f);
+		Assert.Equal(11, StorageManager.Get("ryoAmount"));
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Coin"));
+	}
+
+	[Fact]
+	public void HealthWithinOneUnitInItsFirst15SecondsHealsHalfTheMaximum()
+	{
+		PlayerAttack player = Level();
+		Pickups pickups = Drops();
+		Engine.Frame();
+		for (int i = 0; i < 70; i++) player.ReduceHealth();
+		pickups.Drop("health", new Vector3(0, -2, 0), 1);
+		pickups.Drop("health", new Vector3(8, -2, 0), 1);
+		Engine.Run(1.5f);
+		Assert.Equal(80, Health(player));
+		Engine.Run(14);
+		player.transform.position = new Vector3(8, -2, 0);
+		Engine.Run(1);
+		Assert.Equal(80, Health(player));
+		Assert.Null(GameObject.Find("health(Clone)"));
+	}
+
+	[Theory]
+	[InlineData(eBombType.BOOM)]
+	[InlineData(eBombType.STALAC)]
+	public void BombsAndStalactitesFallHitOnceShakeTheCameraAndGo(eBombType type)
+	{
+		PlayerAttack player = Level();
+		GameObject prefab = Engine.CreatePrefab("rock");
+		Clips(prefab, "stalactiteIdle stalactiteWhiteFall");
+		prefab.AddComponent<Bomb>().bombType = type;
+		Bomb rock = (Bomb)Object.Instantiate(prefab.GetComponent<Bomb>(), new Vector3(1, 4.54f, 0), Quaternion.identity);
+		Engine.Frame();
+		int health = Health(player);
+		rock.Drop(6.54f, 0.75f);
+		Engine.Run(0.8f);
+		Assert.Equal(health - 1, Health(player));
+		Assert.True(player.animation.IsPlaying("fallDown"));
+		Assert.True(Get<float>(Camera.main.GetComponent<CameraScroll>(), "shake_amount") > 0.1f);
+		Assert.Equal(type == eBombType.BOOM, GameObject.Find("explosion(Clone)") != null);
+		Engine.Run(1.2f);
+		Assert.True(rock == null);
+		Assert.Equal(health - 1, Health(player));
+	}
+}
