@@ -48,6 +48,38 @@ public class EnemyTests : GameTest
 		Assert.InRange(bandit.transform.position.x - player.transform.position.x, 1.5f, 4f);
 	}
 
+	[Fact]
+	public void WavesWaitForTheKillCountAndOppositeEnemiesEnterFromTheirSide()
+	{
+		PlayerAttack player = Level();
+		AIFollow wave = Enemy("bandit_1a", 8, -2, e => e.enemy_count = 1);
+		AIFollow behind = Enemy("bandit_1b", -8, -2, e => e.isOppositeEnemy = true);
+		Engine.Run(2);
+		Assert.Equal(8f, wave.transform.position.x);
+		Assert.Equal(-102f, behind.transform.position.y);
+		player.num_kills = 1;
+		player.transform.position = new Vector3(2, -2, 0);
+		Engine.Run(2);
+		Assert.True(wave.transform.position.x < 7);
+		Assert.Equal(-2f, behind.transform.position.y);
+		Assert.True(behind.transform.position.x > -7);
+	}
+
+	[Fact]
+	public void OnlyTheTwoMeleeEnemiesNearestTheTargetEngage()
+	{
+		Level();
+		AIFollow[] bandits = { Enemy("bandit_1a", 7), Enemy("bandit_1b", 8), Enemy("bandit_2a", 8.9f) };
+		bool[] attacked = new bool[3];
+		for (int i = 0; i < 180; i++)
+		{
+			Engine.Frame();
+			for (int b = 0; b < 3; b++) attacked[b] |= bandits[b].animation.IsPlaying("attack1");
+		}
+		Assert.Equal(new[] { true, true, false }, attacked);
+		Assert.Equal("idle", bandits[2].anm);
+	}
+
 	/// <summary>Runs frames until the enemy has started and finished one attack clip.</summary>
 	static void OneAttack(AIFollow enemy, string clip)
 	{
@@ -182,5 +214,95 @@ public class EnemyTests : GameTest
 		Engine.Run(1.2f);
 		Assert.True(rock == null);
 		Assert.Equal(health - 1, Health(player));
+	}
+
+	[Theory]
+	[InlineData("coin", "Level 4-1 Forest", "coin(Clone)")]
+	[InlineData("health", "Level 1", "health(Clone)")]
+	[InlineData("key", "Level 3-2 Mansion Dojo", "KeyGreen")]
+	public void BrokenObjectsDropTheirRewardPlayTheirDestructionAndHide(string reward, string scene, string dropped)
+	{
+		PlayerAttack player = Level(scene);
+		Drops();
+		Scene.Make("HitFlash", "Finish", 0, 0);
+		Scene.Make("KeyGreen", "Exit Item", 0, 0);
+		Scene.Make("Fade").AddComponent<GUITexture>();
+		if (reward == "key") Camera.main.gameObject.AddComponent<MansionRoom>();
+		GameObject barrel = Scene.Make("barrel", "Enemy", 4, -2);
+		Clips(barrel, "destruction");
+		Child(barrel, "unifiedMesh").AddComponent<MeshRenderer>();
+		BreakableObject breakable = barrel.AddComponent<BreakableObject>();
+		breakable.reward = reward;
+		breakable.hitPoints = 1;
+		Engine.Run(0.1f);
+		player.HitEnemy(barrel, breakable, false, false, false);
+		Engine.Run(0.3f);
+		Assert.Equal(4f, GameObject.Find(dropped).transform.position.x);
+		Assert.True(barrel.animation.IsPlaying("destruction"));
+		if (reward == "coin") Assert.Equal(8, Get<int>(GameObject.Find(dropped).GetComponent<Pickup>(), "pickupVal"));
+		Engine.Run(2.5f);
+		Assert.Equal(-9999f, barrel.transform.position.x);
+		Assert.False(barrel.transform.Find("unifiedMesh").renderer.enabled);
+	}
+
+	[Fact]
+	public void TheArcherWaitsForItsKillCountThenWalksUpAndPushesThePlayer()
+	{
+		PlayerAttack player = Level();
+		GameObject go = Scene.Make("archer", "Enemy", 15, -2);
+		Clips(go, "Walk Attack1 Die");
+		go.AddComponent<Archer>().enemy_count = 1;
+		Engine.Run(1);
+		Assert.Equal(15f, go.transform.position.x);
+		player.num_kills = 1;
+		Engine.Run(3);
+		Assert.InRange(go.transform.position.x, 2f, 7.5f);
+		Assert.True(go.animation.IsPlaying("Attack1"));
+		Assert.True(player.transform.position.x <= -0.5f);
+	}
+
+	[Fact]
+	public void EffectsPlayByNameAtAPlaceAndAnUnknownNameIsWarnedOf()
+	{
+		Level();
+		SpecialFXManager manager = GameObject.FindWithTag("SpecialFXManagerInGame").GetComponent<SpecialFXManager>();
+		Assert.True(manager.StartFX(new Vector3(3, 1, 0), "smokePuff", 270, 0, 0));
+		Assert.Equal(new Vector3(3, 1, 0), GameObject.Find("smokePuff(Clone)").transform.position);
+		Assert.False(manager.StartFX(new Vector3(3, 1, 0), "MagicPoof", 270, 0, 0));
+		Assert.True(Logged("WARNING: no available special effect named: MagicPoof"));
+
+		GameObject spark = Scene.Make("spark");
+		ParticleSystem particles = spark.AddComponent<ParticleSystem>();
+		SpecialFX effect = spark.AddComponent<SpecialFX>();
+		Engine.Frame();
+		Assert.False(spark.active);
+		spark.SetActiveRecursively(true);
+		effect.SpawnFX(new Vector3(5, 0, 0));
+		Engine.Frame();
+		Assert.True(spark.active && particles.isPlaying);
+		Assert.Equal(5f, spark.transform.position.x);
+		particles.Stop();
+		Engine.Frame();
+		Assert.False(spark.active);
+	}
+
+	[Fact]
+	public void AmbientEffectsAppearEveryTenSecondsAtThePlayersBand()
+	{
+		PlayerAttack player = Level();
+		GameObject bats = Engine.CreatePrefab("bats");
+		bats.tag = "Ambient";
+		RandomVFXDataLoc near = new RandomVFXDataLoc { usagiMaxX = 10, vfxLoc = new Vector3(5, 3, 0) };
+		RandomVFXDataLoc far = new RandomVFXDataLoc { usagiMaxX = 30, vfxLoc = new Vector3(25, 3, 0) };
+		Scene.Make("Ambience").AddComponent<SpecialFXRandom>().randomVFXData = new[] { new RandomVFXData { vfxGameObject = bats, randomVFXDataLoc = new[] { near, far } } };
+		Engine.Run(4.9f);
+		Assert.Empty(GameObject.FindGameObjectsWithTag("Ambient"));
+		Engine.Run(0.2f);
+		Assert.Equal(5f, GameObject.FindWithTag("Ambient").transform.position.x);
+		player.transform.position = new Vector3(20, -2, 0);
+		Engine.Run(10);
+		GameObject[] shown = GameObject.FindGameObjectsWithTag("Ambient");
+		Assert.Equal(2, shown.Length);
+		Assert.Equal(25f, shown[1].transform.position.x);
 	}
 }
