@@ -107,8 +107,8 @@ public class SpawnManager : MonoBehaviour
 				break;
 			}
 			
-			// Inactive children are the free slots; active ones are already on the field.
-			if(!child.gameObject.active)
+			// Inactive children not yet killed are the free slots; active ones are already on the field.
+			if(!child.gameObject.active && !((AIFollow)child.GetComponent(typeof(AIFollow))).already_dead)
 			{
 				StartCoroutine(SpawnEnemy(child.gameObject));
 				enemySpawnQueue--;

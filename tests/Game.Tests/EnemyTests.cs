@@ -305,4 +305,66 @@ public class EnemyTests : GameTest
 		Assert.Equal(2, shown.Length);
 		Assert.Equal(25f, shown[1].transform.position.x);
 	}
+
+	[Fact]
+	public void AKnockedOutCompanionWaitsForTheReviveThenFightsAgain()
+	{
+		Level();
+		AIFollow bandit = Enemy("bandit_1a", 6, -2, e => e.on_screen_move = 0);
+		AIFollow gen = Enemy("gen", 2, -2, e => { e.is_companion = true; e.is_enemy = false; e.on_screen_move = 0; }, "Companion");
+		Engine.Run(1);
+		gen.hits = gen.hitPoints;
+		Engine.Run(2);
+		Assert.True(gen.already_dead);
+		Assert.NotNull(GameObject.Find("ReviveScroll"));
+		Assert.InRange(gen.animation["death"].normalizedTime, 0.4f, 0.42f);
+		int hits = bandit.hits;
+		Scene.PressKey(KeyCode.JoystickButton6);
+		Engine.Run(3);
+		Assert.False(gen.already_dead);
+		Assert.Null(GameObject.Find("ReviveScroll"));
+		Assert.True(bandit.hits > hits);
+	}
+
+	[Fact]
+	public void TheSummonerHitsNearbyCallsUpFourReplacesKillsAndTheTenthStartsTheNextCutscene()
+	{
+		PlayerAttack player = Level("Level 12-2 Yokai Wall");
+		Scene.Make("Cutscenes", "CutsceneManager", 0, 0).AddComponent<CutsceneManager>().cutscenes = new Cutscene[0];
+		Scene.Make("Summons", "SpecialFXManager", 0, 0).AddComponent<SpecialFXManager>();
+		for (int i = 1; i <= 4; i++) Scene.Make("Skull" + i).AddComponent<Skull>();
+		GameObject horde = Scene.Make("Horde");
+		AIFollow[] undead = new AIFollow[10];
+		for (int i = 0; i < 10; i++)
+		{
+			undead[i] = Enemy("undead", 0, -2, e => { e.isSpawnedEnemy = true; e.restart_when_dead = false; });
+			undead[i].transform.parent = horde.transform;
+		}
+		AIFollow demon = Enemy("shadowdemon-1", 40, -2, e => e.is_boss = true, "Enemy", "idle summon attack3 death");
+		demon.transform.localScale = new Vector3(-1, 1, 1);
+		demon.gameObject.AddComponent<SpawnManager>().objectsToSpawn = horde;
+		Engine.Run(0.5f);
+		Assert.Empty(System.Array.FindAll(undead, u => u.gameObject.active));
+		int health = Health(player);
+		player.transform.position = new Vector3(37, -2, 0);
+		Engine.Run(0.5f);
+		Assert.True(Health(player) < health);
+		Assert.True(player.animation.IsPlaying("fallDown"));
+		player.transform.position = new Vector3(0, -2, 0);
+		Engine.Run(1);
+		demon.SendMessage("StartInitialSpawn");
+		Engine.Run(1.5f);
+		AIFollow[] up = System.Array.FindAll(undead, u => u.gameObject.active);
+		Assert.Equal(4, up.Length);
+		Assert.InRange(up[0].transform.position.x, 46.7f, 52.1f);
+		Assert.True(Logged("WARNING: no available special effect named: MagicPoof"));
+		for (int kill = 0; kill < 10; kill++)
+		{
+			AIFollow next = System.Array.Find(undead, u => u.gameObject.active && !u.already_dead);
+			next.hits = next.hitPoints;
+			Engine.Run(4);
+		}
+		Assert.True(Logged("Warning: invalid cutscene: 1"));
+		Assert.False(demon.GetComponent<SpawnManager>().enabled);
+	}
 }
