@@ -227,7 +227,11 @@ public class EnemyTests : GameTest
 		Scene.Make("HitFlash", "Finish", 0, 0);
 		Scene.Make("KeyGreen", "Exit Item", 0, 0);
 		Scene.Make("Fade").AddComponent<GUITexture>();
-		if (reward == "key") Camera.main.gameObject.AddComponent<MansionRoom>();
+		if (reward == "key")
+		{
+			Cutscenes();
+			Camera.main.gameObject.AddComponent<MansionRoom>();
+		}
 		GameObject barrel = Scene.Make("barrel", "Enemy", 4, -2);
 		Clips(barrel, "destruction");
 		Child(barrel, "unifiedMesh").AddComponent<MeshRenderer>();
@@ -330,7 +334,7 @@ public class EnemyTests : GameTest
 	public void TheSummonerHitsNearbyCallsUpFourReplacesKillsAndTheTenthStartsTheNextCutscene()
 	{
 		PlayerAttack player = Level("Level 12-2 Yokai Wall");
-		Scene.Make("Cutscenes", "CutsceneManager", 0, 0).AddComponent<CutsceneManager>().cutscenes = new Cutscene[0];
+		Cutscenes();
 		Scene.Make("Summons", "SpecialFXManager", 0, 0).AddComponent<SpecialFXManager>();
 		for (int i = 1; i <= 4; i++) Scene.Make("Skull" + i).AddComponent<Skull>();
 		GameObject horde = Scene.Make("Horde");
@@ -366,5 +370,56 @@ public class EnemyTests : GameTest
 		}
 		Assert.True(Logged("Warning: invalid cutscene: 1"));
 		Assert.False(demon.GetComponent<SpawnManager>().enabled);
+	}
+
+	[Theory]
+	[InlineData("mogura_1", 7, "surface")]
+	[InlineData("kappa", 7, "leap")]
+	[InlineData("komoriBoss", 5, "walk")]
+	[InlineData("nekoboss", 3.2f, "attack4")]
+	[InlineData("ogre", 3.2f, "clubidle")]
+	[InlineData("lordhebi", 7, "coil")]
+	[InlineData("sasuke", 2, "attack6")]
+	[InlineData("shadowdemon-2", 3.2f, "attack1")]
+	public void CreatureSpecialsRunAsCoded(string name, float x, string clip)
+	{
+		Level();
+		for (int i = 1; i <= 4; i++) Scene.Make("Skull" + i).AddComponent<Skull>();
+		GameObject rock = Engine.CreatePrefab("rock");
+		rock.AddComponent<Bomb>();
+		GameObject fireball = Engine.CreatePrefab("fireball");
+		fireball.AddComponent<Projectile>();
+		bool companion = name == "sasuke";
+		if (companion) Enemy("bandit_1a", 6, -2, e => e.on_screen_move = 0);
+		AIFollow creature = Enemy(name, x, name == "komoriBoss" ? 1 : -2, e =>
+		{
+			if (x < 4) e.on_screen_move = 0;
+			e.is_companion = companion;
+			e.is_enemy = !companion;
+			e.is_flying = name == "komoriBoss";
+			e.drop_object = e.drop_object2 = rock.transform;
+			e.fireball_prefab = fireball;
+			e.temp_attack_num = name == "ogre" ? 3 : name == "nekoboss" ? 4 : name == "sasuke" ? 6 : name == "shadowdemon-2" ? 1 : 0;
+		}, companion ? "Companion" : "Enemy", "walk idle attack1 attack2 attack3 attack4 attack6 hit death surface dig leap clubidle coil teleport");
+		System.Func<bool> special = () => false;
+		switch (name)
+		{
+			case "mogura_1": special = () => GameObject.Find("debrisRockBrownNoStrike(Clone)") != null; break;
+			case "kappa": special = () => GameObject.Find("splash(Clone)") != null && creature.transform.position.y > -3.9f; break;
+			case "komoriBoss": case "ogre": special = () => GameObject.Find("rock(Clone)") != null; break;
+			case "nekoboss": special = () => System.Array.Exists(Get<Projectile[]>(creature, "throwing_stars_code"), p => p.is_attacking); break;
+			case "lordhebi": special = () => creature.transform.localScale.x < 0; break;
+			case "sasuke": special = () => GameObject.Find("fireball(Clone)") != null; break;
+			case "shadowdemon-2": special = () => GameObject.Find("Skull1").transform.position.y == -99f; break;
+		}
+		bool played = false, happened = false;
+		for (int i = 0; i < 600 && !(played && happened); i++)
+		{
+			Engine.Frame();
+			played |= creature.animation.IsPlaying(clip);
+			happened |= special();
+		}
+		Assert.True(played, clip);
+		Assert.True(happened, name);
 	}
 }
