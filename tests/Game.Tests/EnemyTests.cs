@@ -89,6 +89,7 @@ public class EnemyTests : GameTest
 
 	[Theory]
 	[InlineData("bandit_1a", 1, "", 3, "flinch")]
+	[InlineData("bandit_1", 1, "", 3, "flinch")]
 	[InlineData("armoredbandit_2", 2, "", 5, "fallDown")]
 	[InlineData("bandit_1a", 1, "block", 0, "block")]
 	[InlineData("bandit_1a", 1, "spinJump", 0, "spinJump")]
@@ -136,12 +137,14 @@ public class EnemyTests : GameTest
 		StorageManager.Set("damageUpgradeLVL", 14);
 		PlayerAttack player = Level();
 		Drops();
-		AIFollow bandit = Enemy("obakemono_1", 3.2f, -2, e => { e.on_screen_move = 0; e.is_boss = boss; });
+		AudioClip ouch = new AudioClip();
+		AIFollow bandit = Enemy("obakemono_1", 3.2f, -2, e => { e.on_screen_move = 0; e.is_boss = boss; e.get_hit_sound = ouch; });
 		Engine.Run(0.6f);
 		player.HitEnemy(bandit.gameObject, bandit, false, false, false);
 		Engine.Run(0.3f);
 		Assert.Equal(8, bandit.hits);
 		Assert.True(bandit.animation.IsPlaying("hit"));
+		Assert.Same(ouch, bandit.GetComponent<AudioSource>().lastOneShot);
 		player.HitEnemy(bandit.gameObject, bandit, false, false, false);
 		Engine.Run(0.3f);
 		Assert.True(bandit.already_dead);
@@ -377,6 +380,7 @@ public class EnemyTests : GameTest
 	[InlineData("kappa", 7, "leap")]
 	[InlineData("komoriBoss", 5, "walk")]
 	[InlineData("nekoboss", 3.2f, "attack4")]
+	[InlineData("nekoboss", 3.2f, "teleport")]
 	[InlineData("ogre", 3.2f, "clubidle")]
 	[InlineData("lordhebi", 7, "coil")]
 	[InlineData("sasuke", 2, "attack6")]
@@ -399,7 +403,7 @@ public class EnemyTests : GameTest
 			e.is_flying = name == "komoriBoss";
 			e.drop_object = e.drop_object2 = rock.transform;
 			e.fireball_prefab = fireball;
-			e.temp_attack_num = name == "ogre" ? 3 : name == "nekoboss" ? 4 : name == "sasuke" ? 6 : name == "shadowdemon-2" ? 1 : 0;
+			e.temp_attack_num = name == "ogre" ? 3 : clip == "attack4" ? 4 : name == "sasuke" ? 6 : name == "shadowdemon-2" ? 1 : 0;
 		}, companion ? "Companion" : "Enemy", "walk idle attack1 attack2 attack3 attack4 attack6 hit death surface dig leap clubidle coil teleport");
 		System.Func<bool> special = () => false;
 		switch (name)
@@ -407,13 +411,14 @@ public class EnemyTests : GameTest
 			case "mogura_1": special = () => GameObject.Find("debrisRockBrownNoStrike(Clone)") != null; break;
 			case "kappa": special = () => GameObject.Find("splash(Clone)") != null && creature.transform.position.y > -3.9f; break;
 			case "komoriBoss": case "ogre": special = () => GameObject.Find("rock(Clone)") != null; break;
+			case "nekoboss" when clip == "teleport": special = () => Mathf.Abs(Mathf.Abs(creature.transform.position.x) - 3) < 0.01f; break;
 			case "nekoboss": special = () => System.Array.Exists(Get<Projectile[]>(creature, "throwing_stars_code"), p => p.is_attacking); break;
 			case "lordhebi": special = () => creature.transform.localScale.x < 0; break;
 			case "sasuke": special = () => GameObject.Find("fireball(Clone)") != null; break;
 			case "shadowdemon-2": special = () => GameObject.Find("Skull1").transform.position.y == -99f; break;
 		}
 		bool played = false, happened = false;
-		for (int i = 0; i < 600 && !(played && happened); i++)
+		for (int i = 0; i < 1200 && !(played && happened); i++)
 		{
 			Engine.Frame();
 			played |= creature.animation.IsPlaying(clip);
