@@ -49,6 +49,16 @@ public class EnemyTests : GameTest
 	}
 
 	[Fact]
+	public void EnemiesKeepToTheGroundBand()
+	{
+		PlayerAttack player = Level();
+		player.transform.position = new Vector3(0, 1, 0);
+		AIFollow bandit = Enemy("bandit_1a", 3.2f, -2, e => e.on_screen_move = 0);
+		Engine.Run(3);
+		Assert.Equal(-0.32f, bandit.transform.position.y, 3);
+	}
+
+	[Fact]
 	public void WavesWaitForTheKillCountAndOppositeEnemiesEnterFromTheirSide()
 	{
 		PlayerAttack player = Level();
