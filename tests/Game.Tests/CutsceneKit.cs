@@ -31,6 +31,7 @@ public static class CutsceneKit
 		foreach (string name in uiNames) Clip(name, screens.transform);
 		foreach (string name in new[] { "BGGameStick", "BGTouch", "BGMogaPro", "BGMogaPocket" })
 			Clip(name, screens.transform.Find("HelpScreen"));
+		foreach (string name in new[] { "NextMasteryText", "NextMasteryValue" }) Clip(name, screens.transform.Find("VictoryScreen"));
 		Engine.RegisterAsset("UIScreens", screens);
 		Clip("GameController", null).tag = "GameController";
 		GameObject ui = Scene.Make("UI");
