@@ -112,6 +112,7 @@ public static class CutsceneKit
 			Animation master = go.AddComponent<Animation>();
 			go.AddComponent<AudioSource>();
 			csm = go.AddComponent<CutsceneManager>();
+			csm.objectsToDeactivate = new GameObject[0];
 			csm.cutscenes = cutscenes();
 			foreach (Cutscene cs in csm.cutscenes) master.AddClip(cs.animName, 10f);
 			csm.audioClips = new AudioClip[10];
