@@ -31,6 +31,8 @@ public static class CutsceneKit
 		foreach (string name in uiNames) Clip(name, screens.transform);
 		foreach (string name in new[] { "BGGameStick", "BGTouch", "BGMogaPro", "BGMogaPocket" })
 			Clip(name, screens.transform.Find("HelpScreen"));
+		Clip("BackButtonHelp", screens.transform.Find("HelpScreen")).AddComponent<BoxCollider>().tag = "UIButton";
+		Scene.Make("UICamera").AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
 		foreach (string name in new[] { "NextMasteryText", "NextMasteryValue" }) Clip(name, screens.transform.Find("VictoryScreen"));
 		Engine.RegisterAsset("UIScreens", screens);
 		Clip("GameController", null).tag = "GameController";
