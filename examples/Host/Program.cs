@@ -18,7 +18,7 @@ public static class Program
 			Engine.Run(0.25f);
 			GameObject result = GameObject.Find("ResultText");
 			string text = result == null ? "" : result.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<pumpkin.text.TextField>("txt").text;
-			if (text != shown) Console.WriteLine("Result text: " + text);
+			if (text != shown && text != "") Console.WriteLine("Result text: " + text);
 			shown = text;
 		}
 	}
