@@ -14,6 +14,15 @@ public static class Scene
 		return go;
 	}
 
+	/// <summary>The persistent object tagged MCP: the MCP script with its MogaInput and music AudioSource.</summary>
+	public static MCP Mcp()
+	{
+		GameObject go = Make("_MCP", "MCP", 0, 0);
+		go.AddComponent<MogaInput>();
+		go.AddComponent<AudioSource>();
+		return go.AddComponent<MCP>();
+	}
+
 	/// <summary>An orthographic camera tagged MainCamera at z -10, looking down +z.</summary>
 	public static Camera MainCamera()
 	{

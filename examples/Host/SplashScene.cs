@@ -11,11 +11,8 @@ public static class SplashScene
 	{
 		if (GameObject.FindGameObjectWithTag("MCP") == null)
 		{
-			GameObject mcp = new GameObject("_MCP");
-			mcp.tag = "MCP";
-			mcp.AddComponent<MogaInput>();
-			AudioSource music = mcp.AddComponent<AudioSource>();
-			MCP script = mcp.AddComponent<MCP>();
+			MCP script = Scene.Mcp();
+			AudioSource music = script.audio;
 			script.mainMusicClip = music.clip = new AudioClip { name = "main music", length = 60 };
 			script.bossMusicClip = new AudioClip { name = "boss music", length = 60 };
 			music.loop = true;

@@ -39,11 +39,9 @@ public static class CombatKit
 
 	static void Hud()
 	{
-		GameObject mcp = Scene.Make("_MCP", "MCP", 0, 0);
-		mcp.AddComponent<MogaInput>();
-		MCP script = mcp.AddComponent<MCP>();
+		MCP script = Scene.Mcp();
 		script.mainMusicClip = new AudioClip { name = "main music", length = 60 };
-		mcp.AddComponent<AudioSource>().clip = script.bossMusicClip = new AudioClip { name = "level music", length = 60 };
+		script.audio.clip = script.bossMusicClip = new AudioClip { name = "level music", length = 60 };
 		Scene.MainCamera().gameObject.AddComponent<CameraScroll>().wave_1_kills = 99;
 		GameObject uiCamera = Scene.Make("UICamera");
 		uiCamera.transform.position = new Vector3(100, 0, -10);

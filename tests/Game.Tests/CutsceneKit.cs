@@ -12,12 +12,9 @@ public static class CutsceneKit
 
 	public static GameObject Mcp()
 	{
-		GameObject mcp = Scene.Make("_MCP");
-		mcp.tag = "MCP";
-		mcp.AddComponent<MogaInput>();
-		AudioSource music = mcp.AddComponent<AudioSource>();
-		mcp.AddComponent<MCP>().mainMusicClip = music.clip = new AudioClip { name = "main music", length = 60 };
-		return mcp;
+		MCP mcp = Scene.Mcp();
+		mcp.mainMusicClip = mcp.audio.clip = new AudioClip { name = "main music", length = 60 };
+		return mcp.gameObject;
 	}
 
 	/// <summary>The in-level UI: the container, its shared prefabs and the screens it looks up by name.</summary>

@@ -15,10 +15,7 @@ public static class MovementKit
 	public static PlayerAttack Level(string scene, float x = 0)
 	{
 		Engine.LoadScene(scene);
-		GameObject mcp = Scene.Make("_MCP", "MCP", 0, 0);
-		mcp.AddComponent<MogaInput>();
-		mcp.AddComponent<AudioSource>();
-		mcp.AddComponent<MCP>();
+		Scene.Mcp();
 
 		CameraScroll scroll = Scene.MainCamera().gameObject.AddComponent<CameraScroll>();
 		scroll.wave_1_kills = scroll.wave_2_kills = scroll.wave_3_kills = scroll.wave_4_kills = 1;
