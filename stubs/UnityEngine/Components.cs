@@ -64,7 +64,6 @@ namespace UnityEngine
 		}
 		/// <summary>The host's shortcut: a clip of that name and length.</summary>
 		public AnimationState AddClip(string name, float length) { AddClip(new AnimationClip(name, length), name); return this[name]; }
-		public int GetClipCount() { return states.Count; }
 		/// <summary>Instantiate copies an Animation's clips with it, as Unity serializes them.</summary>
 		internal void CopyClips(Animation from) { foreach (AnimationState s in from.states.Values) AddClip(s.clip, s.name); }
 
@@ -85,7 +84,6 @@ namespace UnityEngine
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
 		public void Rewind() { foreach (AnimationState s in states.Values) s.time = 0; }
 		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-		public void Sample() { }
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(states.Values).GetEnumerator(); }
 
 		internal void Advance(float dt)
@@ -157,12 +155,10 @@ namespace UnityEngine
 	}
 
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 	}
 
 	public class Mesh : Object
@@ -187,12 +183,6 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh = new Mesh(); }
-
-	public class MeshFilter : Component
-	{
-		public Mesh sharedMesh = new Mesh();
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
-	}
 
 	public class GUIElement : Behaviour { }
 	public class GUITexture : GUIElement
@@ -248,7 +238,6 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public bool isKinematic;
 	}
 
 	public struct Ray
@@ -336,7 +325,7 @@ namespace UnityEngine
 	/// <summary>An orthographic camera looking along its forward axis; the screen is Screen.width by Screen.height.</summary>
 	public class Camera : Behaviour
 	{
-		public float orthographicSize = 5, nearClipPlane = 0.3f, farClipPlane = 1000;
+		public float orthographicSize = 5, nearClipPlane = 0.3f;
 		public bool orthographic = true;
 		public Color backgroundColor;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }

@@ -58,8 +58,7 @@ namespace UnityEngine
 		{
 			frameCount++;
 			Time.Advance();
-			Input.BeginFrame();
-			List<MonoBehaviour> live = LiveBehaviours();
+			List<MonoBehaviour> live = AllComponents<MonoBehaviour>();
 			foreach (MonoBehaviour b in live)
 				if (!b.started && Runs(b))
 				{
@@ -86,8 +85,6 @@ namespace UnityEngine
 		}
 
 		static bool Runs(MonoBehaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
-
-		static List<MonoBehaviour> LiveBehaviours() { return AllComponents<MonoBehaviour>(); }
 
 		internal static List<T> AllComponents<T>() where T : Component
 		{

@@ -51,7 +51,6 @@ namespace UnityEngine
 			held.Clear(); was.Clear(); buttons.Clear(); buttonsWere.Clear(); axes.Clear();
 			mousePosition = Vector3.zero; touches = new Touch[0];
 		}
-		internal static void BeginFrame() { }
 		internal static void EndFrame()
 		{
 			was = new HashSet<KeyCode>(held);
@@ -88,7 +87,6 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return held.Any(k => !was.Contains(k)); } }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
