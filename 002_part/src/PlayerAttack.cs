@@ -1479,6 +1479,11 @@ public class PlayerAttack : MonoBehaviour
 		{
 			yield break;
 		}
+		bool hitTest = enemyTarget.IsHit();
+		if (!hitTest)
+		{
+			yield break;
+		}
 		enemyTarget.flinch_count++;
 		enemyTarget.flinch_holding = false;
 		if (!RuntimeServices.ToBool(skip_damage))
@@ -1575,11 +1580,6 @@ public class PlayerAttack : MonoBehaviour
 			{
 				LeanTween.moveX(target.gameObject, target.position.x - 3f, 0.15f, tween_options);
 			}
-		}
-		bool hitTest = enemyTarget.IsHit();
-		if (!hitTest)
-		{
-			yield break;
 		}
 		if (enemyTarget.is_boss && enemyTarget.name == "assassin")
 		{

@@ -100,9 +100,7 @@ public class BossTests : GameTest
 	public void NueAttacksShortLeapsToThePlayerIsStunnedAndCannotBeHitMidLeap()
 	{
 		PlayerAttack player = BossKit.Level(Level, 4);
-		NueBossAI nue = BossKit.Boss<NueBossAI>("nue", 10, 0, "idle attack1 attack2 attack3 attack4 attack5 stun death");
-		nue.attack1_sound = nue.attack2_sound = nue.attack4_sound = new AudioClip { length = 0.5f };
-		nue.is_boss = true;
+		NueBossAI nue = Nue();
 		Engine.Run(1.5f);
 		Assert.Equal(NueBossAI.eNueStates.SHORT_ATTACK, nue.nueState);
 		Assert.Contains(nue.anm, new[] { "attack2", "attack3" });
@@ -122,6 +120,24 @@ public class BossTests : GameTest
 		Assert.Equal(flashes + 1, BossKit.Count("hitWhite(Clone)"));
 		Engine.Run(0.5f);
 		Assert.Equal(NueBossAI.eNueStates.IDLE, nue.nueState);
+		NoFaults();
+	}
+
+	[Fact]
+	public void AFinishingStrikeNueRefusesMidLeapCountsNothingAndTheNextKillsIt()
+	{
+		PlayerAttack player = BossKit.Level(Level, 0);
+		NueBossAI nue = Nue();
+		nue.hitPoints = 1;
+		Assert.True(Ever(() => nue.isLeaping, 3));
+		BossKit.Strike(player, nue);
+		Assert.Equal(0, nue.hits);
+		Assert.True(Ever(() => nue.nueState == NueBossAI.eNueStates.STUNNED, 1));
+		player.transform.position = new Vector3(-20, 0, 0);
+		BossKit.Strike(player, nue);
+		Assert.True(nue.already_dead);
+		Engine.Run(4.5f);
+		Assert.Equal("FrontEnd", Application.loadedLevelName);
 		NoFaults();
 	}
 
@@ -327,6 +343,14 @@ public class BossTests : GameTest
 		Assert.Equal(!shotArrow, ui.IsPaused());
 		Assert.Equal(shotArrow, hanya.enabled);
 		NoFaults();
+	}
+
+	static NueBossAI Nue()
+	{
+		NueBossAI nue = BossKit.Boss<NueBossAI>("nue", 10, 0, "idle attack1 attack2 attack3 attack4 attack5 stun death");
+		nue.attack1_sound = nue.attack2_sound = nue.attack4_sound = new AudioClip { length = 0.5f };
+		nue.is_boss = true;
+		return nue;
 	}
 
 	static void Near(Vector3 want, Vector3 got) { Assert.True(Vector3.Distance(want, got) < 0.6f, "at " + got); }

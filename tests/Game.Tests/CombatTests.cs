@@ -279,7 +279,7 @@ public class CombatTests : GameTest
 		PlayerAttack player = CombatKit.Load("Level 13", () =>
 		{
 			for (int i = 1; i <= 4; i++) Scene.Make("Skull" + i, "Untagged", -50, -2).AddComponent<Skull>().is_active = false;
-			demon = CombatKit.Enemy("shadowdemon-1", 2, -2, e => e.hitPoints = 30);
+			demon = CombatKit.Enemy("shadowdemon-2", 2, -2, e => e.hitPoints = 30);
 		});
 		ParticleSystem flame = GameObject.Find("InnerFlame").particleSystem;
 		Assert.False(flame.enableEmission);
@@ -292,12 +292,14 @@ public class CombatTests : GameTest
 		List<int> hits = new List<int>();
 		for (int i = 0; i < 21; i++)
 		{
+			// A retreat keeps this demon out of reach until its next move, which this one, standing still, never makes.
+			demon.dont_attack = false;
 			Scene.PressKey(KeyCode.Z);
 			Engine.Run(0.5f);
 			hits.Add(demon.hits);
+			if (i == 7) Assert.Equal("retreating", demon.state);
 		}
 		Assert.Equal(new[] { 2, 4, 6, 8, 10, 12, 14, 8, 10, 12, 14, 16, 18, 14, 16, 18, 20, 22, 18, 20, 26 }, hits);
-		Assert.Equal("retreating", demon.state);
 		Assert.True(flame.enableEmission);
 		Assert.Equal(1, Frame("UsagiHealth"));
 		Engine.Run(30f);
