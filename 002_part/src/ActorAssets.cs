@@ -14,12 +14,31 @@ public class ActorAssets : MonoBehaviour {
 
 	// Only one actor talks at a time in a cutscene, so a new speaker silences the last one.
 	private static ActorAssets speaker;
+	// Says when the cutscene that showed the line is over.
+	private CutsceneManager cutsceneManager;
+
+	public virtual void Start()
+	{
+		GameObject go = GameObject.FindWithTag("CutsceneManager");
+		if (go != null)
+			cutsceneManager = (CutsceneManager)go.GetComponent(typeof(CutsceneManager));
+	}
+
+	public virtual void Update()
+	{
+		if (currentDialogue != null && cutsceneManager != null && !cutsceneManager.IsCutsceneActive())
+			ShutUp();
+	}
 
 	public virtual void ShowSpeech(CutsceneDialogueData dialogue)
 	{
-		if (speaker != null && speaker != this)
-			speaker.ShutUp();
-		speaker = this;
+		// A missing line changes nothing on screen; EditorShowSpeech reports it.
+		if (dialogue != null)
+		{
+			if (speaker != null && speaker != this)
+				speaker.ShutUp();
+			speaker = this;
+		}
 		EditorShowSpeech(dialogue);
 	}
 

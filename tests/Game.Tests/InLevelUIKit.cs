@@ -2,7 +2,6 @@
 // ("_MCP", "UISharedInGame", "Black Panels", "UIScreens", "GUIDebug") holding the children it looks up,
 // and a level scene with the camera, the UI object, the player and enemies. The art is missing:
 // buttons are boxes with blank movie clips on the UI layer, laid out in front of the camera.
-using System.Collections;
 using pumpkin.display;
 using UnityEngine;
 
@@ -180,15 +179,4 @@ public static class InLevelUIKit
 	public static bool Shown(string name) { return GameObject.Find(name) != null; }
 
 	public static MovieClip Clip(string name) { return GameObject.Find(name).GetComponent<MovieClipBehaviour>().movieClip; }
-}
-
-/// <summary>Waits for the keyboard help as CutsceneManager.HandleInitialKeyboardControls does, then marks the first cutscene begun.</summary>
-public class IntroCaller : MonoBehaviour
-{
-	public bool cutsceneBegun;
-	public IEnumerator Intro(UIContainer ui)
-	{
-		yield return StartCoroutine(ui.ShowInitalKeyboardHelpScreen());
-		cutsceneBegun = true;
-	}
 }

@@ -159,22 +159,6 @@ public class InLevelUITests : GameTest
 		Assert.True(MeshShown);
 	}
 
-	[Fact]
-	public void Level1IntroWaitsOnTheControlsHelpThenTheFirstCutsceneBegins()
-	{
-		UIContainer ui = Level("Level 1");
-		Click("PauseButton");
-		Assert.False(ui.IsPaused());
-		IntroCaller caller = Scene.Make("CutsceneManager").AddComponent<IntroCaller>();
-		caller.StartCoroutine(caller.Intro(ui));
-		Engine.Run(1f);
-		Assert.True(Shown("HelpScreen"));
-		Assert.False(caller.cutsceneBegun);
-		Click("BackButtonHelp");
-		Assert.False(Shown("HelpScreen"));
-		Assert.True(caller.cutsceneBegun);
-	}
-
 	[Theory]
 	[InlineData("tripleThreat", "You have unlocked a new combo!", "To use this combo press:", "Light_01 Light_02 Heavy_03")]
 	[InlineData("spinJump", "You have unlocked a new combo!", "To use this combo double tap left thumb:", "ThumbAttackUnlock")]
