@@ -232,7 +232,7 @@ public class UVAnim : MonoBehaviour {
 		  
 		if (frame != 0)
 		{
-		    frame = frame % (int)Math.Floor(transform.parent.gameObject.animation[animName].length * 24);
+		    frame = frame % Math.Max(1, (int)Math.Floor(transform.parent.gameObject.animation[animName].length * 24));
 		}
 
 		List<float[]> uv_swaps = new List<float[]>();
@@ -244,6 +244,13 @@ public class UVAnim : MonoBehaviour {
 			uv_swaps.AddRange(current_uv_swaps);
 		}
 	      
+		// A size mismatch switches swapping off for good.
+		if (mesh.uv.Length != new_uvs.Length)
+		{
+			  cancel_because_of_error = true;
+	      	  return;
+		}
+
 	      for (int i = 0; i< uv_swaps.Count; i++)
 	      {
 	      	  float[] uv_swap = uv_swaps[i];
@@ -251,13 +258,6 @@ public class UVAnim : MonoBehaviour {
 	      	  new_uvs[(int)uv_swap[0]] = v_new;
 	      }
 
-
-		// A size mismatch switches swapping off for good.
-		if (mesh.uv.Length != new_uvs.Length)
-		{
-			  cancel_because_of_error = true;
-	      	  return;
-		}
 
 	  	mesh.uv = new_uvs;
 	      

@@ -499,7 +499,7 @@ public partial class AIFollow : InteractiveObject {
 			{
 				"Hanya",new Hash() {
 					{"attack1",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
-					{"attack2",new Hash() {{"time",0.25f},{"shake",0f},{"type",""},{"knockback",""},{"effect_x",0f},{"effect_y",0f}}},
+					{"attack2",new Hash() {{"time",0.25f},{"shake",0f},{"type",""},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack3",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack3_2",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack4",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
@@ -509,7 +509,7 @@ public partial class AIFollow : InteractiveObject {
 			{
 				"lordhebi",new Hash() {
 					{"attack1",new Hash() {{"time",0.55f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
-					{"attack2",new Hash() {{"time",0.75f},{"shake",0f},{"type",""},{"knockback",""},{"effect_x",0f},{"effect_y",0f}}},
+					{"attack2",new Hash() {{"time",0.75f},{"shake",0f},{"type",""},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack3",new Hash() {{"time",0.75f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack4",new Hash() {{"time",0.75f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}}
 				}
@@ -517,7 +517,7 @@ public partial class AIFollow : InteractiveObject {
 			{
 				"nue",new Hash() {
 					{"attack1",new Hash() {{"time",0.68f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
-					{"attack2",new Hash() {{"time",0.25f},{"shake",0f},{"type",""},{"knockback",""},{"effect_x",0f},{"effect_y",0f}}},
+					{"attack2",new Hash() {{"time",0.25f},{"shake",0f},{"type",""},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack3",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack4",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}},
 					{"attack5",new Hash() {{"time",0.25f},{"shake",0f},{"type","knockdown"},{"effect",""},{"effect_x",0f},{"effect_y",0f}}}

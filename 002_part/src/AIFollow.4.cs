@@ -58,10 +58,13 @@ public partial class AIFollow : InteractiveObject
 		screenMin.x += 2f;
 		screenMax.x += 2f;
 		// These are the vertical walk band limits. maxY is raised to 0 on levels whose name
-		// contains "Level 8", but only after the dig code below has already used the default
-		// value.
+		// contains "Level 8".
 		float maxY = -0.32f;
 		float minY = -4.4f;
+		if (Application.loadedLevelName.Contains("Level 8"))
+		{
+			maxY = 0f;
+		}
 		// A knocked-down fighter that slides within 2 units of a screen edge is tweened back to 4
 		// units inside that edge. The 0.5 s gate stops the bounce from restarting every frame
 		// while it is still near the edge.
@@ -195,12 +198,12 @@ public partial class AIFollow : InteractiveObject
 				}
 				else if (!ogreStomps[0] && time > 0.6f)
 				{
-					// The stomp flags are never set true here, so this shake repeats on every
-					// frame past the threshold until the walk cycle resets.
+					ogreStomps[0] = true;
 					camera_script.DoShake(0.1f, 0.1f);
 				}
 				else if (!ogreStomps[1] && time > 1.2f)
 				{
+					ogreStomps[1] = true;
 					camera_script.DoShake(0.1f, 0.1f);
 				}
 				prevOgreWalkTime = time;
@@ -352,9 +355,8 @@ public partial class AIFollow : InteractiveObject
 				target = candidate.transform;
 			}
 		}
-		// last_target holds a GameObject while target is a Transform. These are different objects,
-		// so they never compare equal and last_target_time resets every frame.
-		if (last_target != target)
+		// last_target_time marks when the target last changed.
+		if (last_target != target_go)
 		{
 			last_target_time = Time.time;
 		}
@@ -619,10 +621,6 @@ public partial class AIFollow : InteractiveObject
 				new_position.x = 0f;
 				new_position.y = 0f;
 			}
-		}
-		if (Application.loadedLevelName.Contains("Level 8"))
-		{
-			maxY = 0f;
 		}
 		// komoriBoss may begin a bombing run when its waypoint is clear, it is more than 0.5 above
 		// the target and a 75% roll passes. It flies to the far screen edge on the target's side,
@@ -1458,7 +1456,6 @@ public partial class AIFollow : InteractiveObject
 				base.transform.localScale = localScale8;
 			}
 		}
-		prev_y_offset = y_offset;
 		if (is_flying && base.name.Contains("komori") && base.transform.animation.IsPlaying("attack3"))
 		{
 			// The swoop offset is |t - 0.5| * 2, which dips from 1 to 0 at mid-clip and back to 1.
@@ -1482,6 +1479,7 @@ public partial class AIFollow : InteractiveObject
 			y_offset = 0f;
 			flying_state = "hovering";
 		}
+		prev_y_offset = y_offset;
 		Vector3 swoopPosition = base.transform.position;
 		swoopPosition.y += y_offset;
 		float swoopSpeed = 0f;

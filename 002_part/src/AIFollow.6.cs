@@ -279,7 +279,7 @@ public partial class AIFollow : InteractiveObject
         UnityEngine.Vector3 temp_drop_pos = in_drop_pos;
         UnityEngine.GameObject pickups = UnityEngine.GameObject.FindWithTag("Pickups");
         int i = 0;
-        while (i < 15)
+        while (i < 15 && pickups != null)
         {
             temp_drop_pos = in_drop_pos;
             temp_drop_pos.x = temp_drop_pos.x + UnityEngine.Random.RandomRange(-2f, 2f);

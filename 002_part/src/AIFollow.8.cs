@@ -578,7 +578,7 @@ public partial class AIFollow : InteractiveObject
             {
                 // Each of the 15 drops lands within ±2 of dropPos on both axes. Its amount comes
                 // from Random.Range(1, 10), an int range giving 1 to 9.
-                if (count < 15)
+                if (count < 15 && pickups != null)
                 {
                     pos = dropPos;
                     pos.x = (pos.x + Random.RandomRange(-2f, 2f));

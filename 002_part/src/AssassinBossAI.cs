@@ -449,6 +449,7 @@ public class AssassinBossAI : AIFollow
 					!transform.animation.IsPlaying(death_anim) && !isLeaping && isLeapDisabled)
 				{
 					transform.position = new2_position;
+					transform.localScale = new_scale;
 					should_not_animate = true;
 				}	
 			}
@@ -534,8 +535,10 @@ public class AssassinBossAI : AIFollow
 					{ state = "retreating"; anm = walk_anim; isLeaping = true;}
 				}
 					// This runs after every in-range check, whether or not a hit was started, and
-					// clears new_position so the next retreat picks a fresh spot.
-					state = "attacking";
+					// clears new_position so the next retreat picks a fresh spot. A retreat just
+					// chosen above is kept.
+					if(state != "retreating")
+						state = "attacking";
 					new_position.x = 0;
 					new_position.y = 0;
 			}else if(anm != death_anim && anm != hit_anim && anm != knockdown_anim && !isLeaping){

@@ -82,6 +82,7 @@ public class CharacterMovement : MonoBehaviour
 		mogaCtrlPro = GameObject.Find("Controller_Model_Pro");
 		detectingPlane = GameObject.Find("Detecting");
 		sceneLighting = GameObject.Find("Directional light");
+		startRotation = mogaCtrl.transform.rotation;
 		MogaInput.RegisterInputKey(KeyCode.JoystickButton0, MogaInput.KeyCode.Key_A);
 		MogaInput.RegisterInputKey(KeyCode.JoystickButton1, MogaInput.KeyCode.Key_B);
 		MogaInput.RegisterInputKey(KeyCode.JoystickButton2, MogaInput.KeyCode.Key_X);
@@ -187,6 +188,8 @@ public class CharacterMovement : MonoBehaviour
 			if (mogaPro)
 			{
 				leftNub.transform.rotation = mogaCtrlPro.transform.rotation;
+				Nub1Vertical = 0f;
+				Nub1Horizontal = 0f;
 			}
 			else
 			{
@@ -219,6 +222,8 @@ public class CharacterMovement : MonoBehaviour
 			if (mogaPro)
 			{
 				rightNub.transform.rotation = mogaCtrlPro.transform.rotation;
+				Nub2Vertical = 0f;
+				Nub2Horizontal = 0f;
 			}
 			else
 			{

@@ -185,11 +185,10 @@ public class ComicCutscene : MonoBehaviour
 			// frame. At 60 render fps about every second Update moves one comic frame.
 			fps = 0.033333335f; //1 / 30fps
 			curFrameTime += Time.deltaTime;
-			if(curFrameTime >= fps)
+			while(curFrameTime >= fps)
 			{
 				// Subtracting the step instead of zeroing it carries the leftover time over, so
-				// the comic keeps pace with the music. At most one frame advances per Update, so a
-				// long hitch makes it fall behind.
+				// the comic keeps pace with the music, even across a long hitch.
 				curFrameTime -= fps;
 				curFrame++;
 				mc.gotoAndStop(curFrame);
@@ -366,8 +365,7 @@ public class ComicCutscene : MonoBehaviour
 		else if(curPointerIndex == 1)
 			pointer = circlePointer;
 		
-		// The pointer is placed here but left inactive.
-		pointer.SetActive(false);
+		pointer.SetActive(true);
 		Vector2 coords = (Vector2)duringScreenCoords[curPointerIndex];
 		Vector3 pos = pointer.transform.position;
 		pos.x = coords.x;
@@ -384,7 +382,7 @@ public class ComicCutscene : MonoBehaviour
 		
 		pointer = circlePointer;
 		
-		pointer.SetActive(false);
+		pointer.SetActive(true);
 		Vector2 coords = (Vector2)endScreenCoords[curPointerIndex];
 		Vector3 pos = pointer.transform.position;
 		pos.x = coords.x;
@@ -425,9 +423,6 @@ public class ComicCutscene : MonoBehaviour
 		MCP _mcp = GameObject.FindGameObjectWithTag("MCP").GetComponent(typeof(MCP)) as MCP;
 		float lerpVal = 0.0f;
 		pointer.SetActive(false);
-		// This uses fadeTime, but the music ramp divides by a fixed 2.0. With fadeTime at 2 both
-		// reach full together; with other values the volume ends up short of or past musicVol
-		// until the final set below.
 		while(lerpVal < fadeTime)
 		{
 			lerpVal += Time.deltaTime;
@@ -438,7 +433,7 @@ public class ComicCutscene : MonoBehaviour
 			guit.color = guic;
 			
 			if(fadeMusicUp)
-				_mcp.SetMusicVolume((lerpVal / 2.0f)* musicVol);
+				_mcp.SetMusicVolume((lerpVal / fadeTime)* musicVol);
 				
 			yield return new WaitForEndOfFrame();
 		}
@@ -464,7 +459,19 @@ public class ComicCutscene : MonoBehaviour
 		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
 		
 		GameObject go = GameObject.FindGameObjectWithTag("MCP");
-		StartCoroutine(FadeOutAndLoad ());
+		// The comic starts again from its first frame with its music, and the buttons go away.
+		curFrame = 0;
+		curFrameTime = 0;
+		mc.gotoAndStop(curFrame);
+		mcText.gotoAndStop(curFrame);
+		if(musicTrack != null)
+		{
+			musicTrack.time = 0;
+			musicTrack.Play();
+		}
+		duringButtons.SetActiveRecursively(false);
+		endButtons.SetActiveRecursively(false);
+		pointer.SetActive(false);
 	}
 
 	public virtual IEnumerator StartGame(GameObject button)

@@ -68,8 +68,8 @@ public class CutsceneManager : MonoBehaviour
             if (mcp != null)
             {
                 go = (GameObject)Instantiate(mcp);
-                yield return new WaitForEndOfFrame();
                 _MCP = (MCP)go.GetComponent(typeof(MCP));
+                yield return new WaitForEndOfFrame();
             }
         }
         else
@@ -434,7 +434,7 @@ public class CutsceneManager : MonoBehaviour
                 if (cutscenes[curCutScene].sheathSword == true)
                 {
                     usagi.transform.animation.Play("sheathSword");
-                    yield return new WaitForSeconds(usagi.transform.animation["sheathSword"].time);
+                    yield return new WaitForSeconds(usagi.transform.animation["sheathSword"].length);
                 }
                 // Add prologue to beginning of next cutscene.
                 if (bossDefeatPrologue == true)

@@ -486,10 +486,12 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual void SetSquarePointerPos(UnityScript.Lang.Array curArray, UnityScript.Lang.Array scaleArray, UnityScript.Lang.Array pointerIndexArray)
 	{
+		buttonDown = true;
 	}
 	
 	public virtual void SetPointerPos()
 	{
+		buttonDown = true;
 	}
 	
 	public virtual IEnumerator UpdatePointer()
@@ -716,7 +718,7 @@ public class FrontEnd : MonoBehaviour
 		for(int i = 0; i < 4; i++)
 			uiScreenPointers[i].SetActive(false);
 		
-		if(MogaInput.GetMouseButtonDown(0))
+		if(MogaInput.GetMouseButtonDown(0) && !waitForButtonClickAnim)
 		{
 			RaycastHit hit = new RaycastHit();
 			Ray ray = Camera.main.ScreenPointToRay(MogaInput.mousePosition);

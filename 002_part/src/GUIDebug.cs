@@ -74,7 +74,7 @@ public class GUIDebug : MonoBehaviour
     {
         // Adds this frame's rate scaled by time scale, so 0.02 s at scale 1 adds 50, and a paused
         // game (scale 0) adds 0.
-        @accum += Time.timeScale / Time.deltaTime;
+        @accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         @frames++;
     }
 

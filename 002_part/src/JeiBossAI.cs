@@ -546,8 +546,9 @@ public class JeiBossAI : AIFollow
             }
 
             // Projectiles are released in the 45% to 50% window of the throw animation. Setting
-            // last_hit_time right after starts the cooldown, so one throw does not release twice.
-            if((!is_melee && transform.animation["attack1"].normalizedTime > 0.45f && transform.animation["attack1"].normalizedTime < 0.5f) || ((transform.name == "neko_1" && transform.animation["attack4"].normalizedTime > 0.45f && transform.animation["attack4"].normalizedTime < 0.5f) || (transform.name == "nekoboss" && transform.animation["attack4"].normalizedTime > 0.45f && transform.animation["attack4"].normalizedTime < 0.5f)))
+            // last_hit_time right after starts a ranged thrower's cooldown, so one throw does not
+            // release twice.
+            if((is_melee || Time.time - last_hit_time > hit_speed) && ((!is_melee && transform.animation["attack1"].normalizedTime > 0.45f && transform.animation["attack1"].normalizedTime < 0.5f) || ((transform.name == "neko_1" && transform.animation["attack4"].normalizedTime > 0.45f && transform.animation["attack4"].normalizedTime < 0.5f) || (transform.name == "nekoboss" && transform.animation["attack4"].normalizedTime > 0.45f && transform.animation["attack4"].normalizedTime < 0.5f))))
             {
                 if(transform.name == "neko_1" || transform.name == "nekoboss")
                 {
@@ -734,5 +735,6 @@ public class JeiBossAI : AIFollow
     public virtual void SpawnedEnemyDead()
     {
         survivingSpawnEnemies--;
+        lastSpawnFallen = Time.time;
     }
 }

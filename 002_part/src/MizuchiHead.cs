@@ -17,6 +17,7 @@ public class MizuchiHead : AIFollow
 	protected MizuchiTail mizuchi_tail;
 	protected float appearance_time;
 	protected float appearance_variance;
+	protected float appearance_factor;
 	protected int num_times_attacked;
 	protected int num_times_hit;
 	protected bool show_bubbles;
@@ -24,7 +25,7 @@ public class MizuchiHead : AIFollow
 	/// The simmer delay is appearance_time scaled by a random factor in [1, appearance_variance),
 	/// so with 3 and 2 the head stays under for 3 to 6 seconds.
 	/// </summary>
-	public MizuchiHead() { mizuchi_state = "simmering"; appearance_time = (float)3; appearance_variance = (float)2; show_bubbles = true; }
+	public MizuchiHead() { mizuchi_state = "simmering"; appearance_time = (float)3; appearance_variance = (float)2; appearance_factor = (float)1; show_bubbles = true; }
 	public override IEnumerator Start()
 	{
 		StartCoroutine(base.Start());
@@ -120,9 +121,8 @@ public class MizuchiHead : AIFollow
 	}
 	public virtual void StateSimmering()
 	{
-		// The random factor is drawn again every frame, so the exact moment of surfacing varies
-		// from frame to frame.
-		if (Time.time - last_appearance > appearance_time * UnityEngine.Random.RandomRange((float)1, appearance_variance))
+		// The random factor is drawn once per dive, in StateRetreating.
+		if (Time.time - last_appearance > appearance_time * appearance_factor)
 		{
 			// Held only while the surfacing steps run. It is overwritten by "emerging" before
 			// Update reads it.
@@ -204,6 +204,7 @@ public class MizuchiHead : AIFollow
 		ForceInvisible();
 		mizuchi_state = "simmering";
 		last_appearance = Time.time;
+		appearance_factor = UnityEngine.Random.RandomRange((float)1, appearance_variance);
 		show_bubbles = true;
 	}
 	public virtual void StateFlinching()

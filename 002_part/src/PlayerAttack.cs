@@ -1626,7 +1626,7 @@ public class PlayerAttack : MonoBehaviour
 				}
 				else
 				{
-					current_score += 200 * (level_num ^ 2) * score_multiplier;
+					current_score += 200 * (level_num * level_num) * score_multiplier;
 				}
 			}
 			else

@@ -186,7 +186,7 @@ public override void Update() {
 			this.transform.localScale = scale;
 			// Position is held during attack and block animations, but moved stays true, so walk
 			// rather than idle is chosen below.
-			if (!this.transform.animation.IsPlaying("attack1") && !this.transform.animation.IsPlaying("attack2") && !this.transform.animation.IsPlaying("attack3") && !this.transform.animation.IsPlaying("attack4") && !this.transform.animation.IsPlaying("attack5") && !this.transform.animation.IsPlaying("block")) this.transform.position = newPosition;
+			if (!this.transform.animation.IsPlaying("attack1") && !this.transform.animation.IsPlaying("attack2") && !this.transform.animation.IsPlaying("attack3") && !this.transform.animation.IsPlaying("attack4") && !this.transform.animation.IsPlaying("attack5") && !this.transform.animation.IsPlaying("attack6") && !this.transform.animation.IsPlaying("block")) this.transform.position = newPosition;
 			moved = true;
 		}
 		// While the player is being hit, a melee boss flanks or retreats with equal odds and

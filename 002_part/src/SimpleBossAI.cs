@@ -377,6 +377,8 @@ public class SimpleBossAI : InteractiveObject {
 					this.state = "flanking";
 				}
 				else {
+					// A flank point left in new_position is not a retreat point.
+					if (this.state == "flanking") this.new_position = UnityEngine.Vector3.zero;
 					this.state = "retreating";
 				}
 				this.frame_count = 0;
@@ -512,7 +514,7 @@ public class SimpleBossAI : InteractiveObject {
 			yield break;
 		}
 		this.didhit = true;
-		if (this.is_melee) {
+		if (this.is_melee && !this.is_companion) {
 			this.player.being_hit = true;
 		}
 		if (this.is_melee) {
@@ -521,8 +523,8 @@ public class SimpleBossAI : InteractiveObject {
 			}
 			yield return new UnityEngine.WaitForSeconds(this.hit_wait_before);
 			// Range is rechecked after hit_wait_before, so stepping away during the wind-up avoids
-			// the hit.
-			if (!(UnityEngine.Mathf.Abs(this.target.position.x - transform.position.x) >= this.attack_distance)) {
+			// the hit, and so does a change of target.
+			if (this.target.gameObject == this.target_go && !(UnityEngine.Mathf.Abs(this.target.position.x - transform.position.x) >= this.attack_distance)) {
 				if (!(UnityEngine.Mathf.Abs(this.target.position.y - transform.position.y) >= (float)0.4)) {
 					if (this.is_boss) {
 						target.animation.Play("fallDown");
@@ -554,7 +556,7 @@ public class SimpleBossAI : InteractiveObject {
 		}
 		// Cleared even for ranged attackers, whose coroutine ends without waiting.
 		this.didhit = false;
-		if (this.is_melee) {
+		if (this.is_melee && !this.is_companion) {
 			this.player.being_hit = false;
 		}
 	}

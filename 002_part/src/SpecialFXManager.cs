@@ -111,12 +111,14 @@ public class SpecialFXManager : MonoBehaviour
 		}
 		//start new fx
 		Transform fx_transform = this.GetType().GetField(fxName) == null ? null : (Transform)this.GetType().GetField(fxName).GetValue(this);		//cheesy transform lookup
-		// The new copy is made at the origin and moved to loc afterwards. It is not added to
-		// specialFX, so later calls never reuse it.
+		// The new copy is made at the origin and moved to loc afterwards. It joins specialFX
+		// under the effect's name, so once it has finished a later call reuses it.
 		GameObject fx = fx_transform == null ? null : (GameObject)Object.Instantiate(fx_transform.gameObject, new Vector3(0, 0, 0), Quaternion.Euler(rot_x, rot_y, rot_z));				
 		
 		if(fx != null)
 		{
+			fx.name = fxName;
+			this.specialFX.Add(fx);
 			fx.SetActiveRecursively(true);
 			fx.transform.position = loc;
 			

@@ -56,8 +56,9 @@ public class SpecialFXRandom : MonoBehaviour
 	
 	public bool SpawnRandomVFX(GameObject vfxGameObject, AudioClip clip, Vector3 loc)
 	{
-		// Makes a new copy each cycle, and nothing here destroys it.
+		// Makes a new copy each cycle and destroys it when the next cycle comes, ten seconds on.
 		GameObject go = (GameObject)Object.Instantiate(vfxGameObject, new Vector3(0, 0, 0), Quaternion.identity);				
+		Object.Destroy(go, 10.0f);
 		
 		if(go != null)
 		{		

@@ -17,6 +17,8 @@ public class TreeTentacle : AIFollow
 
     protected int attack_number;
 
+    protected Vector3 spawn_position;
+
     public TreeTentacle()
     {
         this.attack_time = 2f;
@@ -26,6 +28,7 @@ public class TreeTentacle : AIFollow
     public override IEnumerator Start()
     {
         this.StartCoroutine(base.Start());
+        this.spawn_position = this.transform.position;
         // Both lookups assume an object tagged Player exists, otherwise this throws.
         this.target = GameObject.FindWithTag("Player").transform;
         this.target_go = GameObject.FindWithTag("Player");
@@ -161,8 +164,8 @@ public class TreeTentacle : AIFollow
     public virtual void Appear()
     {
         // Jitters the spawn point by up to half a unit on x and y.
-        this.transform.position = new Vector3(this.transform.position.x + UnityEngine.Random.RandomRange(-0.5f, 0.5f),
-            this.transform.position.y + UnityEngine.Random.RandomRange(-0.5f, 0.5f), this.transform.position.z);
+        this.transform.position = new Vector3(this.spawn_position.x + UnityEngine.Random.RandomRange(-0.5f, 0.5f),
+            this.spawn_position.y + UnityEngine.Random.RandomRange(-0.5f, 0.5f), this.transform.position.z);
         // Mirrors the sprite horizontally half the time so each rise can face either way.
         if (!(UnityEngine.Random.RandomRange((float) 0, 1f) <= 0.5f))
         {

@@ -1708,14 +1708,15 @@ public class UIContainer : MonoBehaviour
 		if (ignoreUIInput) return;
 
 		// Stick input counts once it passes 0.1 in either direction. Mouse button 6, any key or
-		// the stick starts click handling.
-		if (MogaInput.GetMouseButtonDown(6) ||
+		// the stick starts click handling, once until buttonDown is cleared below.
+		if (!buttonDown && (MogaInput.GetMouseButtonDown(6) ||
 			MogaInput.anyKeyDown ||
 			MogaInput.GetAxis("Horizontal") < -0.1f ||
 			MogaInput.GetAxis("Horizontal") > 0.1f ||
 			MogaInput.GetAxis("Vertical") < -0.1f ||
-			MogaInput.GetAxis("Vertical") > 0.1f)
+			MogaInput.GetAxis("Vertical") > 0.1f))
 		{
+			buttonDown = true;
 			StartCoroutine(HandleButtonClick());
 		}
 		else if (!MogaInput.GetKey("left") &&
@@ -1840,7 +1841,8 @@ public class UIContainer : MonoBehaviour
 		while (uiScreens == null)
 			yield return new WaitForEndOfFrame();
 
-		bossHealth.active = OFF;
+		if (bossHealth != null)
+			bossHealth.active = OFF;
 		int level;
 		// The level number is read from the scene name after the six characters of "Level ". For
 		// "Level 12-1" the hyphen is at 8, so Substring(6, 2) gives "12". For "Level 3" the rest

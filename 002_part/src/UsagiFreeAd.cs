@@ -23,7 +23,7 @@ public class UsagiFreeAd : MonoBehaviour
 	public virtual System.Collections.IEnumerator InitMCP()
 	{
 		// Uses the tagged MCP if one exists. Otherwise it creates one from the "_MCP" resource and
-		// waits a frame before reading its MCP component.
+		// reads its MCP component before waiting a frame, so callers can use _MCP at once.
 		GameObject go = GameObject.FindGameObjectWithTag("MCP");
 		if (go == null)
 		{
@@ -33,8 +33,8 @@ public class UsagiFreeAd : MonoBehaviour
 			{
 				object x = UnityEngine.Object.Instantiate((UnityEngine.Object)RuntimeServices.Coerce(mcp, typeof(UnityEngine.Object)));
 				go = (GameObject)x;
-				yield return new WaitForEndOfFrame();
 				_MCP = (MCP)go.GetComponent(typeof(MCP));
+				yield return new WaitForEndOfFrame();
 			}
 		}
 		else

@@ -77,7 +77,7 @@ public class WallEye : MonoBehaviour
 		// The horizontal gaze is centred on the eye. When player and eye points share an x, distX
 		// is 6.23, t is 0.5 and pupil x is 0. When the player is 6.23 to the right, t is 1 and
 		// pupil x is 0.34.
-		float distX = Mathf.Abs(usagiOffsetPos.x - eyeOffsetPos.x + 6.23f);
+		float distX = usagiOffsetPos.x - eyeOffsetPos.x + 6.23f;
 		float value = Mathf.Lerp(-0.34f, 0.34f, distX / 12.46f);
 		Vector3 pupilPos = pupil.transform.localPosition;
 		pupilPos.x = value;

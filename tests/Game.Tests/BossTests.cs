@@ -108,16 +108,16 @@ public class BossTests : GameTest
 		Engine.Run(2.57f);
 		Assert.Equal(NueBossAI.eNueStates.LONG_ATTACK, nue.nueState);
 		Assert.True(nue.isLeaping);
-		int flashes = BossKit.Count("hitWhite(Clone)");
+		int flashes = BossKit.Count("hitWhite");
 		BossKit.Strike(player, nue);
-		Assert.Equal(flashes, BossKit.Count("hitWhite(Clone)"));
+		Assert.Equal(flashes, BossKit.Count("hitWhite"));
 		Engine.Run(0.5f);
 		Assert.Equal(NueBossAI.eNueStates.STUNNED, nue.nueState);
 		Assert.InRange(nue.transform.position.x, 0, 0.5f);
 		Assert.True(player.animation.IsPlaying("fallDown"));
 		Assert.Equal(91, BossKit.Health());
 		BossKit.Strike(player, nue);
-		Assert.Equal(flashes + 1, BossKit.Count("hitWhite(Clone)"));
+		Assert.Equal(flashes + 1, BossKit.Count("hitWhite"));
 		Engine.Run(0.5f);
 		Assert.Equal(NueBossAI.eNueStates.IDLE, nue.nueState);
 		NoFaults();
@@ -162,14 +162,14 @@ public class BossTests : GameTest
 		Assert.InRange(ronin.transform.position.x, 0, 2.5f);
 		Assert.Equal("attack1", ronin.attack_anim);
 
-		int blocks = 0, flashes = BossKit.Count("hitWhite(Clone)");
+		int blocks = 0, flashes = BossKit.Count("hitWhite");
 		for (int i = 0; i < 8; i++)
 		{
 			BossKit.Strike(player, ronin);
-			bool blocked = ronin.anm == "block", flashed = BossKit.Count("hitWhite(Clone)") > flashes;
+			bool blocked = ronin.anm == "block", flashed = BossKit.Count("hitWhite") > flashes;
 			Assert.NotEqual(blocked, flashed);
 			if (blocked) blocks++;
-			flashes = BossKit.Count("hitWhite(Clone)");
+			flashes = BossKit.Count("hitWhite");
 			Engine.Run(1f);
 		}
 		Assert.InRange(blocks, 1, 4);
@@ -226,7 +226,7 @@ public class BossTests : GameTest
 	[Fact]
 	public void MizuchiSurfacesWithItsTailAttacksDivesAndTailHitsHurtTheHead()
 	{
-		PlayerAttack player = BossKit.Level(Level, 54.5f, -4.641034f);
+		PlayerAttack player = BossKit.Level(Level, 57.5f, -0.5097165f);
 		string clips = "idle rise descend flinch talk attack1 attack2 attack3 death";
 		MizuchiHead head = BossKit.Boss<MizuchiHead>("mizuchi", 55, -3, clips);
 		MizuchiTail tail = BossKit.Boss<MizuchiTail>("mizuchitail", 58, -3, clips);
@@ -237,14 +237,14 @@ public class BossTests : GameTest
 		head.hit_anim = tail.hit_anim = "flinch";
 		Renderer headMesh = head.transform.Find("unifiedMesh").renderer;
 		Engine.Run(2f);
-		Assert.Equal(1, BossKit.Count("bubbles(Clone)"));
+		Assert.Equal(1, BossKit.Count("bubbles"));
 		Assert.False(headMesh.enabled);
-		Near(new Vector3(52.77f, -4.64f, 0), head.transform.position);
+		Near(new Vector3(57.82f, -0.51f, 0), head.transform.position);
 		Engine.Run(1.5f);
 		Assert.Equal("rise", head.anm);
 		Assert.True(headMesh.enabled && tail.transform.Find("unifiedMesh").renderer.enabled);
 		Assert.NotEqual(head.transform.position, tail.transform.position);
-		Assert.Equal(2, BossKit.Count("splashBig(Clone)"));
+		Assert.Equal(2, BossKit.Count("splashBig"));
 		Engine.Run(1.2f);
 		Assert.StartsWith("attack", head.anm);
 		Assert.True(BossKit.Health() < 100);

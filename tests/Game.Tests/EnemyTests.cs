@@ -223,7 +223,7 @@ public class EnemyTests : GameTest
 		Assert.Equal(health - 1, Health(player));
 		Assert.True(player.animation.IsPlaying("fallDown"));
 		Assert.True(Get<float>(Camera.main.GetComponent<CameraScroll>(), "shake_amount") > 0.1f);
-		Assert.Equal(type == eBombType.BOOM, GameObject.Find("explosion(Clone)") != null);
+		Assert.Equal(type == eBombType.BOOM, GameObject.Find("explosion") != null);
 		Engine.Run(1.2f);
 		Assert.True(rock == null);
 		Assert.Equal(health - 1, Health(player));
@@ -284,7 +284,7 @@ public class EnemyTests : GameTest
 		Level();
 		SpecialFXManager manager = GameObject.FindWithTag("SpecialFXManagerInGame").GetComponent<SpecialFXManager>();
 		Assert.True(manager.StartFX(new Vector3(3, 1, 0), "smokePuff", 270, 0, 0));
-		Assert.Equal(new Vector3(3, 1, 0), GameObject.Find("smokePuff(Clone)").transform.position);
+		Assert.Equal(new Vector3(3, 1, 0), GameObject.Find("smokePuff").transform.position);
 		Assert.False(manager.StartFX(new Vector3(3, 1, 0), "MagicPoof", 270, 0, 0));
 		Assert.True(Logged("WARNING: no available special effect named: MagicPoof"));
 
@@ -319,8 +319,8 @@ public class EnemyTests : GameTest
 		player.transform.position = new Vector3(20, -2, 0);
 		Engine.Run(10);
 		GameObject[] shown = GameObject.FindGameObjectsWithTag("Ambient");
-		Assert.Equal(2, shown.Length);
-		Assert.Equal(25f, shown[1].transform.position.x);
+		Assert.Single(shown);
+		Assert.Equal(25f, shown[0].transform.position.x);
 	}
 
 	[Fact]
@@ -418,8 +418,8 @@ public class EnemyTests : GameTest
 		System.Func<bool> special = () => false;
 		switch (name)
 		{
-			case "mogura_1": special = () => GameObject.Find("debrisRockBrownNoStrike(Clone)") != null; break;
-			case "kappa": special = () => GameObject.Find("splash(Clone)") != null && creature.transform.position.y > -3.9f; break;
+			case "mogura_1": special = () => GameObject.Find("debrisRockBrownNoStrike") != null; break;
+			case "kappa": special = () => GameObject.Find("splash") != null && creature.transform.position.y > -3.9f; break;
 			case "komoriBoss": case "ogre": special = () => GameObject.Find("rock(Clone)") != null; break;
 			case "nekoboss" when clip == "teleport": special = () => Mathf.Abs(Mathf.Abs(creature.transform.position.x) - 3) < 0.01f; break;
 			case "nekoboss": special = () => System.Array.Exists(Get<Projectile[]>(creature, "throwing_stars_code"), p => p.is_attacking); break;

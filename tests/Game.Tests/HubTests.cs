@@ -274,10 +274,12 @@ public class HubTests : GameTest
 		HubKit.ControllerDemo();
 		GameObject.Find("Controller_Model").transform.rotation = Quaternion.Euler(0, 30, 0);
 		Engine.Frame();
+		GameObject.Find("Controller_Model").transform.rotation = Quaternion.Euler(10, 0, 0);
+		Engine.Frame();
 		Renderer detecting = GameObject.Find("Detecting").renderer;
 		Assert.True(detecting.enabled);
 		Assert.Equal(0.4f, GameObject.Find("Directional light").light.intensity);
-		Same(Quaternion.identity, GameObject.Find("Controller_Model").transform.rotation);
+		Same(Quaternion.Euler(0, 30, 0), GameObject.Find("Controller_Model").transform.rotation);
 		MogaInput.version = version;
 		MogaInput.connected = true;
 		Engine.Frame();
