@@ -68,8 +68,8 @@ public class CutsceneManager : MonoBehaviour
             if (mcp != null)
             {
                 go = (GameObject)Instantiate(mcp);
-                _MCP = (MCP)go.GetComponent(typeof(MCP));
                 yield return new WaitForEndOfFrame();
+                _MCP = (MCP)go.GetComponent(typeof(MCP));
             }
         }
         else
@@ -141,7 +141,7 @@ public class CutsceneManager : MonoBehaviour
             // UI is hidden at start and brought back by BarsUp or HandleFade.
             uiContainer.UpdateAllAlpha(0.0f);
         }
-        if (_MCP == null) StartCoroutine(InitMCP());
+        if (_MCP == null) yield return StartCoroutine(InitMCP());
         Input = (MogaInput)_MCP.gameObject.GetComponent(typeof(MogaInput));
         
         uiGO = GameObject.FindGameObjectWithTag("SpecialFXManager");

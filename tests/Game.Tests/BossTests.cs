@@ -36,6 +36,20 @@ public class BossTests : GameTest
 		NoFaults();
 	}
 
+	[Fact]
+	public void ABossKilledInLevel3ScoresTheLevelSquaredTimes200()
+	{
+		PlayerAttack player = BossKit.Level("Level 3-3 Boss", 0);
+		SimpleBossAI boss = BossKit.Boss<SimpleBossAI>("bandit_boss", 2, 0, "idle walk attack1 death");
+		boss.is_boss = true;
+		Engine.Frame();
+		int score = EnemyKit.Get<int>(player, "current_score");
+		boss.hitPoints = 1;
+		BossKit.Strike(player, boss);
+		Assert.True(boss.already_dead);
+		Assert.Equal(score + 1 + 200 * 9, EnemyKit.Get<int>(player, "current_score"));
+	}
+
 	[Theory]
 	[InlineData(false, true, "bandit_x", false, "flinch")]
 	[InlineData(true, true, "bandit_x", true, "")]

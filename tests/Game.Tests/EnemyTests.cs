@@ -301,6 +301,15 @@ public class EnemyTests : GameTest
 		particles.Stop();
 		Engine.Frame();
 		Assert.False(spark.active);
+
+		manager.hitRed = spark.transform;
+		manager.StartFX(Vector3.zero, "hitRed");
+		GameObject first = GameObject.Find("hitRed");
+		Engine.Frame();
+		Assert.False(first.active);
+		Assert.True(manager.StartFX(new Vector3(4, 1, 0), "hitRed", 270, 0, 0));
+		Assert.Same(first, GameObject.Find("hitRed"));
+		Assert.Equal(4f, first.transform.position.x);
 	}
 
 	[Fact]

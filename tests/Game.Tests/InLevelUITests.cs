@@ -125,6 +125,14 @@ public class InLevelUITests : GameTest
 		Assert.True(Logged("EtceteraAndroid.showWebView: http://www.gamesite.example/"));
 		Assert.True(Logged("EtceteraAndroid.showWebView: http://www.gamesite.example/contact.php?userid=myusername&version=1.0.8"));
 		Assert.True(Logged("EtceteraAndroid.askForReviewNow: Do you like this game? / Please review the game if you do!"));
+
+		// Holding the stick over the last touch presses that button once, not every frame.
+		int opened = Engine.log.FindAll(l => l.Contains("askForReviewNow")).Count;
+		Input.SetAxis("Horizontal", 1);
+		Engine.Run(0.5f);
+		Input.SetAxis("Horizontal", 0);
+		Engine.Run(0.2f);
+		Assert.Equal(opened + 1, Engine.log.FindAll(l => l.Contains("askForReviewNow")).Count);
 		Click("SupportBackButton");
 		Assert.True(Shown("MainPauseScreen"));
 	}
@@ -249,6 +257,7 @@ public class InLevelUITests : GameTest
 	public void VictoryLeavesForTheMapAfterLevel2OrByMapButton(string scene, string button)
 	{
 		UIContainer ui = Level(scene);
+		ui.bossHealth = null; // a level with no boss bar
 		ui.SendMessage("ShowVictoryScreen");
 		Engine.Run(0.1f);
 		Click(button);

@@ -50,6 +50,19 @@ public class MenusTests : GameTest
 		Assert.Equal(0, StorageManager.Get("FreeAdExitCode"));
 	}
 
+	[Fact]
+	public void AdContinueWithNoMcpLeftMakesOneAndGoesToTheNextLevel()
+	{
+		MenusKit.Boot(false);
+		OpenAd();
+		McpPrefab();
+		Object.DestroyImmediate(GameObject.FindWithTag("MCP"));
+		StorageManager.Set("FreeAdExitCode", 3);
+		MenusKit.Click("Close Button");
+		Assert.Equal("FrontEnd", Application.loadedLevelName);
+		Assert.Equal(1, StorageManager.Get("LevelIndexToAnimateArrowTo"));
+	}
+
 	// ---- promo screen ----
 
 	[Fact]
