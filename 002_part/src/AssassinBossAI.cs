@@ -439,17 +439,17 @@ public class AssassinBossAI : AIFollow
 				
 				if(reverse_animations)
 					new_scale.x = 0 - new_scale.x;
+				transform.localScale = new_scale;
 							
 				// Movement is applied only when isLeapDisabled is true and isLeaping is false, so
-				// while leaping is allowed this block computes a position and facing but never
-				// moves the boss.
+				// while leaping is allowed this block computes a position but never moves the
+				// boss.
 				if(!transform.animation.IsPlaying(attack_anim) &&
 					!transform.animation.IsPlaying(hit_anim) &&
 					!transform.animation.IsPlaying(knockdown_anim) &&
 					!transform.animation.IsPlaying(death_anim) && !isLeaping && isLeapDisabled)
 				{
 					transform.position = new2_position;
-					transform.localScale = new_scale;
 					should_not_animate = true;
 				}	
 			}

@@ -94,6 +94,9 @@ public class BossTests : GameTest
 		Assert.InRange(boss.transform.position.x, -1.3f, -0.2f);
 		Assert.True(BossKit.secondBossBar.active);
 		Assert.Equal(91, BossKit.Health());
+		player.transform.position = new Vector3(4, -3.7094f, 0);
+		Engine.Run(0.2f);
+		Assert.Equal(1, boss.transform.localScale.x);
 		player.transform.position = new Vector3(-7, -1.00843f, 0);
 		Engine.Run(3f);
 		Near(new Vector3(-5.5f, -1, 6), boss.transform.position);

@@ -394,6 +394,25 @@ public class EnemyTests : GameTest
 		Assert.False(demon.GetComponent<SpawnManager>().enabled);
 	}
 
+	[Fact]
+	public void AWalkingOgreShakesTheCameraOncePerStomp()
+	{
+		Level();
+		AIFollow ogre = Enemy("ogre", 8, -2, e => e.on_screen_move = 0);
+		CameraScroll cam = Camera.main.GetComponent<CameraScroll>();
+		bool stomped = false, shookAfter = false;
+		for (int i = 0; i < 240; i++)
+		{
+			Engine.Frame();
+			if (ogre.anm != "walk") continue;
+			float time = ogre.animation["walk"].time;
+			stomped |= time > 0.6f && cam.shake_amount > 0;
+			shookAfter |= time > 0.8f && cam.shake_amount > 0;
+		}
+		Assert.True(stomped);
+		Assert.False(shookAfter);
+	}
+
 	[Theory]
 	[InlineData("mogura_1", 7, "surface")]
 	[InlineData("kappa", 7, "leap")]

@@ -315,6 +315,10 @@ public class HubTests : GameTest
 		Assert.Equal(0f, a.position.z, 4);
 		Same(Quaternion.identity, nub.rotation);
 		Same(Quaternion.identity, r2.rotation);
+		Input.SetAxis("Horizontal", 0.5f);
+		Engine.Frame();
+		Same(Quaternion.Euler(0, -1, 0), nub.rotation);
+		Input.SetAxis("Horizontal", 0);
 
 		model.rigidbody.velocity = Vector3.one;
 		Input.SetKey(KeyCode.JoystickButton0, true);
