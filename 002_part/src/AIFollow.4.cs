@@ -1248,8 +1248,9 @@ public partial class AIFollow : InteractiveObject
 			}
 		}
 		// Ranged shots fire in the 45% to 50% window of the clip. This can span several frames, so
-		// the pooled projectile is repositioned on each of them.
-		if ((!is_melee && base.animation["attack1"].normalizedTime > 0.45f && base.animation["attack1"].normalizedTime < 0.5f) || (base.name.Contains("neko_1") && base.animation["attack4"].normalizedTime > 0.45f && base.animation["attack4"].normalizedTime < 0.5f) || (base.name.Contains("neko_2") && base.animation["attack4"].normalizedTime > 0.45f && base.animation["attack4"].normalizedTime < 0.5f) || (base.name.Contains("shadowdemon") && base.animation["attack1"].normalizedTime > 0.45f && base.animation["attack1"].normalizedTime < 0.5f))
+		// the pooled projectile is released on the first of them only.
+		bool inReleaseWindow = (!is_melee && base.animation["attack1"].normalizedTime > 0.45f && base.animation["attack1"].normalizedTime < 0.5f) || (base.name.Contains("neko_1") && base.animation["attack4"].normalizedTime > 0.45f && base.animation["attack4"].normalizedTime < 0.5f) || (base.name.Contains("neko_2") && base.animation["attack4"].normalizedTime > 0.45f && base.animation["attack4"].normalizedTime < 0.5f) || (base.name.Contains("shadowdemon") && base.animation["attack1"].normalizedTime > 0.45f && base.animation["attack1"].normalizedTime < 0.5f);
+		if (inReleaseWindow && !projectile_released)
 		{
 			if (base.name.Contains("neko_1") || base.name.Contains("neko_2"))
 			{
@@ -1350,6 +1351,7 @@ public partial class AIFollow : InteractiveObject
 			}
 			last_sasuke_fireball = Time.time;
 		}
+		projectile_released = inReleaseWindow;
 		bool startedRetreat = false;
 		// A ranged fighter retreats after its shot, past 80% of the clip, or past 70% of attack4
 		// for neko_1.

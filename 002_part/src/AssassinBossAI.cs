@@ -566,10 +566,11 @@ public class AssassinBossAI : AIFollow
 				state = "attacking";
 			}
 
-			// The projectile fires only while normalizedTime is between 0.45 and 0.5. This window
-			// is a frame or two wide, so a very slow or very fast frame rate can skip it or fire
-			// twice.
-			if((!is_melee && transform.animation["attack1"].normalizedTime > .45f && transform.animation["attack1"].normalizedTime < .5f) || (name == "neko_1" && transform.animation["attack4"].normalizedTime > .45f && transform.animation["attack4"].normalizedTime < .5f)){
+			// The projectile fires only while normalizedTime is between 0.45 and 0.5, on the first
+			// frame inside that window. The window is a frame or two wide, so a very slow frame
+			// rate can skip it.
+			bool inReleaseWindow = (!is_melee && transform.animation["attack1"].normalizedTime > .45f && transform.animation["attack1"].normalizedTime < .5f) || (name == "neko_1" && transform.animation["attack4"].normalizedTime > .45f && transform.animation["attack4"].normalizedTime < .5f);
+			if(inReleaseWindow && !projectile_released){
 				print ("doing this?!");
 				print ("SHOOTING ARROW");
 				if(name == "neko_1")
@@ -605,6 +606,7 @@ public class AssassinBossAI : AIFollow
 					sfx.PlayOneShot(attack_sound);
 
 			}
+			projectile_released = inReleaseWindow;
 
 			transform.animation.Play(anm);
 

@@ -638,10 +638,10 @@ public class HanyaBossAI : AIFollow
 					anm = walk_anim;
 					state = "attacking";
 				}
-				// The arrow is released in a 0.45 to 0.5 normalized-time window of attack2. It
-				// fires on every frame inside that window, so one shot may reposition the arrow
-				// and play the sound more than once.
-				if (!is_melee && !(transform.animation["attack2"].normalizedTime <= 0.45f) && !(transform.animation["attack2"].normalizedTime >= 0.5f))
+				// The arrow is released in a 0.45 to 0.5 normalized-time window of attack2, on the
+				// first frame inside that window only.
+				bool inShotWindow = !is_melee && !(transform.animation["attack2"].normalizedTime <= 0.45f) && !(transform.animation["attack2"].normalizedTime >= 0.5f);
+				if (inShotWindow && !projectile_released)
 				{
 					Vector3 arrowPosition = arrow.transform.position;
 					arrowPosition.x = transform.position.x;
@@ -665,6 +665,7 @@ public class HanyaBossAI : AIFollow
 					sfxAudioSource.volume = 0.5f;
 					sfxAudioSource.PlayOneShot(hanyaAudioClips[1]);
 				}
+				projectile_released = inShotWindow;
 				transform.animation.Play(anm);
 				DoTiming();
 				if (didhit && !transform.animation.IsPlaying("attack1") && !transform.animation.IsPlaying("attack2") && !transform.animation.IsPlaying("attack3") && !transform.animation.IsPlaying("attack4") && !transform.animation.IsPlaying("attack5") && !transform.animation.IsPlaying("attack6"))

@@ -41,6 +41,7 @@ public class SimpleBossAI : InteractiveObject {
 	public UnityEngine.Vector3 target_position;
 	public int frame_count = 0;
 	public int last_hit_time = -8;
+	private bool projectile_released = false;
 	public bool restart_when_dead = false;
 	public int numberOfAttacks = 1;
 	public string idle_anim = "idle";
@@ -454,9 +455,10 @@ public class SimpleBossAI : InteractiveObject {
 					}
 				}
 			}
-			// Projectiles fire in a narrow 45%–50% window of the attack clip; with fast frames
-			// this can fire on more than one frame, each resetting the same shared object.
-			if (((!this.is_melee && !(transform.animation["attack1"].normalizedTime <= (float)0.45)) && transform.animation["attack1"].normalizedTime < (float)0.5) || (this.name == "neko_1" && !(transform.animation["attack4"].normalizedTime <= (float)0.45)) && !(transform.animation["attack4"].normalizedTime >= (float)0.5)) {
+			// Projectiles fire in a narrow 45%–50% window of the attack clip, on the first frame
+			// inside it only, so the shared object is not reset again.
+			bool in_release_window = ((!this.is_melee && !(transform.animation["attack1"].normalizedTime <= (float)0.45)) && transform.animation["attack1"].normalizedTime < (float)0.5) || (this.name == "neko_1" && !(transform.animation["attack4"].normalizedTime <= (float)0.45)) && !(transform.animation["attack4"].normalizedTime >= (float)0.5);
+			if (in_release_window && !this.projectile_released) {
 				if ((this.name == "neko_1")) {
 					this.throwing_star.transform.position = new UnityEngine.Vector3(this.transform.position.x, this.throwing_star.transform.position.y, this.throwing_star.transform.position.z);
 					this.throwing_star.transform.position = new UnityEngine.Vector3(this.throwing_star.transform.position.x, this.transform.position.y + 3, this.throwing_star.transform.position.z);
@@ -487,6 +489,7 @@ public class SimpleBossAI : InteractiveObject {
 					this.sfx.PlayOneShot(this.attack_sound);
 				}
 			}
+			this.projectile_released = in_release_window;
 			transform.animation.Play(this.anm);
 			// Alternate attack sound plays in the 30%–35% window of that clip, and only if nothing
 			// else is playing on sfx.
