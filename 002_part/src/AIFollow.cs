@@ -24,7 +24,6 @@ public partial class AIFollow : InteractiveObject
     protected int coin_drop = 0;
     protected int damage = 0;
     protected bool is_emerging = false;
-
     protected bool projectile_released = false;
     protected GameObject arrow = null;
     protected Projectile arrow_code = null;
