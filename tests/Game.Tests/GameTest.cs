@@ -19,17 +19,6 @@ public abstract class GameTest
 		UnityEngine.Random.seed = 1;
 	}
 
-	/// <summary>The "_MCP" prefab that scripts load when they find no MCP in the scene.</summary>
-	protected static void McpPrefab()
-	{
-		GameObject prefab = Engine.CreatePrefab("_MCP");
-		prefab.tag = "MCP";
-		prefab.AddComponent<MogaInput>();
-		prefab.AddComponent<AudioSource>();
-		prefab.AddComponent<MCP>();
-		Engine.RegisterAsset("_MCP", prefab);
-	}
-
 	protected static bool Logged(string text) { return Engine.log.Exists(l => l.Contains(text)); }
 
 	protected static string Text(string clipObject, string child = "txt")

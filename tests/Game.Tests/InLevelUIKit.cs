@@ -58,13 +58,19 @@ public static class InLevelUIKit
 		ai.ignore_pause_toggle = ignoresPause;
 	}
 
-	static void RegisterPrefabs()
+	/// <summary>The "_MCP" prefab that scripts load when they find no MCP in the scene.</summary>
+	public static MCP McpPrefab()
 	{
 		GameObject mcp = Prefab("_MCP");
 		mcp.tag = "MCP";
 		mcp.AddComponent<MogaInput>();
 		mcp.AddComponent<AudioSource>();
-		MCP script = mcp.AddComponent<MCP>();
+		return mcp.AddComponent<MCP>();
+	}
+
+	static void RegisterPrefabs()
+	{
+		MCP script = McpPrefab();
 		script.mainMusicClip = new AudioClip { name = "main music", length = 60 };
 		script.bossMusicClip = new AudioClip { name = "boss music", length = 60 };
 

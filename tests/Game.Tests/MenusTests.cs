@@ -55,7 +55,7 @@ public class MenusTests : GameTest
 	{
 		MenusKit.Boot(false);
 		OpenAd();
-		McpPrefab();
+		InLevelUIKit.McpPrefab();
 		Object.DestroyImmediate(GameObject.FindWithTag("MCP"));
 		StorageManager.Set("FreeAdExitCode", 3);
 		MenusKit.Click("Close Button");
