@@ -66,7 +66,7 @@ public class PlayerMovement : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = new Vector3();
+		Vector3 pointer_coords = new Vector3();
 		this.use_touch = false;
 		Touch[] touches = Input.touches;
 		for (int i = 0; i < touches.Length; i++)
@@ -89,8 +89,8 @@ public class PlayerMovement : MonoBehaviour
 				{
 					this.press_time = Time.time;
 					this.is_moving = true;
-					vector = touch.position;
-					this.start_coords = vector;
+					pointer_coords = touch.position;
+					this.start_coords = pointer_coords;
 					this.use_touch = true;
 					break;
 				}
@@ -101,7 +101,7 @@ public class PlayerMovement : MonoBehaviour
 				{
 					if (touch.position.x <= Screen.width / 2)
 					{
-						vector = touch.position;
+						pointer_coords = touch.position;
 						this.use_touch = true;
 						break;
 					}
@@ -129,12 +129,12 @@ public class PlayerMovement : MonoBehaviour
 			if (Input.GetMouseButtonDown(0) && Input.mousePosition.x <= Screen.width / 2)
 			{
 				this.is_moving = true;
-				vector = Input.mousePosition;
+				pointer_coords = Input.mousePosition;
 				// The anchor is set only on the first press of a hold, so repeated down events do
 				// not reset it.
 				if (!this.mouse_down)
 				{
-					this.start_coords = vector;
+					this.start_coords = pointer_coords;
 					this.mouse_down = true;
 				}
 				this.press_time = Time.time;
@@ -152,7 +152,7 @@ public class PlayerMovement : MonoBehaviour
 			{
 				if (this.is_moving)
 				{
-					vector = Input.mousePosition;
+					pointer_coords = Input.mousePosition;
 				}
 			}
 		}
@@ -161,49 +161,49 @@ public class PlayerMovement : MonoBehaviour
 			this.is_moving = false;
 			this.is_jumping = true;
 		}
-		float axis = Input.GetAxis("Horizontal");
-		float axis2 = -Input.GetAxis("Vertical");
+		float axis_x = Input.GetAxis("Horizontal");
+		float axis_y = -Input.GetAxis("Vertical");
 		// Dead zone: stick values within 0.2 of centre are treated as zero.
-		if (axis > -0.2f && axis < 0.2f)
+		if (axis_x > -0.2f && axis_x < 0.2f)
 		{
-			axis = 0f;
+			axis_x = 0f;
 		}
-		if (axis2 > -0.2f && axis2 < 0.2f)
+		if (axis_y > -0.2f && axis_y < 0.2f)
 		{
-			axis2 = 0f;
+			axis_y = 0f;
 		}
 		// Arrow keys force full deflection; up wins over down and left over right.
 		if (Input.GetKey("up"))
 		{
-			axis2 = 1f;
+			axis_y = 1f;
 		}
 		else
 		{
 			if (Input.GetKey("down"))
 			{
-				axis2 = -1f;
+				axis_y = -1f;
 			}
 		}
 		if (Input.GetKey("left"))
 		{
-			axis = -1f;
+			axis_x = -1f;
 		}
 		else
 		{
 			if (Input.GetKey("right"))
 			{
-				axis = 1f;
+				axis_x = 1f;
 			}
 		}
 		// Stick or arrow input zeroes the anchor, so the offset is axis * 100 from the origin.
 		// Full diagonal gives about 141, which the thumb_distance clamp later cuts to 80.
-		if (axis != 0f || axis2 != 0f)
+		if (axis_x != 0f || axis_y != 0f)
 		{
 			this.start_coords.x = 0f;
 			this.start_coords.y = 0f;
-			vector.x = axis * 100f;
-			vector.y = axis2 * 100f;
-			if (vector.x != 0f || vector.y != 0f)
+			pointer_coords.x = axis_x * 100f;
+			pointer_coords.y = axis_y * 100f;
+			if (pointer_coords.x != 0f || pointer_coords.y != 0f)
 			{
 				this.is_moving = true;
 			}
@@ -221,11 +221,11 @@ public class PlayerMovement : MonoBehaviour
 			Vector3 localScale = base.transform.localScale;
 			// Faces the character by negating scale x when the move direction opposes the current
 			// facing.
-			if (this.start_coords.x - vector.x > 0f && base.transform.localScale.x > 0f)
+			if (this.start_coords.x - pointer_coords.x > 0f && base.transform.localScale.x > 0f)
 			{
 				localScale.x = -base.transform.localScale.x;
 			}
-			else if (this.start_coords.x - vector.x < 0f && base.transform.localScale.x < 0f)
+			else if (this.start_coords.x - pointer_coords.x < 0f && base.transform.localScale.x < 0f)
 			{
 				localScale.x = -base.transform.localScale.x;
 			}
@@ -254,7 +254,7 @@ public class PlayerMovement : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector2 = this.controller.transform.localPosition;
+		Vector3 controller_pos = this.controller.transform.localPosition;
 		// Forces idle near the end of a flinch.
 		if (base.transform.animation.IsPlaying("flinch"))
 		{
@@ -285,8 +285,8 @@ public class PlayerMovement : MonoBehaviour
 				this.sfx.PlayOneShot(this.jump_sound);
 			}
 		}
-		Vector3 vector3 = Vector3.Normalize(vector - this.start_coords);
-		float num = Vector3.Distance(this.start_coords, vector);
+		Vector3 motion = Vector3.Normalize(pointer_coords - this.start_coords);
+		float pointer_distance = Vector3.Distance(this.start_coords, pointer_coords);
 		if (this.is_moving)
 		{
 			if (this.state == "idle")
@@ -300,9 +300,9 @@ public class PlayerMovement : MonoBehaviour
 			// Maps the anchor's screen pixels to the controller's local position: x spans -7.1 to
 			// 6.2 and y spans -5.1 to 4.9. An anchor at mid-width gives x = 0.5 * 13.3 - 7.1 =
 			// -0.45.
-			vector2.x = this.start_coords.x / (float)Screen.width * 13.3f - 7f - 0.1f;
-			vector2.y = this.start_coords.y / (float)Screen.height * 10f - 5.1f;
-			this.controller.transform.localPosition = vector2;
+			controller_pos.x = this.start_coords.x / (float)Screen.width * 13.3f - 7f - 0.1f;
+			controller_pos.y = this.start_coords.y / (float)Screen.height * 10f - 5.1f;
+			this.controller.transform.localPosition = controller_pos;
 		}
 		else
 		{
@@ -372,26 +372,26 @@ public class PlayerMovement : MonoBehaviour
 							}
 						}
 					}
-					vector2.x = -90f;
-					this.controller.transform.position = vector2;
+					controller_pos.x = -90f;
+					this.controller.transform.position = controller_pos;
 				}
 			}
 		}
-		vector2.x = -999f;
-		this.controller.transform.position = vector2;
+		controller_pos.x = -999f;
+		this.controller.transform.position = controller_pos;
 		if (this.is_moving)
 		{
 			// Clamps the virtual stick to thumb_distance and drags the anchor along behind the
 			// pointer. A pointer 120 px right of the anchor moves the anchor 40 px right, leaving
-			// num at 80.
-			if (num > this.thumb_distance)
+			// pointer_distance at 80.
+			if (pointer_distance > this.thumb_distance)
 			{
-				num = this.thumb_distance;
-				this.start_coords = new Vector3(vector.x - vector3.x * this.thumb_distance, vector.y - vector3.y * this.thumb_distance, 0f);
+				pointer_distance = this.thumb_distance;
+				this.start_coords = new Vector3(pointer_coords.x - motion.x * this.thumb_distance, pointer_coords.y - motion.y * this.thumb_distance, 0f);
 			}
 			// At the full 80 px deflection this gives 80 * 0.125 = 10 world units per second.
-			vector3.x = num * vector3.x * 0.125f * Time.smoothDeltaTime;
-			vector3.y = num * vector3.y * 0.125f * Time.smoothDeltaTime;
+			motion.x = pointer_distance * motion.x * 0.125f * Time.smoothDeltaTime;
+			motion.y = pointer_distance * motion.y * 0.125f * Time.smoothDeltaTime;
 			if (base.transform.animation.IsPlaying("lightAttack") ||
 				base.transform.animation.IsPlaying("heavyAttack") ||
 				base.transform.animation.IsPlaying("LLLcombo") ||
@@ -414,51 +414,52 @@ public class PlayerMovement : MonoBehaviour
 			{
 				return;
 			}
-			float num2 = base.transform.position.x + vector3.x;
-			float num3 = base.transform.position.y + vector3.y;
+			float new_x = base.transform.position.x + motion.x;
+			float new_y = base.transform.position.y + motion.y;
 			// In a level whose name contains "Level 8" the character may rise to y = 0.3;
 			// elsewhere the cap is -0.32. The floor is always -4.4.
 			if (Application.loadedLevelName.Contains("Level 8"))
 			{
-				if (num3 > 0.3f)
+				if (new_y > 0.3f)
 				{
-					num3 = 0.3f;
+					new_y = 0.3f;
 				}
 			}
 			else
 			{
-				if (num3 > -0.32f)
+				if (new_y > -0.32f)
 				{
-					num3 = -0.32f;
+					new_y = -0.32f;
 				}
 			}
-			if (num3 < -4.4f)
+			if (new_y < -4.4f)
 			{
-				num3 = -4.4f;
+				new_y = -4.4f;
 			}
 			GameObject gameObject = GameObject.FindWithTag("MainCamera");
 			// Keeps x at least 0.5 units inside the left and right edges of the camera view. This
 			// needs an object tagged MainCamera.
-			Vector3 vector4 = gameObject.camera.ViewportToWorldPoint(new Vector3(0f, 0f, gameObject.camera.nearClipPlane));
-			Vector3 vector5 = gameObject.camera.ViewportToWorldPoint(new Vector3(1f, 1f, gameObject.camera.nearClipPlane));
-			if (num2 > vector5.x - 0.5f)
+			Vector3 view_min = gameObject.camera.ViewportToWorldPoint(new Vector3(0f, 0f, gameObject.camera.nearClipPlane));
+			Vector3 view_max = gameObject.camera.ViewportToWorldPoint(new Vector3(1f, 1f, gameObject.camera.nearClipPlane));
+			if (new_x > view_max.x - 0.5f)
 			{
-				num2 = vector5.x - 0.5f;
+				new_x = view_max.x - 0.5f;
 			}
 			else
 			{
-				if (num2 < vector4.x + 0.5f)
+				if (new_x < view_min.x + 0.5f)
 				{
-					num2 = vector4.x + 0.5f;
+					new_x = view_min.x + 0.5f;
 				}
 			}
-			Vector3 vector6 = new Vector3(num2, num3, base.transform.position.z);
+			Vector3 new_pos = new Vector3(new_x, new_y, base.transform.position.z);
 			// The walk speed follows the step length, at 9 times the distance moved. A 0.1-unit
-			// step gives d = 0.3 and speed 0.9. Outside 0 < d < 3 the previous speed is kept.
-			float d = Vector3.Distance(vector6, base.transform.position) * 3f;
-			if (d > 0f && d < 3f)
+			// step gives scaled_step = 0.3 and speed 0.9. Outside 0 < scaled_step < 3 the previous
+			// speed is kept.
+			float scaled_step = Vector3.Distance(new_pos, base.transform.position) * 3f;
+			if (scaled_step > 0f && scaled_step < 3f)
 			{
-				base.transform.animation["walkSwordOut"].speed = d * 3f;
+				base.transform.animation["walkSwordOut"].speed = scaled_step * 3f;
 			}
 			if (!base.transform.animation.IsPlaying("lightAttack"))
 			{
@@ -498,7 +499,7 @@ public class PlayerMovement : MonoBehaviour
 																				{
 																					if (!base.transform.animation.IsPlaying("powerattack4"))
 																					{
-																						base.transform.position = vector6;
+																						base.transform.position = new_pos;
 																					}
 																				}
 																			}
