@@ -124,7 +124,7 @@ public class PlayerMovement : MonoBehaviour
 		}
 		// The mouse is read only when no touch was handled this frame and the pointer is outside
 		// the top-left corner region.
-		if (!this.use_touch && !((float)Input.mousePosition.x < (float)Screen.width * 0.24f && (float)Screen.height - (float)Input.mousePosition.y < (float)Screen.height * 0.2f))
+		if (!this.use_touch && !(Input.mousePosition.x < (float)Screen.width * 0.24f && (float)Screen.height - Input.mousePosition.y < (float)Screen.height * 0.2f))
 		{
 			if (Input.GetMouseButtonDown(0) && Input.mousePosition.x <= Screen.width / 2)
 			{
