@@ -31,26 +31,26 @@ public class AICollision : MonoBehaviour {
 			
 			if (Physics.Raycast (ray, out hit, dist.magnitude)) {
 		        if (hit.collider.gameObject.tag == "LevelObj") {
-					Vector3 dist1 = new Vector3(transform.position.x,lastPosition.y,transform.position.z);
-					Vector3 dist2 = new Vector3(lastPosition.x,transform.position.y,transform.position.z);
+					Vector3 xMoveOnly = new Vector3(transform.position.x,lastPosition.y,transform.position.z);
+					Vector3 yMoveOnly = new Vector3(lastPosition.x,transform.position.y,transform.position.z);
 					
-					dist = dist1 - lastPosition;
+					dist = xMoveOnly - lastPosition;
 					ray = new Ray(lastPosition,dist);
 					// Both retries count any collider hit as blocking, not only LevelObj.
 					if (Physics.Raycast (ray, out hit, dist.magnitude)) {
-						dist=dist2 - lastPosition;
+						dist=yMoveOnly - lastPosition;
 						ray = new Ray(lastPosition,dist);
 						if (Physics.Raycast (ray, out hit, dist.magnitude)) {
 							transform.position = lastPosition;
 						}
 						else
 						{
-							transform.position=dist2;
+							transform.position=yMoveOnly;
 						}
 					}
 					else
 					{
-						transform.position=dist1;
+						transform.position=xMoveOnly;
 					}
 				}
 	        }

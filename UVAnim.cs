@@ -24,7 +24,7 @@ public class UVAnim : MonoBehaviour {
 	
 	private bool was_inited = false;
 	
-	private SkinnedMeshRenderer mfilter;
+	private SkinnedMeshRenderer skinned_renderer;
 	
 	private Mesh mesh;
 	
@@ -59,7 +59,7 @@ public class UVAnim : MonoBehaviour {
 	
 	void Awake()
 	{
-	  mfilter = GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
+	  skinned_renderer = GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
 	  
 	  // Saved UVs take precedence; the mesh's own UVs are used only when nothing was saved.
 	  if (original_uvs_x.Count > 0)
@@ -75,7 +75,7 @@ public class UVAnim : MonoBehaviour {
 	  }
 	  else
 	  {
-		  mesh = mfilter.sharedMesh;
+		  mesh = skinned_renderer.sharedMesh;
 		  originalUVs = mesh.uv;
 	  }
 
@@ -87,19 +87,19 @@ public class UVAnim : MonoBehaviour {
 		
 		UVSwappers = new System.Collections.ArrayList();
 		
-		mfilter = GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
+		skinned_renderer = GetComponent(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
 
-		mesh = mfilter.sharedMesh;
+		mesh = skinned_renderer.sharedMesh;
 		
 		//Initiating UV shifting data.
 		for (int i = 0; i < uvAnimDataStrings.Count-1; i+=2)
 		{
 			UVAnimData temp_uv_data = new UVAnimData();
 
-			string[] mpc = uvAnimDataStrings[i+1].Split(' ');
-			for (int j = 0; j < mpc.Length; j++)
+			string[] tokens = uvAnimDataStrings[i+1].Split(' ');
+			for (int j = 0; j < tokens.Length; j++)
 			{
-				temp_uv_data.frameValues.Add(int.Parse(mpc[j]));
+				temp_uv_data.frameValues.Add(int.Parse(tokens[j]));
 			}
 
 			temp_uv_data.name = uvAnimDataStrings[i];
@@ -112,17 +112,17 @@ public class UVAnim : MonoBehaviour {
         mesh_colors = new Dictionary<float, int>();
 
         // This lookup includes children and replaces the renderer found above.
-        mfilter = GetComponentInChildren(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
-		mesh = mfilter.sharedMesh;
+        skinned_renderer = GetComponentInChildren(typeof(SkinnedMeshRenderer)) as SkinnedMeshRenderer;
+		mesh = skinned_renderer.sharedMesh;
 		bool isSet = false;
 		   
         // Maps a vertex colour tag to its vertex index; Add throws if two vertices share a tag.
         for (int i=0; i<mesh.colors.Length; i++)
         {
-        	int temp_n = ColorToTag(mesh.colors[i]);
-    	    if (temp_n != -1)
+        	int color_tag = ColorToTag(mesh.colors[i]);
+    	    if (color_tag != -1)
     	    {
-    	      mesh_colors.Add(temp_n, i);
+    	      mesh_colors.Add(color_tag, i);
     		  if (!isSet)
     		  {
     		  	isSet = true;
@@ -136,28 +136,28 @@ public class UVAnim : MonoBehaviour {
 		// Entries come in triples: name, cycle number, then floats grouped as tag, u, v.
 		for (int i = 0; i < uvSwapDataStrings.Count-2; i += 3)
 		{
-			String animName = uvSwapDataStrings[i];
+			String swapper_name = uvSwapDataStrings[i];
 			for (int j = 0; j < UVSwappers.Count; j++)
 			{
 				key_num++;
 
-				if (((UVAnimData)UVSwappers[j]).name == animName)
+				if (((UVAnimData)UVSwappers[j]).name == swapper_name)
 				{
 				    int cycle_number = int.Parse(uvSwapDataStrings[i+1]);
 					
 			        List<float[]> temp_uv_swap_data = new List<float[]>();
 
-				    string[] mpc = uvSwapDataStrings[i+2].Split(' ');
-					for (int k = 0; k < mpc.Length-2; k += 3)
+				    string[] tokens = uvSwapDataStrings[i+2].Split(' ');
+					for (int k = 0; k < tokens.Length-2; k += 3)
 					{
-					  float[] temp_uv_swap_data_2 = new float[]{float.Parse(mpc[k]), float.Parse(mpc[k+1]), float.Parse(mpc[k+2])};
+					  float[] parsed_swap = new float[]{float.Parse(tokens[k]), float.Parse(tokens[k+1]), float.Parse(tokens[k+2])};
 					  // Tags with no matching vertex are dropped, and kept tags are replaced by
 					  // their vertex index.
-					  if (mesh_colors.ContainsKey(temp_uv_swap_data_2[0]))
+					  if (mesh_colors.ContainsKey(parsed_swap[0]))
 					  {
 
-					    float[] temp_uv_swap_data_3 = new float[]{mesh_colors[temp_uv_swap_data_2[0]], temp_uv_swap_data_2[1], temp_uv_swap_data_2[2]};
-					    temp_uv_swap_data.Add(temp_uv_swap_data_3);
+					    float[] vertex_swap = new float[]{mesh_colors[parsed_swap[0]], parsed_swap[1], parsed_swap[2]};
+					    temp_uv_swap_data.Add(vertex_swap);
 					    
 					    key_num_success++;
 					  }
@@ -198,14 +198,14 @@ public class UVAnim : MonoBehaviour {
 			return;
 		}
 
-		if (mfilter != null && mfilter.enabled == false)
+		if (skinned_renderer != null && skinned_renderer.enabled == false)
 		{
 			return;
 		}
 		
-		bool asdd = false;
-		if (transform.parent.gameObject.animation.IsPlaying(animName)) asdd=true;
-		if (!(asdd) || animName == String.Empty || animName == null || transform.parent.gameObject.animation[animName] == null)
+		bool is_playing = false;
+		if (transform.parent.gameObject.animation.IsPlaying(animName)) is_playing=true;
+		if (!(is_playing) || animName == String.Empty || animName == null || transform.parent.gameObject.animation[animName] == null)
 		{
 		    // Clearing here lets a cancelled swap run again the next time the clip plays.
 		    cancel_execution = false;
