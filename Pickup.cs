@@ -74,8 +74,7 @@ public class Pickup : MonoBehaviour {
             pickupSound.Play();
         }
         pickedUp = true;
-        string type_switch = type;
-        switch (type_switch) {
+        switch (type) {
             case "coin":
                 pickupValText.SetActiveRecursively(true);
                 transform.gameObject.layer = uiLayer;
@@ -95,7 +94,7 @@ public class Pickup : MonoBehaviour {
                 specialFXManager.StartFX(new Vector3(transform.position.x + camObj.transform.position.x, transform.position.y + camObj.transform.position.y, transform.position.z - 10), "pickupCoin");
                 break;
             case "health":
-                var player_attack = ( ( PlayerAttack )( ( ( GameObject )player.gameObject ).GetComponent( typeof( PlayerAttack ) ) ) );
+                var player_attack = ( ( PlayerAttack )( player.gameObject.GetComponent( typeof( PlayerAttack ) ) ) );
                 // Restores half of the maximum health; with integer division a maximum of 7 gives
                 // 3.
                 player_attack.GiveHealth( player_attack.max_health / 2 );
@@ -126,8 +125,7 @@ public class Pickup : MonoBehaviour {
                 return;
             }
         }
-        string type_switch = type;
-        switch (type_switch) {
+        switch (type) {
             case "coin":
                 // The flight to the meter takes one second; with lerpVal at 0.5 the coin is
                 // halfway between fromPt and toPt.

@@ -24,7 +24,7 @@ public class Pickups : MonoBehaviour {
                 pickup_obj = Boo.Lang.Runtime.RuntimeServices.Coerce(pickup_obj, typeof(Transform));
             }
             var obj = ( ( Transform )( pickup_obj ) );
-            new_object = (GameObject) Instantiate(((GameObject)obj.gameObject), new Vector3(0, 0, 0), Quaternion.Euler(90, 180, 0));
+            new_object = (GameObject) Instantiate(obj.gameObject, new Vector3(0, 0, 0), Quaternion.Euler(90, 180, 0));
         }
 
         if (new_object != null) {
