@@ -13,12 +13,12 @@ public class DeathBubbles : MonoBehaviour
 	{
 		// The 180-degree turn about y flips the bubble to face the camera. Its position is set
 		// later by DeathBubble.Show.
-		GameObject prefabNewer = (GameObject)Instantiate(deathBubblePrefab.gameObject, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0));
+		GameObject newBubble = (GameObject)Instantiate(deathBubblePrefab.gameObject, new Vector3(0, 0, 0), Quaternion.Euler(0, 180, 0));
 		
 		// A new DeathBubble component is added on every spawn. The instance then destroys itself.
-		DeathBubble db = (DeathBubble)prefabNewer.AddComponent(typeof(DeathBubble));
+		DeathBubble deathBubble = (DeathBubble)newBubble.AddComponent(typeof(DeathBubble));
 		
-		db.Show(in_transform, offset_x, offset_y);
+		deathBubble.Show(in_transform, offset_x, offset_y);
 	}
 
 	// Update is called once per frame

@@ -37,10 +37,10 @@ public class GUIDebug : MonoBehaviour
 
     public virtual IEnumerator Start()
     {
-        GameObject gameObject = GameObject.FindGameObjectWithTag("UI");
+        GameObject uiContainerObj = GameObject.FindGameObjectWithTag("UI");
 
-        if (gameObject != null)
-            uiContainer = gameObject.GetComponent(typeof(UIContainer)) as UIContainer;
+        if (uiContainerObj != null)
+            uiContainer = uiContainerObj.GetComponent(typeof(UIContainer)) as UIContainer;
 
         @accum = 0;
         @frames = 0;
@@ -49,11 +49,11 @@ public class GUIDebug : MonoBehaviour
         {
             // Averages the per-frame rates of the last interval; with no frames counted it divides
             // by 1 and reads 0.
-            float num = this.accum / (float)((this.frames <= 0) ? 1 : this.frames);
+            float fps = this.accum / (float)((this.frames <= 0) ? 1 : this.frames);
             // Decimals are clamped to 0–10, so the default 1 formats 49.96 as "50.0".
-            this.sFPS = num.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
+            this.sFPS = fps.ToString("f" + Mathf.Clamp(nbDecimal, 0, 10));
             // At least 30 is green, at most 10 red, anything between yellow.
-            this.color = ((num >= 30f) ? UnityEngine.Color.green : ((num <= 10f) ? UnityEngine.Color.red : UnityEngine.Color.yellow));
+            this.color = ((fps >= 30f) ? UnityEngine.Color.green : ((fps <= 10f) ? UnityEngine.Color.red : UnityEngine.Color.yellow));
             // Resetting here makes each reading cover only one interval.
             @accum = 0;
             @frames = 0;

@@ -43,10 +43,10 @@ public class Pickup : MonoBehaviour {
     /// Resets the item for a new drop; type chooses coin or other behaviour, and _pickupVal is the
     /// amount added on collection.
     /// </summary>
-    public virtual void Drop(string in_type, Vector3 sourceTransform, AudioClip in_sound, int _pickupVal) {
+    public virtual void Drop(string in_type, Vector3 sourcePosition, AudioClip in_sound, int _pickupVal) {
         transform.gameObject.active = true;
         pickedUp = false;
-        transform.position = sourceTransform;
+        transform.position = sourcePosition;
         // A drop point above y 0 is clamped to 0, so the item always lands at or below that
         // height.
         if (transform.position.y > 0) {

@@ -10,7 +10,7 @@ public class Pickups : MonoBehaviour {
     }
     public virtual void Start() {
     }
-    public virtual void Drop(string in_type, Vector3 in_transform, int pickupVal) {
+    public virtual void Drop(string in_type, Vector3 in_position, int pickupVal) {
         Pickup pickup = null;
         GameObject new_object = null;
         if (in_type.Equals("coin")) {
@@ -31,7 +31,7 @@ public class Pickups : MonoBehaviour {
             // A fresh Pickup component is added to the spawned copy and started with the shared
             // health sound.
             pickup = (Pickup) new_object.AddComponent(typeof(Pickup));
-            pickup.Drop(in_type, in_transform, health_sound, pickupVal);
+            pickup.Drop(in_type, in_position, health_sound, pickupVal);
         }
     }
     public virtual void Update() {

@@ -31,8 +31,8 @@ public class dbginfo : MonoBehaviour
 		GUI.Label(new Rect(500, 190, 1000, 100), "Camera.mainCamera.aspect: " + Camera.mainCamera.aspect );
 		
 		// Truncates the aspect to two decimals, e.g. 1.7777 becomes 1.77.
-		var a = Mathf.Floor(Camera.mainCamera.aspect * 100)/100;
-		GUI.Label(new Rect(500, 210, 1000, 100), "aspect: " + a );
+		var aspect = Mathf.Floor(Camera.mainCamera.aspect * 100)/100;
+		GUI.Label(new Rect(500, 210, 1000, 100), "aspect: " + aspect );
 	}
 	
 	public void Main()
