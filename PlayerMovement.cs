@@ -436,11 +436,11 @@ public class PlayerMovement : MonoBehaviour
 			{
 				new_y = -4.4f;
 			}
-			GameObject gameObject = GameObject.FindWithTag("MainCamera");
+			GameObject camera_obj = GameObject.FindWithTag("MainCamera");
 			// Keeps x at least 0.5 units inside the left and right edges of the camera view. This
 			// needs an object tagged MainCamera.
-			Vector3 view_min = gameObject.camera.ViewportToWorldPoint(new Vector3(0f, 0f, gameObject.camera.nearClipPlane));
-			Vector3 view_max = gameObject.camera.ViewportToWorldPoint(new Vector3(1f, 1f, gameObject.camera.nearClipPlane));
+			Vector3 view_min = camera_obj.camera.ViewportToWorldPoint(new Vector3(0f, 0f, camera_obj.camera.nearClipPlane));
+			Vector3 view_max = camera_obj.camera.ViewportToWorldPoint(new Vector3(1f, 1f, camera_obj.camera.nearClipPlane));
 			if (new_x > view_max.x - 0.5f)
 			{
 				new_x = view_max.x - 0.5f;
