@@ -6,9 +6,9 @@ using Boo.Lang;
 
 public partial class AIFollow : InteractiveObject
 {
-    internal sealed partial class d : GenericGenerator<WaitForSeconds>
+    internal sealed partial class DoPlayerHitGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal sealed partial class e : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed partial class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             public override bool MoveNext()
             {
@@ -300,17 +300,17 @@ public partial class AIFollow : InteractiveObject
 
     public IEnumerator DoPlayerHit(bool knockback, bool knockdown, bool kickback)
     {
-        return new d(knockdown, kickback, this).GetEnumerator();
+        return new DoPlayerHitGenerator(knockdown, kickback, this).GetEnumerator();
     }
 
     [Serializable]
-    internal sealed partial class d : GenericGenerator<WaitForSeconds>
+    internal sealed partial class DoPlayerHitGenerator : GenericGenerator<WaitForSeconds>
     {
         internal bool kf;
         internal bool kg;
         internal AIFollow kh;
 
-        public d(bool in_knockdown, bool in_kickback, AIFollow self_)
+        public DoPlayerHitGenerator(bool in_knockdown, bool in_kickback, AIFollow self_)
         {
             kf = in_knockdown;
             kg = in_kickback;
@@ -319,11 +319,11 @@ public partial class AIFollow : InteractiveObject
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new d.e(kf, kg, kh);
+            return new DoPlayerHitGenerator.Enumerator(kf, kg, kh);
         }
 
         [Serializable]
-        internal sealed partial class e : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed partial class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal InteractiveObject jk;
             internal int jl;
@@ -350,7 +350,7 @@ public partial class AIFollow : InteractiveObject
             internal bool kg;
             internal AIFollow kh;
 
-            public e(bool in_knockdown, bool in_kickback, AIFollow self_)
+            public Enumerator(bool in_knockdown, bool in_kickback, AIFollow self_)
             {
                 kf = in_knockdown;
                 kg = in_kickback;
@@ -360,19 +360,19 @@ public partial class AIFollow : InteractiveObject
     }
 
     [Serializable]
-    internal sealed class f : GenericGenerator<WaitForSeconds>
+    internal sealed class FlashGenerator : GenericGenerator<WaitForSeconds>
     {
         internal AIFollow owner;
 
-        public f(AIFollow self_)
+        public FlashGenerator(AIFollow self_)
         {
             owner = self_;
         }
 
-        public override IEnumerator<WaitForSeconds> GetEnumerator() { return new g(owner); }
+        public override IEnumerator<WaitForSeconds> GetEnumerator() { return new Enumerator(owner); }
 
         [Serializable]
-        internal sealed class g : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal int moguraPreviousHits;
             internal int obakemonoPreviousHits;
@@ -380,7 +380,7 @@ public partial class AIFollow : InteractiveObject
             internal int hebiPreviousHits;
             internal AIFollow owner;
 
-            public g(AIFollow self_)
+            public Enumerator(AIFollow self_)
             {
                 owner = self_;
             }
@@ -510,19 +510,19 @@ public partial class AIFollow : InteractiveObject
     }
 
     [Serializable]
-    internal sealed class h : GenericGenerator<WaitForEndOfFrame>
+    internal sealed class OgreStalagtiteRainGenerator : GenericGenerator<WaitForEndOfFrame>
     {
         internal AIFollow owner;
 
-        public h(AIFollow self_)
+        public OgreStalagtiteRainGenerator(AIFollow self_)
         {
             owner = self_;
         }
 
-        public override IEnumerator<WaitForEndOfFrame> GetEnumerator() { return new i(owner); }
+        public override IEnumerator<WaitForEndOfFrame> GetEnumerator() { return new Enumerator(owner); }
 
         [Serializable]
-        internal sealed class i : GenericGeneratorEnumerator<WaitForEndOfFrame>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForEndOfFrame>, IEnumerator
         {
             internal GameObject playerObject;
             internal float dropTimer;
@@ -530,7 +530,7 @@ public partial class AIFollow : InteractiveObject
             internal Bomb bomb;
             internal AIFollow owner;
 
-            public i(AIFollow self_)
+            public Enumerator(AIFollow self_)
             {
                 owner = self_;
             }
@@ -596,26 +596,26 @@ public partial class AIFollow : InteractiveObject
     }
 
     [Serializable]
-    internal sealed class l : GenericGenerator<YieldInstruction>
+    internal sealed class HebiLeapGenerator : GenericGenerator<YieldInstruction>
     {
         internal AIFollow owner;
 
-        public l(AIFollow self_)
+        public HebiLeapGenerator(AIFollow self_)
         {
             owner = self_;
         }
 
-        public override IEnumerator<YieldInstruction> GetEnumerator() { return new m(owner); }
+        public override IEnumerator<YieldInstruction> GetEnumerator() { return new Enumerator(owner); }
 
         [Serializable]
-        internal sealed class m : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
         {
             internal GameObject playerObject;
             internal Vector3 startPosition;
             internal Vector3 endPosition;
             internal AIFollow owner;
 
-            public m(AIFollow self_)
+            public Enumerator(AIFollow self_)
             {
                 owner = self_;
             }
@@ -669,15 +669,15 @@ public partial class AIFollow : InteractiveObject
     }
 
     [Serializable]
-    internal sealed partial class n : GenericGenerator<YieldInstruction>
+    internal sealed partial class NekoBossTeleportGenerator : GenericGenerator<YieldInstruction>
     {
         internal AIFollow owner;
 
-        public n(AIFollow self_)
+        public NekoBossTeleportGenerator(AIFollow self_)
         {
             owner = self_;
         }
 
-        public override IEnumerator<YieldInstruction> GetEnumerator() { return new o(owner); }
+        public override IEnumerator<YieldInstruction> GetEnumerator() { return new Enumerator(owner); }
     }
 }

@@ -9,7 +9,7 @@ using Random = UnityEngine.Random;
 
 public partial class AIFollow : InteractiveObject
 {
-    internal sealed partial class n : GenericGenerator<YieldInstruction>
+    internal sealed partial class NekoBossTeleportGenerator : GenericGenerator<YieldInstruction>
     {
         /// <summary>
         /// Teleport sequence for a boss. It vanishes, reappears three units beside the player
@@ -17,7 +17,7 @@ public partial class AIFollow : InteractiveObject
         /// first step until the last.
         /// </summary>
         [Serializable]
-        internal sealed class o : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<YieldInstruction>, IEnumerator
         {
             internal GameObject mesh;
             internal Transform player;
@@ -30,7 +30,7 @@ public partial class AIFollow : InteractiveObject
             internal Vector3 scale;
             internal AIFollow self;
 
-            public o(AIFollow self_)
+            public Enumerator(AIFollow self_)
             {
                 self = self_;
             }
@@ -121,28 +121,28 @@ public partial class AIFollow : InteractiveObject
     /// "DeathBubbles" exists.
     /// </summary>
     [Serializable]
-    internal sealed class p : GenericGenerator<WaitForSeconds>
+    internal sealed class ShowDeathBubbleGenerator : GenericGenerator<WaitForSeconds>
     {
         internal AIFollow self;
 
-        public p(AIFollow self_)
+        public ShowDeathBubbleGenerator(AIFollow self_)
         {
             self = self_;
         }
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new p.q(self);
+            return new ShowDeathBubbleGenerator.Enumerator(self);
         }
 
         [Serializable]
-        internal sealed class q : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal GameObject bubbles;
             internal float offset;
             internal AIFollow self;
 
-            public q(AIFollow self_)
+            public Enumerator(AIFollow self_)
             {
                 self = self_;
             }
@@ -200,22 +200,22 @@ public partial class AIFollow : InteractiveObject
     /// pause it may then advance a cutscene or return to the front end.
     /// </summary>
     [Serializable]
-    internal sealed class r : GenericGenerator<WaitForSeconds>
+    internal sealed class DoDeathGenerator : GenericGenerator<WaitForSeconds>
     {
         internal AIFollow self;
 
-        public r(AIFollow self_)
+        public DoDeathGenerator(AIFollow self_)
         {
             self = self_;
         }
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new r.s(self);
+            return new DoDeathGenerator.Enumerator(self);
         }
 
         [Serializable]
-        internal sealed class s : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal GameObject enemy;
             internal IEnumerator enemyIterator;
@@ -237,7 +237,7 @@ public partial class AIFollow : InteractiveObject
             internal Vector3 hiddenYPos;
             internal AIFollow self;
 
-            public s(AIFollow self_)
+            public Enumerator(AIFollow self_)
             {
                 self = self_;
             }
@@ -525,12 +525,12 @@ public partial class AIFollow : InteractiveObject
     /// Boss drop. It scatters 15 pickups around dropPos, one at a time.
     /// </summary>
     [Serializable]
-    internal sealed class u : GenericGenerator<WaitForSeconds>
+    internal sealed class DoBossDropGenerator : GenericGenerator<WaitForSeconds>
     {
         internal string dropType;
         internal Vector3 dropPos;
 
-        public u(string in_drop_type, Vector3 in_drop_pos)
+        public DoBossDropGenerator(string in_drop_type, Vector3 in_drop_pos)
         {
             dropType = in_drop_type;
             dropPos = in_drop_pos;
@@ -538,11 +538,11 @@ public partial class AIFollow : InteractiveObject
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new u.v(dropType, dropPos);
+            return new DoBossDropGenerator.Enumerator(dropType, dropPos);
         }
 
         [Serializable]
-        internal sealed class v : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal Vector3 pos;
             internal GameObject pickups;
@@ -550,7 +550,7 @@ public partial class AIFollow : InteractiveObject
             internal string dropType;
             internal Vector3 dropPos;
 
-            public v(string in_drop_type, Vector3 in_drop_pos)
+            public Enumerator(string in_drop_type, Vector3 in_drop_pos)
             {
                 dropType = in_drop_type;
                 dropPos = in_drop_pos;
