@@ -36,7 +36,7 @@ public partial class AIFollow : InteractiveObject
                     }
                     if (self.name.Contains("sasuke") && (self.transform.animation).IsPlaying("attack6"))
                         return false;
-                    jk = (InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject));
+                    targetScript = (InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject));
                     if (self.name.Equals("ogre"))
                         self.didPlayerGetSmacked = false;
                     // Power attacks, block and openwell cancel the hit. Only a block by the player
@@ -44,7 +44,7 @@ public partial class AIFollow : InteractiveObject
                     // flash, so companions take nothing.
                     if ((self.target.animation).IsPlaying("powerattack1") || (self.target.animation).IsPlaying("powerattack2") || (self.target.animation).IsPlaying("powerattack3") || (self.target.animation).IsPlaying("powerattack4") || (self.target.animation).IsPlaying("block") || (self.target.animation).IsPlaying("openwell"))
                     {
-                        if ((self.target.animation).IsPlaying("block") && jk == null)
+                        if ((self.target.animation).IsPlaying("block") && targetScript == null)
                         {
                             self.StartCoroutine_Auto(self.player.GetHit(false));
                             if (self.name.Equals("ogre"))
@@ -84,43 +84,39 @@ public partial class AIFollow : InteractiveObject
                         {
                             if (self.is_boss)
                             {
-                                if (kf)
+                                if (knockdown)
                                 {
                                     // Turn the target toward the enemy before it falls: flip its
                                     // localScale.x when it stands left of the enemy facing left,
                                     // or right facing right.
                                     if (self.target.position.x < self.transform.position.x && self.target.localScale.x < 0)
                                     {
-                                        jt = 0 - self.target.localScale.x;
-                                        ju = self.target.localScale;
-                                        ju.x = jt;
-                                        self.target.localScale = ju;
+                                        bossKnockdownLeftScale = self.target.localScale;
+                                        bossKnockdownLeftScale.x = 0 - self.target.localScale.x;
+                                        self.target.localScale = bossKnockdownLeftScale;
                                     }
                                     else if (self.target.position.x > self.transform.position.x && self.target.localScale.x > 0)
                                     {
-                                        jv = 0 - self.target.localScale.x;
-                                        jw = self.target.localScale;
-                                        jw.x = jv;
-                                        self.target.localScale = jw;
+                                        bossKnockdownRightScale = self.target.localScale;
+                                        bossKnockdownRightScale.x = 0 - self.target.localScale.x;
+                                        self.target.localScale = bossKnockdownRightScale;
                                     }
                                     (self.target.animation).Play("fallDown");
                                     self.camera_script.DoShake(0.4f);
                                 }
-                                else if (kg)
+                                else if (kickback)
                                 {
                                     if (self.target.position.x < self.transform.position.x && self.target.localScale.x < 0)
                                     {
-                                        jx = 0 - self.target.localScale.x;
-                                        jy = self.target.localScale;
-                                        jy.x = jx;
-                                        self.target.localScale = jy;
+                                        bossKickbackLeftScale = self.target.localScale;
+                                        bossKickbackLeftScale.x = 0 - self.target.localScale.x;
+                                        self.target.localScale = bossKickbackLeftScale;
                                     }
                                     else if (self.target.position.x > self.transform.position.x && self.target.localScale.x > 0)
                                     {
-                                        jz = 0 - self.target.localScale.x;
-                                        ka = self.target.localScale;
-                                        ka.x = jz;
-                                        self.target.localScale = ka;
+                                        bossKickbackRightScale = self.target.localScale;
+                                        bossKickbackRightScale.x = 0 - self.target.localScale.x;
+                                        self.target.localScale = bossKickbackRightScale;
                                     }
                                     // Push the target 6 units away from the enemy over 0.25 s. The
                                     // tween sets x directly and does not check for walls.
@@ -144,21 +140,19 @@ public partial class AIFollow : InteractiveObject
                             }
                             else if (!((self.target.animation).IsPlaying("powerattack1") || (self.target.animation).IsPlaying("powerattack2") || (self.target.animation).IsPlaying("powerattack3") || (self.target.animation).IsPlaying("powerattack4") || (self.target.animation).IsPlaying("block") || (self.target.animation).IsPlaying("fallDown")))
                             {
-                                if (kf)
+                                if (knockdown)
                                 {
                                     if (self.target.position.x < self.transform.position.x && self.target.localScale.x < 0)
                                     {
-                                        kb = 0 - self.target.localScale.x;
-                                        kc = self.target.localScale;
-                                        kc.x = kb;
-                                        self.target.localScale = kc;
+                                        knockdownLeftScale = self.target.localScale;
+                                        knockdownLeftScale.x = 0 - self.target.localScale.x;
+                                        self.target.localScale = knockdownLeftScale;
                                     }
                                     else if (self.target.position.x > self.transform.position.x && self.target.localScale.x > 0)
                                     {
-                                        kd = 0 - self.target.localScale.x;
-                                        ke = self.target.localScale;
-                                        ke.x = kd;
-                                        self.target.localScale = ke;
+                                        knockdownRightScale = self.target.localScale;
+                                        knockdownRightScale.x = 0 - self.target.localScale.x;
+                                        self.target.localScale = knockdownRightScale;
                                     }
 
                                     // Target rigs name this clip in either case; try "fallDown"
@@ -176,18 +170,18 @@ public partial class AIFollow : InteractiveObject
                             // their own code or should not shake at all.
                             if ((self.is_boss || self.shake_attack) && self.name != "ogre" && self.name != "obakemono_1" && !self.name.Contains("ronin") && !self.name.Contains("assassin"))
                                 self.camera_script.DoShake(0.25f);
-                            if (jk == null)
+                            if (targetScript == null)
                             {
-                                jl = self.damage;
-                                jl -= self.player.armor;
+                                hitDamage = self.damage;
+                                hitDamage -= self.player.armor;
                                 // This override comes after armor is subtracted, so this attack
                                 // always deals the fixed amount whatever the player's armor.
                                 if (self.name.Contains("yokaisal_") && (self.transform.animation).IsPlaying("attack2"))
-                                    jl = 5;
+                                    hitDamage = 5;
                                 // Pre-decrement before the test: damage d after armor reduces
                                 // health d-2 times. Damage 5 gives 3 calls, and anything at 2 or
                                 // below gives none, so a minimum hit only flinches.
-                                while ((jl -= 1) > 1)
+                                while ((hitDamage -= 1) > 1)
                                     self.player.ReduceHealth();
                                 self.StartCoroutine_Auto(self.player.GetHit(true));
                                 if (self.name.Equals("ogre"))
@@ -198,11 +192,11 @@ public partial class AIFollow : InteractiveObject
                             {
                                 // A companion's hit is passed to non-boss enemies only, so
                                 // companions can never damage a boss.
-                                if (!jk.is_boss)
-                                    self.player.HitEnemy(self.target_go, jk, false, false, false);
+                                if (!targetScript.is_boss)
+                                    self.player.HitEnemy(self.target_go, targetScript, false, false, false);
                             }
                             else
-                                self.player.HitEnemy(self.target_go, jk, false, false, false);
+                                self.player.HitEnemy(self.target_go, targetScript, false, false, false);
                             if (self.hit_sound != null)
                                 self.sfx.PlayOneShot(self.hit_sound);
                         }
@@ -211,14 +205,13 @@ public partial class AIFollow : InteractiveObject
                             Debug.Log("Mathf.Abs(target.position.x - transform.position.x) " + Mathf.Abs(self.target.position.x - self.transform.position.x) + ", attack_distance: " + self.attack_distance + ", Mathf.Abs(target.position.y - transform.position.y): " + Mathf.Abs(self.target.position.y - self.transform.position.y));
                             (self.target.animation).Play("fallDown");
                             self.camera_script.DoShake(0.25f);
-                            jm = (InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject));
-                            if (jm == null)
+                            if ((InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject)) == null)
                             {
                                 print("hit usagi!");
-                                jn = self.damage;
+                                nueRangeDamage = self.damage;
                                 // Unlike the main branch, armor is not subtracted here, so damage
                                 // 4 always gives 2 ReduceHealth calls.
-                                while ((jn -= 1) > 1)
+                                while ((nueRangeDamage -= 1) > 1)
                                     self.player.ReduceHealth();
                                 self.StartCoroutine_Auto(self.player.GetHit(true));
                                 if (self.name.Equals("ogre"))
@@ -234,11 +227,10 @@ public partial class AIFollow : InteractiveObject
                             Debug.Log("Mathf.Abs(target.position.x - transform.position.x) " + Mathf.Abs(self.target.position.x - self.transform.position.x) + ", attack_distance: " + self.attack_distance + ", Mathf.Abs(target.position.y - transform.position.y): " + Mathf.Abs(self.target.position.y - self.transform.position.y));
                             (self.target.animation).Play("fallDown");
                             self.camera_script.DoShake(0.25f);
-                            jo = (InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject));
-                            if (jo == null)
+                            if ((InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject)) == null)
                             {
-                                jp = self.damage;
-                                while ((jp -= 1) > 1)
+                                nueAttack1Damage = self.damage;
+                                while ((nueAttack1Damage -= 1) > 1)
                                     self.player.ReduceHealth();
                                 self.StartCoroutine_Auto(self.player.GetHit(true));
                                 if (self.name.Equals("ogre"))
@@ -253,11 +245,10 @@ public partial class AIFollow : InteractiveObject
                             if (self.anm == "attack5")
                                 self.camera_script.DoShake(0.25f);
                             (self.target.animation).Play("fallDown");
-                            jq = (InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject));
-                            if (jq == null)
+                            if ((InteractiveObject) self.target_go.GetComponent(typeof (InteractiveObject)) == null)
                             {
-                                jr = self.damage;
-                                while ((jr -= 1) > 1)
+                                nueCloseDamage = self.damage;
+                                while ((nueCloseDamage -= 1) > 1)
                                     self.player.ReduceHealth();
                                 self.StartCoroutine_Auto(self.player.GetHit(true));
                                 if (self.name.Equals("ogre"))
@@ -267,7 +258,7 @@ public partial class AIFollow : InteractiveObject
                             }
                         }
                         else
-                            js = Mathf.Abs(self.target.position.x - self.transform.position.x) < self.attack_distance;
+                            withinAttackDistance = Mathf.Abs(self.target.position.x - self.transform.position.x) < self.attack_distance;
 
                         // Resume after hit_wait_after in state 2, which skips the attack block and
                         // runs the cleanup below.
@@ -306,54 +297,45 @@ public partial class AIFollow : InteractiveObject
     [Serializable]
     internal sealed partial class DoPlayerHitGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal bool kf;
-        internal bool kg;
+        internal bool knockdown;
+        internal bool kickback;
         internal AIFollow self;
 
         public DoPlayerHitGenerator(bool in_knockdown, bool in_kickback, AIFollow self_)
         {
-            kf = in_knockdown;
-            kg = in_kickback;
+            knockdown = in_knockdown;
+            kickback = in_kickback;
             self = self_;
         }
 
         public override IEnumerator<WaitForSeconds> GetEnumerator()
         {
-            return new DoPlayerHitGenerator.Enumerator(kf, kg, self);
+            return new DoPlayerHitGenerator.Enumerator(knockdown, kickback, self);
         }
 
         [Serializable]
         internal sealed partial class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
-            internal InteractiveObject jk;
-            internal int jl;
-            internal InteractiveObject jm;
-            internal int jn;
-            internal InteractiveObject jo;
-            internal int jp;
-            internal InteractiveObject jq;
-            internal int jr;
-            internal bool js;
-            internal float jt;
-            internal Vector3 ju;
-            internal float jv;
-            internal Vector3 jw;
-            internal float jx;
-            internal Vector3 jy;
-            internal float jz;
-            internal Vector3 ka;
-            internal float kb;
-            internal Vector3 kc;
-            internal float kd;
-            internal Vector3 ke;
-            internal bool kf;
-            internal bool kg;
+            internal InteractiveObject targetScript;
+            internal int hitDamage;
+            internal int nueRangeDamage;
+            internal int nueAttack1Damage;
+            internal int nueCloseDamage;
+            internal bool withinAttackDistance;
+            internal Vector3 bossKnockdownLeftScale;
+            internal Vector3 bossKnockdownRightScale;
+            internal Vector3 bossKickbackLeftScale;
+            internal Vector3 bossKickbackRightScale;
+            internal Vector3 knockdownLeftScale;
+            internal Vector3 knockdownRightScale;
+            internal bool knockdown;
+            internal bool kickback;
             internal AIFollow self;
 
             public Enumerator(bool in_knockdown, bool in_kickback, AIFollow self_)
             {
-                kf = in_knockdown;
-                kg = in_kickback;
+                knockdown = in_knockdown;
+                kickback = in_kickback;
                 self = self_;
             }
         }
