@@ -22,11 +22,8 @@ public partial class AIFollow : InteractiveObject
             internal GameObject mesh;
             internal Transform player;
             internal Vector3 target;
-            internal float targetX;
             internal Vector3 positionX;
-            internal float targetY;
             internal Vector3 positionY;
-            internal float scaleX;
             internal Vector3 scale;
             internal AIFollow self;
 
@@ -75,19 +72,16 @@ public partial class AIFollow : InteractiveObject
                         {
                             target.x = target.x - 3f;
                         }
-                        targetX = target.x;
                         positionX = self.transform.position;
-                        positionX.x = targetX;
+                        positionX.x = target.x;
                         self.transform.position = positionX;
-                        targetY = target.y;
                         positionY = self.transform.position;
-                        positionY.y = targetY;
+                        positionY.y = target.y;
                         self.transform.position = positionY;
                         // The boss's x scale is the player's, negated, so the two face opposite
                         // directions. For example, player 1 gives boss -1.
-                        scaleX = (0 - player.localScale.x);
                         scale = self.transform.localScale;
-                        scale.x = scaleX;
+                        scale.x = (0 - player.localScale.x);
                         self.transform.localScale = scale;
                         mesh.renderer.enabled = true;
                         // The new position and scale are applied before the mesh is shown and the
@@ -227,13 +221,9 @@ public partial class AIFollow : InteractiveObject
             internal float dropOffset;
             internal float side;
             internal GameObject cutsceneManager;
-            internal int rightX;
             internal Vector3 rightPos;
-            internal int leftX;
             internal Vector3 leftPos;
-            internal int hiddenX;
             internal Vector3 hiddenXPos;
-            internal int hiddenY;
             internal Vector3 hiddenYPos;
             internal AIFollow self;
 
@@ -485,26 +475,22 @@ public partial class AIFollow : InteractiveObject
                 side = Random.Range(0f, 1f);
                 if (side > 0.5f)
                 {
-                    rightX = Random.Range(15, 25);
                     rightPos = self.transform.position;
-                    rightPos.x = rightX;
+                    rightPos.x = Random.Range(15, 25);
                     self.transform.position = rightPos;
                 }
                 else
                 {
-                    leftX = Random.Range(-8, -18);
                     leftPos = self.transform.position;
-                    leftPos.x = leftX;
+                    leftPos.x = Random.Range(-8, -18);
                     self.transform.position = leftPos;
                 }
                 // The object ends at x = -999 whichever side branch ran above.
-                hiddenX = -999;
                 hiddenXPos = self.transform.position;
-                hiddenXPos.x = hiddenX;
+                hiddenXPos.x = -999;
                 self.transform.position = hiddenXPos;
-                hiddenY = Random.Range(0, -3);
                 hiddenYPos = self.transform.position;
-                hiddenYPos.y = hiddenY;
+                hiddenYPos.y = Random.Range(0, -3);
                 self.transform.position = hiddenYPos;
                 self.ForceInvisible();
                 // Bosses and cutscene characters stay active and are only made invisible. This
