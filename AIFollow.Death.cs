@@ -61,10 +61,10 @@ public partial class AIFollow : InteractiveObject
         // drop, hiding or restart.
         if (is_boss && UnityEngine.Application.loadedLevelName.Contains("4-1 Forest"))
         {
-            UnityEngine.GameObject me2 = this.transform.Find("unifiedMesh").gameObject;
-            me2.renderer.enabled = true;
-            UnityEngine.GameObject go3 = UnityEngine.GameObject.FindGameObjectWithTag("CutsceneManager");
-            ((CutsceneManager)go3.GetComponent(typeof(CutsceneManager))).BeginNextCutsceneWithBossDefeat(false, this.transform.gameObject, 1);
+            UnityEngine.GameObject mesh = this.transform.Find("unifiedMesh").gameObject;
+            mesh.renderer.enabled = true;
+            UnityEngine.GameObject cutscene_go = UnityEngine.GameObject.FindGameObjectWithTag("CutsceneManager");
+            ((CutsceneManager)cutscene_go.GetComponent(typeof(CutsceneManager))).BeginNextCutsceneWithBossDefeat(false, this.transform.gameObject, 1);
             yield break;
         }
         if (is_boss && UnityEngine.Application.loadedLevelName.Contains("12-1 Yokai"))
@@ -151,9 +151,9 @@ public partial class AIFollow : InteractiveObject
         }
         if (isSpawnedEnemy && this.name.Contains("undead"))
         {
-            SpawnManager sm = (SpawnManager)UnityEngine.GameObject.Find("shadowdemon-1").GetComponent(
+            SpawnManager spawn_manager = (SpawnManager)UnityEngine.GameObject.Find("shadowdemon-1").GetComponent(
                 typeof(SpawnManager));
-            sm.SpawnNewEnemy();
+            spawn_manager.SpawnNewEnemy();
         }
         // Bosses in Dojo and Kitchen drop nothing.
         if (is_boss && (UnityEngine.Application.loadedLevelName.Contains("Dojo") || UnityEngine.Application.loadedLevelName.Contains("Kitchen")))
@@ -168,23 +168,23 @@ public partial class AIFollow : InteractiveObject
                 drop_type = "coin";
             }
             UnityEngine.Vector3 drop_pos = this.transform.position;
-            float drop_pos_tmp = -2.5f;
+            float drop_offset = -2.5f;
             if (this.name.Contains("foxfire"))
             {
                 this.DoFX("smokePuff", 0, 4f);
             }
             else
             {
-                this.DoFX("smokePuff", drop_pos_tmp, 1f);
+                this.DoFX("smokePuff", drop_offset, 1f);
             }
             // The offset becomes +2.5 when the enemy faces positive x, counting
             // reverse_animations, so the drop lands 2.5 units to one side. The smoke puff above
             // still gets the unflipped -2.5.
             if (this.transform.localScale.x >= 0 && !reverse_animations || this.transform.localScale.x <= 0 && reverse_animations)
             {
-                drop_pos_tmp = 0 - drop_pos_tmp;
+                drop_offset = 0 - drop_offset;
             }
-            drop_pos.x = drop_pos_tmp + this.transform.position.x;
+            drop_pos.x = drop_offset + this.transform.position.x;
             if (this.name.Contains("foxfire"))
             {
                 drop_pos.x = this.transform.position.x;
@@ -247,16 +247,16 @@ public partial class AIFollow : InteractiveObject
             {
                 yield break;
             }
-            UnityEngine.GameObject go = UnityEngine.GameObject.FindGameObjectWithTag("CutsceneManager");
-            if (go != null)
+            UnityEngine.GameObject cutscene_go = UnityEngine.GameObject.FindGameObjectWithTag("CutsceneManager");
+            if (cutscene_go != null)
             {
                 if (UnityEngine.Application.loadedLevelName.Contains("Level 99"))
                 {
-                    ((CutsceneManager)go.GetComponent(typeof(CutsceneManager))).BeginLevel99Ending();
+                    ((CutsceneManager)cutscene_go.GetComponent(typeof(CutsceneManager))).BeginLevel99Ending();
                 }
                 else
                 {
-                    ((CutsceneManager)go.GetComponent(typeof(CutsceneManager))).BeginNextCutscene(false);
+                    ((CutsceneManager)cutscene_go.GetComponent(typeof(CutsceneManager))).BeginNextCutscene(false);
                 }
             }
             else
@@ -295,19 +295,19 @@ public partial class AIFollow : InteractiveObject
         float death_blink = 0.15f;
         // Cleared before any wait so the polling loop in DoDeath cannot start a second blink.
         this.not_blinking = false;
-        UnityEngine.GameObject me = this.transform.Find("unifiedMesh").gameObject;
+        UnityEngine.GameObject mesh = this.transform.Find("unifiedMesh").gameObject;
         // The pause shrinks by 0.75 each pass (0.15, 0.1125, 0.084, and so on), so there are 10
         // flashes before it drops below 0.01.
         while (death_blink > 0.01f)
         {
-            me.renderer.enabled = false;
+            mesh.renderer.enabled = false;
             yield return new UnityEngine.WaitForSeconds(0.02f);
-            me.renderer.enabled = true;
+            mesh.renderer.enabled = true;
             yield return new UnityEngine.WaitForSeconds(death_blink);
             death_blink = death_blink * 0.75f;
         }
         this.transform.animation.Stop();
-        me.renderer.enabled = false;
+        mesh.renderer.enabled = false;
     }
 
     /// <summary>
@@ -323,7 +323,7 @@ public partial class AIFollow : InteractiveObject
 
     public override bool IsHit()
     {
-        int t;
+        int hit;
         if (this.name == "ronin" || this.name == "ronin_1")
         {
             // The int Range gives 1 to 4, so a ronin is hit 3 times in 4 and blocks once in 4.
@@ -331,32 +331,32 @@ public partial class AIFollow : InteractiveObject
             UnityEngine.MonoBehaviour.print(Boo.Lang.Runtime.RuntimeServices.op_Addition("didBlock is: ", rand));
             if (rand > 1)
             {
-                t = 1;
+                hit = 1;
             }
             else
             {
                 myTransform.animation.Play("block");
                 anm = "block";
-                t = 0;
+                hit = 0;
             }
         }
         else if (this.name == "shadowdemon-1")
         {
-            t = 0;
+            hit = 0;
         }
         else
         {
             // Other enemies cannot be hit while bossTakingOver is set.
             if (bossTakingOver)
             {
-                t = 0;
+                hit = 0;
             }
             else
             {
-                t = 1;
+                hit = 1;
             }
         }
-        return t != 0;
+        return hit != 0;
     }
 
     /// <summary>
@@ -364,9 +364,9 @@ public partial class AIFollow : InteractiveObject
     /// </summary>
     public virtual void DisableDrag()
     {
-        PlayerAttack pa = (PlayerAttack)target.gameObject.GetComponent(typeof(PlayerAttack));
-        pa.GetDragged(this.gameObject, false);        PlayerMovement pm = (PlayerMovement)target.gameObject.GetComponent(typeof(PlayerMovement));
-        pm.GetDragged(this.gameObject.transform.position, false);
+        PlayerAttack player_attack = (PlayerAttack)target.gameObject.GetComponent(typeof(PlayerAttack));
+        player_attack.GetDragged(this.gameObject, false);        PlayerMovement player_movement = (PlayerMovement)target.gameObject.GetComponent(typeof(PlayerMovement));
+        player_movement.GetDragged(this.gameObject.transform.position, false);
         this.transform.animation.Play("flinch");
         anm = "flinch";
     }
