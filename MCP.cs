@@ -24,7 +24,7 @@ public class MCP : MonoBehaviour {
 								"Mission 12: Yokai Forest", "Mission 13: The Cave"};
                                                            
                                                            
-    private MogaInput Input;                        
+    private MogaInput mogaInput;                        
                                                            
                                                            
 	private GUIText evrivikDebugText;
@@ -66,7 +66,7 @@ public class MCP : MonoBehaviour {
 	public void Awake()
 	{
 	    Debug.Log("In MCP, setup Moga crap");
-	    Input = gameObject.GetComponent<MogaInput>();
+	    mogaInput = gameObject.GetComponent<MogaInput>();
 	   
         MogaInput.RegisterInputAxis("Horizontal", MogaAnalogValue.AxisLeftX);
 	    MogaInput.RegisterInputAxis("Vertical", MogaAnalogValue.AxisLeftY);
@@ -151,24 +151,24 @@ public class MCP : MonoBehaviour {
 		}
 	}
 	
-	public object GetLevelScreenName (int level) {
+	public object GetLevelScreenName (int levelIndex) {
 		// Only the upper bound is checked; a negative level is not caught here.
-		if (level >= levelNames.Length)
+		if (levelIndex >= levelNames.Length)
 		{
-			Debug.LogError("ERROR: invalid level GetLevelScreenName: " + level);
+			Debug.LogError("ERROR: invalid level GetLevelScreenName: " + levelIndex);
 			// Returns the text "null", not a null reference, so callers can still display it.
 			return "null";
 		}
-		return levelScreenNames[level];
+		return levelScreenNames[levelIndex];
 	}
 	
-	public object GetLevelSceneName (int level) {
-		if (level >= levelNames.Length)
+	public object GetLevelSceneName (int levelIndex) {
+		if (levelIndex >= levelNames.Length)
 		{
-			Debug.LogError("ERROR: invalid level GetLevelSceneName: " + level);
+			Debug.LogError("ERROR: invalid level GetLevelSceneName: " + levelIndex);
 			return "null";
 		}
-		return levelNames[level];
+		return levelNames[levelIndex];
 	}
 	
 	public void SetLevelToLoadByIndex (int levelIndex) {
@@ -347,11 +347,11 @@ public class MCP : MonoBehaviour {
 	
 	public void InitMansionHubButtons ()
 	{
-		MansionHub mh = Camera.mainCamera.GetComponent<MansionHub>();
-		if(mh == null)
+		MansionHub mansionHub = Camera.mainCamera.GetComponent<MansionHub>();
+		if(mansionHub == null)
 			Debug.LogError("ERROR: null MansionHub");
 		else
-			mh.InitButtons();
+			mansionHub.InitButtons();
 	}
 	
 	public bool HaveMansionKey (eMansionKeys keyID)
@@ -404,11 +404,11 @@ public class MCP : MonoBehaviour {
 	
 	public void InitYokaiHubButtons () 
 	{
-		YokaiHub yh = Camera.mainCamera.GetComponent<YokaiHub>();
-		if(yh == null)
+		YokaiHub yokaiHub = Camera.mainCamera.GetComponent<YokaiHub>();
+		if(yokaiHub == null)
 			Debug.LogError("ERROR: null YokaiHub");
 		else
-			yh.InitButtons();
+			yokaiHub.InitButtons();
 	}
 	
 	public bool HaveShintai (eShintai shintaiID)
