@@ -367,7 +367,7 @@ public class MCP : MonoBehaviour {
 	public bool HaveAllMansionKeys ()
 	{
 		// Three keys are assumed to match the eMansionKeys range.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)eMansionKeys.NUM_MANSION_KEYS; i++)
 		{
 			object keyCheck = StorageManager.Get("mansionKey_0" + (i + 1));
 			if (keyCheck == null || keyCheck.Equals(0))
@@ -378,7 +378,7 @@ public class MCP : MonoBehaviour {
 	
 	public bool HaveAnyMansionKey ()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)eMansionKeys.NUM_MANSION_KEYS; i++)
 		{
 			object keyCheck = StorageManager.Get("mansionKey_0" + (i + 1));
 			if (object.Equals(keyCheck, 1))
@@ -396,7 +396,7 @@ public class MCP : MonoBehaviour {
 	
 	public void ResetMansionData()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)eMansionKeys.NUM_MANSION_KEYS; i++)
 		{
 			StorageManager.Set("mansionKey_0" + (i + 1), 0);
 		}
@@ -421,7 +421,7 @@ public class MCP : MonoBehaviour {
 	
 	public bool HaveAllShintai ()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)eShintai.NUM_SHINTAI; i++)
 		{
 			object shintaiCheck = StorageManager.Get("shintai_0" + (i + 1));
 			if (shintaiCheck == null || shintaiCheck.Equals(0))
@@ -432,7 +432,7 @@ public class MCP : MonoBehaviour {
 	
 	public bool HaveAnyShintai ()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)eShintai.NUM_SHINTAI; i++)
 		{
 			object shintaiCheck = StorageManager.Get("shintai_0" + (i + 1));
 			if (object.Equals(shintaiCheck, 1))
@@ -450,7 +450,7 @@ public class MCP : MonoBehaviour {
 	
 	public void ResetShintaiData()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < (int)eShintai.NUM_SHINTAI; i++)
 		{
 			StorageManager.Set("shintai_0" + (i + 1), 0);
 		}
