@@ -77,39 +77,39 @@ public partial class AIFollow : InteractiveObject
                     UnityRuntimeServices.Update(enumerator, node);
                 }
 
-                object _field;
-                if (!((_field = values["health"]) is string))
+                object health_value;
+                if (!((health_value = values["health"]) is string))
                 {
-                    _field = (string) RuntimeServices.Coerce(_field, typeof(string));
+                    health_value = (string) RuntimeServices.Coerce(health_value, typeof(string));
                 }
 
-                string temp = (string) _field;
+                string temp = (string) health_value;
                 // The stored health is scaled down by 100 and floored. For example "2450" gives 24
                 // hit points.
                 hitPoints = Mathf.FloorToInt(UnityBuiltins.parseFloat(temp) / 100f);
-                object _field2;
-                if (!((_field2 = values["ryo_drop_base"]) is string))
+                object ryo_drop_base_value;
+                if (!((ryo_drop_base_value = values["ryo_drop_base"]) is string))
                 {
-                    _field2 = (string) RuntimeServices.Coerce(_field2, typeof(string));
+                    ryo_drop_base_value = (string) RuntimeServices.Coerce(ryo_drop_base_value, typeof(string));
                 }
 
-                temp = (string) _field2;
+                temp = (string) ryo_drop_base_value;
                 coin_drop = Mathf.FloorToInt(UnityBuiltins.parseFloat(temp));
-                object _field3;
-                if (!((_field3 = values["ryo_drop_percent"]) is string))
+                object ryo_drop_percent_value;
+                if (!((ryo_drop_percent_value = values["ryo_drop_percent"]) is string))
                 {
-                    _field3 = (string) RuntimeServices.Coerce(_field3, typeof(string));
+                    ryo_drop_percent_value = (string) RuntimeServices.Coerce(ryo_drop_percent_value, typeof(string));
                 }
 
-                temp = (string) _field3;
+                temp = (string) ryo_drop_percent_value;
                 coin_drop_odds = UnityBuiltins.parseFloat(temp);
-                object _field4;
-                if (!((_field4 = values["damage"]) is string))
+                object damage_value;
+                if (!((damage_value = values["damage"]) is string))
                 {
-                    _field4 = (string) RuntimeServices.Coerce(_field4, typeof(string));
+                    damage_value = (string) RuntimeServices.Coerce(damage_value, typeof(string));
                 }
 
-                temp = (string) _field4;
+                temp = (string) damage_value;
                 // The damage adds 10, divides by 10 and floors. For example "35" gives 4 and "0"
                 // gives 1, so any non-negative value yields at least 1.
                 damage = Mathf.FloorToInt((UnityBuiltins.parseFloat(temp) + 10f) / 10f);
@@ -252,10 +252,10 @@ public partial class AIFollow : InteractiveObject
         {
             // Collision is switched off for non-cutscene kappas. Start then drops them 2 units,
             // below their starting height.
-            var mc = (AICollision) gameObject.GetComponent(typeof(AICollision));
-            if (mc != null)
+            var ai_collision = (AICollision) gameObject.GetComponent(typeof(AICollision));
+            if (ai_collision != null)
             {
-                mc.enabled = false;
+                ai_collision.enabled = false;
             }
         }
 
@@ -427,8 +427,8 @@ public partial class AIFollow : InteractiveObject
             return; // Don't want cutscene character visible.
         }
 
-        var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-        foreach (Renderer skinnedmesh in sm)
+        var skinned_meshes = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+        foreach (Renderer skinnedmesh in skinned_meshes)
         {
             // Each renderer and UVAnim is flipped rather than set, so the result depends on its
             // current state. The Force methods set a known state instead.
@@ -444,8 +444,8 @@ public partial class AIFollow : InteractiveObject
 
     public virtual void ForceInvisible()
     {
-        var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-        foreach (Renderer skinnedmesh in sm)
+        var skinned_meshes = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+        foreach (Renderer skinnedmesh in skinned_meshes)
         {
             skinnedmesh.enabled = false;
         }
@@ -459,8 +459,8 @@ public partial class AIFollow : InteractiveObject
 
     public virtual void ForceVisible()
     {
-        var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-        foreach (Renderer skinnedmesh in sm)
+        var skinned_meshes = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+        foreach (Renderer skinnedmesh in skinned_meshes)
         {
             skinnedmesh.enabled = true;
         }
@@ -474,14 +474,14 @@ public partial class AIFollow : InteractiveObject
 
     public virtual void SetAlpha(float in_alpha)
     {
-        var sm = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
-        foreach (Renderer skinnedmesh in sm)
+        var skinned_meshes = this.gameObject.GetComponentsInChildren(typeof(SkinnedMeshRenderer));
+        foreach (Renderer skinnedmesh in skinned_meshes)
         {
             // Reading .material gives each renderer its own material instance, so the alpha change
             // affects only this character.
-            var temp_pos = skinnedmesh.material.color;
-            temp_pos.a = in_alpha;
-            skinnedmesh.material.color = temp_pos;
+            var temp_color = skinnedmesh.material.color;
+            temp_color.a = in_alpha;
+            skinnedmesh.material.color = temp_color;
         }
     }
 
