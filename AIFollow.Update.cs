@@ -993,8 +993,8 @@ public partial class AIFollow : InteractiveObject
 				}
 				if (canAttack)
 				{
-					Animation animation4 = base.transform.animation;
-					if (!animation4.IsPlaying("attack1") && !animation4.IsPlaying("attack2") && !animation4.IsPlaying("attack3") && !animation4.IsPlaying("attack4") && !animation4.IsPlaying("attack5") && !animation4.IsPlaying("attack6"))
+					Animation animation = base.transform.animation;
+					if (!animation.IsPlaying("attack1") && !animation.IsPlaying("attack2") && !animation.IsPlaying("attack3") && !animation.IsPlaying("attack4") && !animation.IsPlaying("attack5") && !animation.IsPlaying("attack6"))
 					{
 						if (is_melee)
 						{
@@ -1139,9 +1139,9 @@ public partial class AIFollow : InteractiveObject
 				}
 				else if (!is_melee)
 				{
-					Animation animation5 = base.transform.animation;
+					Animation animation = base.transform.animation;
 					// A ranged fighter that cannot line up retreats, at most once a second.
-					if (!animation5.IsPlaying("attack1") && !animation5.IsPlaying("attack2") && !animation5.IsPlaying("attack3") && !animation5.IsPlaying("attack4") && !animation5.IsPlaying("attack5") && !animation5.IsPlaying("attack6") && !(Time.time - last_state_time < 1f))
+					if (!animation.IsPlaying("attack1") && !animation.IsPlaying("attack2") && !animation.IsPlaying("attack3") && !animation.IsPlaying("attack4") && !animation.IsPlaying("attack5") && !animation.IsPlaying("attack6") && !(Time.time - last_state_time < 1f))
 					{
 						state = "retreating";
 						last_state = "retreating";
@@ -1426,36 +1426,36 @@ public partial class AIFollow : InteractiveObject
 		// facing sign.
 		if ((anm == "attack1" || anm == "attack2" || anm == "attack3" || anm == "attack4" || anm == "attack5" || anm == "attack6") && prev_anm != anm)
 		{
-			Vector3 localScale8 = base.transform.localScale;
+			Vector3 attackScale = base.transform.localScale;
 			if (target.position.x < myTransform.position.x)
 			{
 				if (base.transform.localScale.x > 0f && !reverse_animations)
 				{
-					localScale8.x = 0f - base.transform.localScale.x;
+					attackScale.x = 0f - base.transform.localScale.x;
 				}
 				else if (base.transform.localScale.x < 0f && reverse_animations)
 				{
-					localScale8.x = 0f - base.transform.localScale.x;
+					attackScale.x = 0f - base.transform.localScale.x;
 				}
 			}
 			else if (target.position.x > myTransform.position.x)
 			{
 				if (base.transform.localScale.x < 0f && !reverse_animations)
 				{
-					localScale8.x = 0f - base.transform.localScale.x;
+					attackScale.x = 0f - base.transform.localScale.x;
 				}
 				else if (base.transform.localScale.x > 0f && reverse_animations)
 				{
-					localScale8.x = 0f - base.transform.localScale.x;
+					attackScale.x = 0f - base.transform.localScale.x;
 				}
 			}
-			if (base.transform.localScale != localScale8 && base.name.Contains("hebi"))
+			if (base.transform.localScale != attackScale && base.name.Contains("hebi"))
 			{
 				StartCoroutine_Auto(TurnHebiAround());
 			}
 			else
 			{
-				base.transform.localScale = localScale8;
+				base.transform.localScale = attackScale;
 			}
 		}
 		if (is_flying && base.name.Contains("komori") && base.transform.animation.IsPlaying("attack3"))
