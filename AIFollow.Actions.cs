@@ -103,20 +103,20 @@ public partial class AIFollow : InteractiveObject
 	{
 		if (!HasTiming()) return;
 		Boolean did_at_least_one = false;
-		foreach (DictionaryEntry de in enemy_timing[name] as Hashtable)
+		foreach (DictionaryEntry attack_entry in enemy_timing[name] as Hashtable)
 		{
-			var      key   = de.Key as String;
-			var      value = de.Value as Hashtable;
+			var      key   = attack_entry.Key as String;
+			var      value = attack_entry.Value as Hashtable;
 			if (!transform.animation.IsPlaying(key)) continue;
-			var      t         = Convert.ToSingle(value["time"]);
+			var      hit_time  = Convert.ToSingle(value["time"]);
 			var      shake     = Convert.ToSingle(value["shake"]);
 			var      do_type   = value["type"] as String;
 			var      effect    = value["effect"] as String;
 			var      x_offset  = Convert.ToSingle(value["effect_x"]);
 			var      y_offset  = Convert.ToSingle(value["effect_y"]);
-			// A hit fires only within ±0.1 normalized time of the timing point; for t = 0.5 that
-			// is 0.4 to 0.6.
-			if (!CheckAnimationTime(key, t-0.1f, t+0.1f)) continue;
+			// A hit fires only within ±0.1 normalized time of the timing point; for a hit_time of
+			// 0.5 that is 0.4 to 0.6.
+			if (!CheckAnimationTime(key, hit_time-0.1f, hit_time+0.1f)) continue;
 			// did_special_fx stops the same timing window from hitting the player on every frame
 			// it spans.
 			if (did_special_fx) return;
@@ -128,12 +128,12 @@ public partial class AIFollow : InteractiveObject
 			// 0.25 for the next time the attack plays.
 			if (name == "moguraboss" && key == "attack3")
 			{
-				print(t);
-				if (t <= 0.85f)
+				print(hit_time);
+				if (hit_time <= 0.85f)
 				{
 					// This writes into the shared timing table, so the new time holds for later
 					// calls too.
-					value["time"]  = t+0.15f;
+					value["time"]  = hit_time+0.15f;
 					did_special_fx = false;
 				}
 				else
@@ -141,7 +141,7 @@ public partial class AIFollow : InteractiveObject
 			}
 			// A time of zero marks an entry that only shakes the camera or spawns an effect and
 			// never hits the player.
-			if (t != 0)
+			if (hit_time != 0)
 			{
 				// Every third landed hit from this enemy becomes a kickback.
 				if (name.Contains("obakemono_2") && (num_times_successful_hit >= 2))
@@ -165,12 +165,12 @@ public partial class AIFollow : InteractiveObject
 
 	virtual public void DoFX(string in_name, float in_x_offset, float in_y_offset, float in_z_offset)
 	{
-		float cameraDirection = 1;
+		float facingDirection = 1;
 		// Effect x offsets are given for one facing; mirrored scale or reversed animations flip
 		// their sign.
-		if (transform.localScale.x<0) cameraDirection = -1;
-		if (reverse_animations) cameraDirection = -cameraDirection;
-		specialFXManager.StartFX(new Vector3(transform.position.x+in_x_offset*cameraDirection, transform.position.y+in_y_offset, transform.position.z+in_z_offset), in_name);
+		if (transform.localScale.x<0) facingDirection = -1;
+		if (reverse_animations) facingDirection = -facingDirection;
+		specialFXManager.StartFX(new Vector3(transform.position.x+in_x_offset*facingDirection, transform.position.y+in_y_offset, transform.position.z+in_z_offset), in_name);
 	}
 
 	virtual public void DoFX(string in_name, float in_x_offset, float in_y_offset)
