@@ -398,7 +398,6 @@ public partial class AIFollow : InteractiveObject
 
 	virtual public IEnumerator HebiLeap()
 	{
-		Boolean attack4playing = true;
 		ChangeState("attack4");
 		audio.PlayOneShot(attack4_sound);
 		yield return new WaitForSeconds(1.06f);
@@ -416,7 +415,7 @@ public partial class AIFollow : InteractiveObject
 			yield return new WaitForEndOfFrame();
 		}
 
-		while(transform.animation.IsPlaying("attack4") == attack4playing){
+		while(transform.animation.IsPlaying("attack4") == true){
 			yield return new WaitForEndOfFrame();
 		}
 
