@@ -329,12 +329,12 @@ public class FrontEnd : MonoBehaviour
 			if(missionTextMC != null)
 				missionTextMC.getChildByName<TextField>("txt").text = (string)_MCP.GetLevelScreenName(levelIndex);
 			//kinda hack now, but whatever
-			if(levelIndex == 5)
+			if(levelIndex == (int)eLevelIndexes.SANSHOBO_TEMPLE)
 			{
 				missionText.transform.localPosition = new Vector3(0.35f, -0.67f, missionText.transform.localPosition.z);
 				missionText.transform.localScale = new Vector3(0.45f, 0.45f, missionText.transform.localScale.z);
 			}
-			else if(levelIndex == 9)
+			else if(levelIndex == (int)eLevelIndexes.ROAD_TO_ATSUTA)
 			{
 				missionText.transform.localPosition = new Vector3(1.06f, -0.72f, missionText.transform.localPosition.z);
 				missionText.transform.localScale = new Vector3(0.38f, 0.38f, missionText.transform.localScale.z);

@@ -376,7 +376,7 @@ public class UIContainer : MonoBehaviour
 
 		// With a controller connected (state 1), the touch buttons are pushed off-screen at x =
 		// -99999 instead of being disabled, so their clip references stay valid.
-		if (MogaInput.GetControllerState() == 1)
+		if (MogaInput.GetControllerState() == MogaInput.CONNECTED)
 		{
 			Vector3 pos;
 
@@ -413,20 +413,20 @@ public class UIContainer : MonoBehaviour
 			uiScreenPointers[i].SetActive(false);
 
 		// The array is indexed by (int)eUIScreens, so this order must match the enum's values.
-		uiScreens = new GameObject[13];
-		uiScreens[0] = GameObject.Find("MainPauseScreen");
-		uiScreens[1] = GameObject.Find("BuyUpgradesScreen");
-		uiScreens[2] = GameObject.Find("PlayScreen");
-		uiScreens[3] = GameObject.Find("SupportScreen");
-		uiScreens[4] = GameObject.Find("DefeatScreen");
-		uiScreens[5] = GameObject.Find("VictoryScreen");
-		uiScreens[6] = GameObject.Find("HelpScreen");
-		uiScreens[7] = GameObject.Find("UnlocksScreen");
-		uiScreens[8] = GameObject.Find("BowAndArrowScreen");
-		uiScreens[9] = GameObject.Find("PowerAttackSelectScreen");
-		uiScreens[10] = GameObject.Find("AttackUnlockInGameScreen");
-		uiScreens[11] = GameObject.Find("CombosScreen");
-		uiScreens[12] = GameObject.Find("UnlockCodeScreen");
+		uiScreens = new GameObject[(int)eUIScreens.NUM_UI_SCREENS];
+		uiScreens[(int)eUIScreens.MAIN_PAUSE] = GameObject.Find("MainPauseScreen");
+		uiScreens[(int)eUIScreens.BUY_UPGRADES] = GameObject.Find("BuyUpgradesScreen");
+		uiScreens[(int)eUIScreens.PLAY] = GameObject.Find("PlayScreen");
+		uiScreens[(int)eUIScreens.SUPPORT] = GameObject.Find("SupportScreen");
+		uiScreens[(int)eUIScreens.DEFEAT] = GameObject.Find("DefeatScreen");
+		uiScreens[(int)eUIScreens.VICTORY] = GameObject.Find("VictoryScreen");
+		uiScreens[(int)eUIScreens.HELP] = GameObject.Find("HelpScreen");
+		uiScreens[(int)eUIScreens.UNLOCKS] = GameObject.Find("UnlocksScreen");
+		uiScreens[(int)eUIScreens.BOW_AND_ARROW] = GameObject.Find("BowAndArrowScreen");
+		uiScreens[(int)eUIScreens.POWER_ATTACK_SELECT] = GameObject.Find("PowerAttackSelectScreen");
+		uiScreens[(int)eUIScreens.POWER_ATTACK_UNLOCK] = GameObject.Find("AttackUnlockInGameScreen");
+		uiScreens[(int)eUIScreens.COMBOS] = GameObject.Find("CombosScreen");
+		uiScreens[(int)eUIScreens.UNLOCK_CODE] = GameObject.Find("UnlockCodeScreen");
 
 		ryoTotalUIText = GameObject.Find("RyoValueUITextVictory");
 		if (ryoTotalUIText != null)
@@ -938,12 +938,12 @@ public class UIContainer : MonoBehaviour
 		// hide the game stick background
 		GameObject.Find("BGGameStick").SetActiveRecursively(false);
 
-		if (MogaInput.GetControllerState() == 1)
+		if (MogaInput.GetControllerState() == MogaInput.CONNECTED)
 		{
 			// hide touch controls if we are using the Moga
 			GameObject.Find("BGTouch").SetActiveRecursively(false);
 
-			if (MogaInput.GetControllerSupportedVersion() == 0)
+			if (MogaInput.GetControllerSupportedVersion() == MogaInput.CONTROLLER_VERSION_ICS)
 				GameObject.Find("BGMogaPro").SetActiveRecursively(false);
 			else
 				GameObject.Find("BGMogaPocket").SetActiveRecursively(false);
