@@ -245,19 +245,19 @@ public class UIContainer : MonoBehaviour
 
 	public IEnumerator InitGUIDebug()
 	{
-		GameObject gd = GameObject.FindGameObjectWithTag("GUIDebug");
-		if (gd == null)
+		GameObject guiDebugObj = GameObject.FindGameObjectWithTag("GUIDebug");
+		if (guiDebugObj == null)
 		{
-			Object gdPrefab = Resources.Load("GUIDebug");
-			if (gdPrefab != null)
+			Object guiDebugPrefab = Resources.Load("GUIDebug");
+			if (guiDebugPrefab != null)
 			{
-				gd = (GameObject)Instantiate(gdPrefab);
+				guiDebugObj = (GameObject)Instantiate(guiDebugPrefab);
 				yield return new WaitForEndOfFrame();
-				guiDebug = gd.GetComponent<GUIDebug>();
+				guiDebug = guiDebugObj.GetComponent<GUIDebug>();
 			}
 		}
 		else
-			guiDebug = gd.GetComponent<GUIDebug>();
+			guiDebug = guiDebugObj.GetComponent<GUIDebug>();
 	}
 
 	public MovieClip GetUniSWFObjectMovieClip(GameObject gameObject)
@@ -533,10 +533,10 @@ public class UIContainer : MonoBehaviour
 		lastHealthVal = health;
 	}
 
-	public void UpdatePowerMeter(int health)
+	public void UpdatePowerMeter(int power)
 	{
 		if (powerMeterMC != null)
-			powerMeterMC.gotoAndStop(health);
+			powerMeterMC.gotoAndStop(power);
 		else
 			Debug.Log("null power meter");
 	}
@@ -620,10 +620,10 @@ public class UIContainer : MonoBehaviour
 				// turning the next screen on.
 				ResetUIScreenButtons(curUIScreen);
 
-				GameObject nextMasteryValue = GameObject.Find("MissionNameText");
-				if (nextMasteryValue != null)
+				GameObject missionNameText = GameObject.Find("MissionNameText");
+				if (missionNameText != null)
 				{
-					MovieClipBehaviour editStyleMCB = nextMasteryValue.GetComponent<MovieClipBehaviour>();
+					MovieClipBehaviour editStyleMCB = missionNameText.GetComponent<MovieClipBehaviour>();
 					TextField currLevelTNL = editStyleMCB.movieClip.getChildByName<TextField>("txt");
 					currLevelTNL.text = (string)_MCP.GetCurrentLevelScreenName();
 				}
@@ -664,8 +664,8 @@ public class UIContainer : MonoBehaviour
 						else
 						{
 							// updates the locked/unlocked state via the alpha
-							GameObject go = GameObject.Find((string)comboGameObjectNames[index]);
-							uiButtons = go.GetComponentsInChildren<MovieClipBehaviour>();
+							GameObject comboGameObject = GameObject.Find((string)comboGameObjectNames[index]);
+							uiButtons = comboGameObject.GetComponentsInChildren<MovieClipBehaviour>();
 							foreach (MovieClipBehaviour uiButton in uiButtons)
 							{
 								if (uiButton.gameObject.name.Contains("Text"))
@@ -837,13 +837,13 @@ public class UIContainer : MonoBehaviour
 		pointer.SetActive(false);
 	}
 
-	public IEnumerator HandleButtonClickAnim(MovieClip mc)
+	public IEnumerator HandleButtonClickAnim(MovieClip buttonMC)
 	{
-		mc.gotoAndStop(2);
+		buttonMC.gotoAndStop(2);
 		// The pressed frame shows for 0.1 s, then the idle frame for 0.05 s, before the click is
 		// acted on.
 		yield return new WaitForSeconds(0.1f);
-		mc.gotoAndStop(1);
+		buttonMC.gotoAndStop(1);
 		yield return new WaitForSeconds(0.05f);
 	}
 
@@ -915,18 +915,18 @@ public class UIContainer : MonoBehaviour
 
 			// The type is taken from the button name. Damage is the default when no keyword
 			// matches.
-			eUpgradeTypes index = eUpgradeTypes.DAMAGE;
+			eUpgradeTypes upgradeType = eUpgradeTypes.DAMAGE;
 			if (buttonName.Contains("Damage"))
-				index = eUpgradeTypes.DAMAGE;
+				upgradeType = eUpgradeTypes.DAMAGE;
 			if (buttonName.Contains("Health"))
-				index = eUpgradeTypes.HEALTH;
+				upgradeType = eUpgradeTypes.HEALTH;
 			if (buttonName.Contains("Armor"))
-				index = eUpgradeTypes.ARMOR;
+				upgradeType = eUpgradeTypes.ARMOR;
 
 			// The displayed stat is base * (1 + bonus for the new tier). For example, damage tier
 			// 2 gives 100 * 1.5 = 150, and health tier 5 gives 1000 * 2.2 = 2200.
 			upgradeLVLTextMC.getChildByName<TextField>("txt").text =
-				(upgradeBaseValues[(int)index] * (1.0f + upgradeValues[(int)index][upgradeTier])).ToString();
+				(upgradeBaseValues[(int)upgradeType] * (1.0f + upgradeValues[(int)upgradeType][upgradeTier])).ToString();
 
 			InitUpgradeButton(GameObject.Find(buttonName), GameObject.Find(buttonTextName), upgradeTier);
 		}
@@ -1030,7 +1030,7 @@ public class UIContainer : MonoBehaviour
 
 		if (MogaInput.GetMouseButtonDown(0))
 		{
-			MovieClipBehaviour mcp;
+			MovieClipBehaviour buttonMCB;
 			int layer = button1.transform.gameObject.layer;
 			// Raycasts are limited to the UI layer that button1 is on.
 			int layerMask = 1 << layer;
@@ -1053,8 +1053,8 @@ public class UIContainer : MonoBehaviour
 					// This flag stops Update from starting another input coroutine while the click
 					// animation plays.
 					waitForButtonClick = true;
-					mcp = hits[i].collider.GetComponent<MovieClipBehaviour>();
-					yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+					buttonMCB = hits[i].collider.GetComponent<MovieClipBehaviour>();
+					yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 					waitForButtonClick = false;
 				}
 				else
@@ -1137,7 +1137,7 @@ public class UIContainer : MonoBehaviour
 	public IEnumerator HandleButtonClick()
 	{
 		const bool YES = true;
-		MovieClipBehaviour mcp;
+		MovieClipBehaviour buttonMCB;
 		int layer = button1.transform.gameObject.layer;
 		int layerMask = 1 << layer;
 		Ray ray;
@@ -1163,10 +1163,10 @@ public class UIContainer : MonoBehaviour
 			}
 			else if (hits[i].collider.gameObject.CompareTag("UIButton"))
 			{
-				mcp = hits[i].collider.GetComponent<MovieClipBehaviour>();
+				buttonMCB = hits[i].collider.GetComponent<MovieClipBehaviour>();
 				// The click animation finishes before the action runs, so a scene load can cut it
 				// off only after it has played.
-				yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+				yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 
 				switch (curUIScreen)
 				{
@@ -1288,8 +1288,8 @@ public class UIContainer : MonoBehaviour
 							ToggleUIScreen(eUIScreens.BOW_AND_ARROW, false);
 
 							// turn player mesh back on using "unifiedMesh"
-							GameObject inGameCharacter3a = GameObject.FindGameObjectWithTag("Player");
-							inGameCharacter3a.transform.Find("unifiedMesh").gameObject.active = true;
+							GameObject inGameCharacter = GameObject.FindGameObjectWithTag("Player");
+							inGameCharacter.transform.Find("unifiedMesh").gameObject.active = true;
 
 							StartCoroutine(ShowVictoryScreen());
 							isBowArrowRewardScreen = false;
@@ -1298,8 +1298,8 @@ public class UIContainer : MonoBehaviour
 						{
 							StopCoroutine("UsagiBowArrowScreen");
 							// turn player mesh back on using "unifiedMesh"
-							GameObject inGameCharacter3b = GameObject.FindGameObjectWithTag("Player");
-							inGameCharacter3b.transform.Find("unifiedMesh").gameObject.active = true;
+							GameObject inGameCharacter = GameObject.FindGameObjectWithTag("Player");
+							inGameCharacter.transform.Find("unifiedMesh").gameObject.active = true;
 
 							if (bowAndArrowInHelpMenus == YES)
 							{
@@ -1767,22 +1767,22 @@ public class UIContainer : MonoBehaviour
 		StartCoroutine(SwitchToUIScreen(eUIScreens.POWER_ATTACK_SELECT));
 		ResetUIScreenButtons(eUIScreens.POWER_ATTACK_SELECT);
 
-		GameObject nextMasteryValue;
+		GameObject powerAttackButton;
 		MovieClipBehaviour pamcb;
 
 		for (i = 1; i <= 4; i++)
 		{
-			nextMasteryValue = GameObject.Find("PAB_" + i);
-			pamcb = nextMasteryValue.GetComponent<MovieClipBehaviour>();
+			powerAttackButton = GameObject.Find("PAB_" + i);
+			pamcb = powerAttackButton.GetComponent<MovieClipBehaviour>();
 			if (Mastery.IsComboUnlocked("powerattack" + i) == 0)
 			{
 				pamcb.movieClip.alpha = 0.5f;
-				nextMasteryValue.GetComponent<BoxCollider>().enabled = false;
+				powerAttackButton.GetComponent<BoxCollider>().enabled = false;
 			}
 			else
 			{
 				pamcb.movieClip.alpha = 1.0f;
-				nextMasteryValue.GetComponent<BoxCollider>().enabled = true;
+				powerAttackButton.GetComponent<BoxCollider>().enabled = true;
 
 				// maxScreenPointerIndex counts the unlocked entries here and is reduced to the
 				// last valid slot below. For example, unlocked 1 and 3 give options {0, 2, -1, -1}
@@ -1818,19 +1818,19 @@ public class UIContainer : MonoBehaviour
 		GameObject playerObj = GameObject.FindWithTag("Player");
 
 		PlayerAttack atkScript = playerObj.GetComponent<PlayerAttack>();
-		int levelScore = atkScript.GetCurrentScore();
-		totalScoreUITextMC.getChildByName<TextField>("txt").text = levelScore.ToString();
+		int score = atkScript.GetCurrentScore();
+		totalScoreUITextMC.getChildByName<TextField>("txt").text = score.ToString();
 
 		HandlePause(ON, eUIScreens.VICTORY);
 		ignoreUIInput = false;
 
-		GameObject nextMasteryValue = GameObject.Find("NextMasteryText");
-		GameObject nextMasteryValue2 = GameObject.Find("NextMasteryValue");
-		Vector3 pos = nextMasteryValue.transform.position;
+		GameObject nextMasteryText = GameObject.Find("NextMasteryText");
+		GameObject nextMasteryValue = GameObject.Find("NextMasteryValue");
+		Vector3 pos = nextMasteryText.transform.position;
 		pos.x = -5.31f;
-		nextMasteryValue.transform.position = pos;
-		nextMasteryValue.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
-		nextMasteryValue2.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "0";
+		nextMasteryText.transform.position = pos;
+		nextMasteryText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
+		nextMasteryValue.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "0";
 	}
 
 	public IEnumerator ShowVictoryScreen()
@@ -1915,8 +1915,8 @@ public class UIContainer : MonoBehaviour
 		// pass.
 		levelScore = -1;
 
-		GameObject nextMasteryValue = GameObject.Find("NextMasteryText");
-		GameObject nextMasteryValue2 = GameObject.Find("NextMasteryValue");
+		GameObject nextMasteryText = GameObject.Find("NextMasteryText");
+		GameObject nextMasteryValue = GameObject.Find("NextMasteryValue");
 
 		int mastery = Mastery.Get(level);
 
@@ -1931,22 +1931,22 @@ public class UIContainer : MonoBehaviour
 		Vector3 pos;
 		if (mastery == 3)
 		{
-			pos = nextMasteryValue.transform.position;
+			pos = nextMasteryText.transform.position;
 			pos.x = -5.06f;
-			nextMasteryValue.transform.position = pos;
-			nextMasteryValue.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Mastery Complete";
+			nextMasteryText.transform.position = pos;
+			nextMasteryText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Mastery Complete";
 
-			nextMasteryValue2.SetActiveRecursively(false);
+			nextMasteryValue.SetActiveRecursively(false);
 		}
 		else
 		{
-			pos = nextMasteryValue.transform.position;
+			pos = nextMasteryText.transform.position;
 			pos.x = -5.31f;
-			nextMasteryValue.transform.position = pos;
-			nextMasteryValue.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
+			nextMasteryText.transform.position = pos;
+			nextMasteryText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
 			// The mastery threshold is shown scaled by 1000. For example, a stored 2.5 displays as
 			// 2500.
-			nextMasteryValue2.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text =
+			nextMasteryValue.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text =
 				(Mastery.GetMasteryLevelValue(level - 1, mastery) * 1000).ToString();
 		}
 
