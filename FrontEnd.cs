@@ -117,11 +117,9 @@ public class FrontEnd : MonoBehaviour
 			GameObject.Find("Map").SetActiveRecursively(false);
 
 		MovieClipBehaviour mcp = null;
-		GameObject curBtn;
 		foreach(GameObject btn in GameObject.FindGameObjectsWithTag("UIButton")) 
 		{
-			curBtn = btn;
-			mcp = (MovieClipBehaviour)curBtn.GetComponent(typeof(MovieClipBehaviour));
+			mcp = (MovieClipBehaviour)btn.GetComponent(typeof(MovieClipBehaviour));
 			mcp.movieClip.gotoAndStop(1);
 		}
 		
@@ -961,7 +959,6 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual IEnumerator UsagiBowArrowScreen()
 	{
-		bool active = true;
 		eBowArrowStates baState = eBowArrowStates.FINGER_SWIPE;
 		GameObject plyr = GameObject.Find("usagi BowArrow");
 		GameObject arrow = GameObject.Find("arrowUI");
@@ -1012,7 +1009,7 @@ public class FrontEnd : MonoBehaviour
 				if(!plyr.transform.animation.IsPlaying(arrowAnimName))
 					plyr.transform.animation.Play("idle");
 				
-				if(arrow.active == active)
+				if(arrow.active)
 				{
 					arrowShootTime += Time.deltaTime;
 					

@@ -141,8 +141,7 @@ public class Splash : MonoBehaviour
 		ignoreInput = false;	
 		
 		Application.targetFrameRate = 60;
-		int newBuild = 126;
-		StorageManager.Set("CURRENT_BUILD", newBuild);
+		StorageManager.Set("CURRENT_BUILD", 126);
 		
 		
 	}	

@@ -302,11 +302,9 @@ public class UIContainer : MonoBehaviour
 		numUnlocksToShow = -1;
 		uiShowingAttackUpgrade = false;
 
-		Object prefab = Resources.Load("UISharedInGame");
-		Instantiate(prefab);
+		Instantiate(Resources.Load("UISharedInGame"));
 
-		Object blackPanelPrefab = Resources.Load("Black Panels");
-		Instantiate(blackPanelPrefab);
+		Instantiate(Resources.Load("Black Panels"));
 
 		controlsScreen = GameObject.Find("ControlsScreen");
 		controlsScreenButton = GameObject.Find("ControlsScreenCloseButton");
@@ -395,8 +393,7 @@ public class UIContainer : MonoBehaviour
 
 		StartCoroutine(InitGUIDebug());
 
-		Object uiScreenGameObj = Resources.Load("UIScreens");
-		Instantiate(uiScreenGameObj);
+		Instantiate(Resources.Load("UIScreens"));
 
 		// NUM_UI_SCREENS marks that no screen is current yet.
 		curUIScreen = eUIScreens.NUM_UI_SCREENS;
@@ -1031,9 +1028,8 @@ public class UIContainer : MonoBehaviour
 		if (MogaInput.GetMouseButtonDown(0))
 		{
 			MovieClipBehaviour buttonMCB;
-			int layer = button1.transform.gameObject.layer;
 			// Raycasts are limited to the UI layer that button1 is on.
-			int layerMask = 1 << layer;
+			int layerMask = 1 << button1.transform.gameObject.layer;
 			Ray ray;
 			RaycastHit[] hits;
 
@@ -1138,8 +1134,7 @@ public class UIContainer : MonoBehaviour
 	{
 		const bool YES = true;
 		MovieClipBehaviour buttonMCB;
-		int layer = button1.transform.gameObject.layer;
-		int layerMask = 1 << layer;
+		int layerMask = 1 << button1.transform.gameObject.layer;
 		Ray ray;
 		RaycastHit[] hits;
 
