@@ -258,12 +258,12 @@ public class FrontEnd : MonoBehaviour
 		}	
 	}
 	
-	public virtual IEnumerator HandleButtonClickAnim(MovieClip mc)
+	public virtual IEnumerator HandleButtonClickAnim(MovieClip buttonMC)
 	{
 		waitForButtonClickAnim = true;
-		mc.gotoAndStop(2);
+		buttonMC.gotoAndStop(2);
 		yield return new WaitForSeconds(0.1f);
-		mc.gotoAndStop(1);
+		buttonMC.gotoAndStop(1);
 		yield return new WaitForSeconds(0.05f);
 		waitForButtonClickAnim = false;
 	}
@@ -302,10 +302,10 @@ public class FrontEnd : MonoBehaviour
 		missionText.transform.localPosition = new Vector3(-0.15f, -0.64f, missionText.transform.localPosition.z);
 		missionText.transform.localScale = new Vector3(0.5f, 0.5f, missionText.transform.localScale.z);
 		highScoreTextMC.getChildByName<TextField>("txt").text = "0";
-		GameObject temp = GameObject.Find("MLText");
-		GameObject temp2 = GameObject.Find("MasteryValueText");
-		temp.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
-		temp2.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "0";
+		GameObject masteryLabelText = GameObject.Find("MLText");
+		GameObject masteryValueText = GameObject.Find("MasteryValueText");
+		masteryLabelText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
+		masteryValueText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "0";
 	}
 
 	public virtual void ShowPlayScreen(int levelIndex)
@@ -350,18 +350,18 @@ public class FrontEnd : MonoBehaviour
 				Debug.LogWarning("WARNING: invalid mastery: " + mastery + ", in level: " + levelIndexPlusOne);
 				mastery = 0;
 			}
-			GameObject temp = GameObject.Find("MLText");
-			GameObject temp2 = GameObject.Find("MasteryValueText");
+			GameObject masteryLabelText = GameObject.Find("MLText");
+			GameObject masteryValueText = GameObject.Find("MasteryValueText");
 			
 			if(mastery == 3)
 			{
-				temp.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Mastery Complete";
-				temp2.SetActiveRecursively(false);				
+				masteryLabelText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Mastery Complete";
+				masteryValueText.SetActiveRecursively(false);				
 			}
 			else
 			{
-				temp.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
-				temp2.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = (Mastery.GetMasteryLevelValue(levelIndex,mastery) * 1000).ToString();
+				masteryLabelText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = "Next Mastery:";
+				masteryValueText.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<TextField>("txt").text = (Mastery.GetMasteryLevelValue(levelIndex,mastery) * 1000).ToString();
 			}
 			for(int i = 1; i <= 3; i++)
 			{
@@ -939,22 +939,22 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual IEnumerator InitMCPAndMogaInput()
 	{
-		GameObject go = GameObject.FindGameObjectWithTag("MCP");
-		if(go == null)
+		GameObject mcpObj = GameObject.FindGameObjectWithTag("MCP");
+		if(mcpObj == null)
 		{
-			object mcp = null;
-			mcp = Resources.Load("_MCP");
-			if(mcp != null)
+			object mcpPrefab = null;
+			mcpPrefab = Resources.Load("_MCP");
+			if(mcpPrefab != null)
 			{
-				go = (GameObject)Object.Instantiate((Object)mcp);
+				mcpObj = (GameObject)Object.Instantiate((Object)mcpPrefab);
 				yield return new WaitForEndOfFrame();
-				_MCP = (MCP)go.GetComponent(typeof(MCP));
+				_MCP = (MCP)mcpObj.GetComponent(typeof(MCP));
 			}
 		}
 		else
-			_MCP = (MCP)go.GetComponent(typeof(MCP));
+			_MCP = (MCP)mcpObj.GetComponent(typeof(MCP));
 
-		Input = (MogaInput)go.GetComponent(typeof(MogaInput));
+		Input = (MogaInput)mcpObj.GetComponent(typeof(MogaInput));
 	}
 	
 	public virtual IEnumerator UsagiBowArrowScreen()

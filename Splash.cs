@@ -84,17 +84,17 @@ public class Splash : MonoBehaviour
 		{
 			// Turns off the layout that is not in use. Both sets must exist in the scene, because
 			// Find returning null would throw here.
-			GameObject play2 = GameObject.Find("PlayWideScreen");
-			play2.SetActiveRecursively(false);
+			GameObject playWideScreen = GameObject.Find("PlayWideScreen");
+			playWideScreen.SetActiveRecursively(false);
 			
-			GameObject splash2 = GameObject.Find("SplashWideScreen");
-			splash2.SetActiveRecursively(false);
+			GameObject splashWideScreen = GameObject.Find("SplashWideScreen");
+			splashWideScreen.SetActiveRecursively(false);
 			
-			GameObject versionText2 = GameObject.Find("VersionTextWideScreen");
-			versionText2.SetActiveRecursively(false);
+			GameObject versionTextWideScreen = GameObject.Find("VersionTextWideScreen");
+			versionTextWideScreen.SetActiveRecursively(false);
 	
-			GameObject extras2 = GameObject.Find("ExtrasWideScreen");
-			extras2.SetActiveRecursively(false);	
+			GameObject extrasWideScreen = GameObject.Find("ExtrasWideScreen");
+			extrasWideScreen.SetActiveRecursively(false);	
 			
 			this.extrasButton = GameObject.Find("Extras");
 			this.playButton = GameObject.Find("Play");
