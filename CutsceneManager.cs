@@ -183,9 +183,8 @@ public class CutsceneManager : MonoBehaviour
         uiGO = GameObject.Find("PressToAdvanceText");
         if (uiGO != null)
         {
-            float posX = 0.33f;
             Vector3 newPos = uiGO.transform.position;
-            newPos.x = posX;
+            newPos.x = 0.33f;
             uiGO.transform.position = newPos;
 
             pressToAdvanceText = (GUITexture)uiGO.GetComponent(typeof(GUITexture));
@@ -196,24 +195,20 @@ public class CutsceneManager : MonoBehaviour
                 // On large iPads, the prompt gets a fixed pixel inset: x 21.6, y -60.3, 600 by 64.
                 if (Application.platform == RuntimePlatform.IPhonePlayer && SystemInfo.deviceModel == "iPad" && Screen.width > 1024)
                 {
-                    float x = 21.6f;
                     Rect newInset = pressToAdvanceText.pixelInset;
-                    newInset.x = x;
+                    newInset.x = 21.6f;
                     pressToAdvanceText.pixelInset = newInset;
 
-                    float y = -60.3f;
                     Rect newInset02 = pressToAdvanceText.pixelInset;
-                    newInset02.y = y;
+                    newInset02.y = -60.3f;
                     pressToAdvanceText.pixelInset = newInset02;
 
-                    float width = 600;
                     Rect newInset03 = pressToAdvanceText.pixelInset;
-                    newInset03.width = width;
+                    newInset03.width = 600;
                     pressToAdvanceText.pixelInset = newInset03;
 
-                    float height = 64;
                     Rect newInset04 = pressToAdvanceText.pixelInset;
-                    newInset04.height = height;
+                    newInset04.height = 64;
                     pressToAdvanceText.pixelInset = newInset04;
                 }
             }
@@ -1570,9 +1565,8 @@ public class CutsceneManager : MonoBehaviour
             if (pressToAdvanceTimer >= 4.0f)
             {
                 pressToAdvanceText.gameObject.active = true;
-                float alpha = 0.0f;
                 Color tmpColor = pressToAdvanceText.color;
-                tmpColor.a = alpha;
+                tmpColor.a = 0.0f;
                 pressToAdvanceText.color = tmpColor;
             }
         }
@@ -1829,9 +1823,8 @@ public class CutsceneManager : MonoBehaviour
             GameObject.Find("FadeHack").transform.position = fadeHackPos;
 
 
-            float alphaVal = 0.0f;
             Color tmpColor = guit.color;
-            tmpColor.a = alphaVal;
+            tmpColor.a = 0.0f;
             guit.color = tmpColor;
 
             uiContainer.UpdateAllAlpha(0.0f);
