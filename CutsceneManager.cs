@@ -1129,9 +1129,9 @@ public class CutsceneManager : MonoBehaviour
         
         CutsceneEvent curEvent = curCutSceneData.cutsceneEvents[curCutSceneData.curEventElementIndex];
         CutsceneEventData[] curEventData = curEvent.cutsceneEventData;
-        int numEvents = curEventData.Length;
+        int numEventElements = curEventData.Length;
 
-        for (int i = 0; i < numEvents; i++)
+        for (int i = 0; i < numEventElements; i++)
         {
             // Each element's completion runs as its own coroutine, so all actors settle on the
             // same frame instead of one after another.
@@ -1441,7 +1441,7 @@ public class CutsceneManager : MonoBehaviour
             float lerpVal = 0;
             float bottom;
             float top;
-            object alpha = null;
+            float alpha;
             while (lerpVal < 1.0f)
             {
                 lerpVal += Time.deltaTime;
@@ -1460,7 +1460,7 @@ public class CutsceneManager : MonoBehaviour
 
                 _MCP.SetMusicVolume(vol);
                 uiContainer.SetAmbientVol(vol);
-                uiContainer.UpdateAllAlpha((float)alpha);
+                uiContainer.UpdateAllAlpha(alpha);
                 yield return new WaitForEndOfFrame();
             }
             //hide them just to be safe
@@ -1685,13 +1685,13 @@ public class CutsceneManager : MonoBehaviour
         {
             GameObject player = GameObject.FindWithTag("Player");
             player.transform.position = new Vector3(49.0f, -2, 6.6f);
-            GameObject g = GameObject.Find("tomoe");
-            ((AIFollow)g.GetComponent(typeof(AIFollow))).ignore_pause_toggle = false;
-            g.transform.position = new Vector3(48.2f, -2, 6.1f);
+            GameObject tomoe = GameObject.Find("tomoe");
+            ((AIFollow)tomoe.GetComponent(typeof(AIFollow))).ignore_pause_toggle = false;
+            tomoe.transform.position = new Vector3(48.2f, -2, 6.1f);
 
             ((PlayerAttack)player.GetComponent(typeof(PlayerAttack))).SetState("idle");
             ((PlayerAttack)player.GetComponent(typeof(PlayerAttack))).UseGrasscutter();
-            ((AIFollow)g.GetComponent(typeof(AIFollow))).ChangeState("idle");
+            ((AIFollow)tomoe.GetComponent(typeof(AIFollow))).ChangeState("idle");
 
             // Level 13 returns straight to gameplay: bars hidden, gameplay paused only during the
             // fade, then re-enabled and the boss meters swapped.
@@ -1773,8 +1773,8 @@ public class CutsceneManager : MonoBehaviour
 
             GameObject player = GameObject.FindWithTag("Player");
             player.transform.position = new Vector3(-4.0f, -2.3f, 7.85f);
-            GameObject g = GameObject.Find("Sanshobo");
-            g.transform.position = new Vector3(2.0f, -2.5f, 7.75f);
+            GameObject sanshobo = GameObject.Find("Sanshobo");
+            sanshobo.transform.position = new Vector3(2.0f, -2.5f, 7.75f);
         }
 
         yield return StartCoroutine(HandleFade(1.0f, 0.0f, false));
