@@ -29,7 +29,7 @@ public class ComicCutscene : MonoBehaviour
 	private int numFrames = 0;
 	private int curFrame = 0;
 	private float t = 0;
-	private float fps = 0;
+	private float secondsPerFrame = 0;
 	private float curFrameTime = 0;
 
 	private GameObject pointer = null;
@@ -108,7 +108,7 @@ public class ComicCutscene : MonoBehaviour
 
 
 		mcb = GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
-		mc = mcb.movieClip as MovieClip;
+		mc = mcb.movieClip;
 		numFrames = mc.getTotalFrames();
 		// The end callback is bound to the last frame index so that reaching it starts the
 		// end-of-comic handling.
@@ -116,7 +116,7 @@ public class ComicCutscene : MonoBehaviour
 		mc.gotoAndStop(0);
 
 		mcb = comicText.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
-		mcText = mcb.movieClip as MovieClip;
+		mcText = mcb.movieClip;
 		mcText.gotoAndStop(0);
 
 		Array buttons = new Array(endButtons.GetComponentsInChildren(typeof(MovieClipBehaviour)));
@@ -183,13 +183,13 @@ public class ComicCutscene : MonoBehaviour
 		{
 			// Frames advance at a fixed 30 per second from accumulated real time, not per rendered
 			// frame. At 60 render fps about every second Update moves one comic frame.
-			fps = 0.033333335f; //1 / 30fps
+			secondsPerFrame = 0.033333335f; //1 / 30fps
 			curFrameTime += Time.deltaTime;
-			while(curFrameTime >= fps)
+			while(curFrameTime >= secondsPerFrame)
 			{
 				// Subtracting the step instead of zeroing it carries the leftover time over, so
 				// the comic keeps pace with the music, even across a long hitch.
-				curFrameTime -= fps;
+				curFrameTime -= secondsPerFrame;
 				curFrame++;
 				mc.gotoAndStop(curFrame);
 				mcText.gotoAndStop(curFrame);
@@ -427,9 +427,9 @@ public class ComicCutscene : MonoBehaviour
 		{
 			lerpVal += Time.deltaTime;
 			
-			float a = Mathf.Lerp(from, to, lerpVal / fadeTime);
+			float alpha = Mathf.Lerp(from, to, lerpVal / fadeTime);
 			Color guic = guit.color;
-			guic.a = a;
+			guic.a = alpha;
 			guit.color = guic;
 			
 			if(fadeMusicUp)
