@@ -29,9 +29,7 @@ public class Cutscene : MonoBehaviour {
 		if(cutsceneEvents[curEventElementIndex] == null){
 			Debug.LogError("ERROR: null cutsceneEvent: " + curEventElementIndex);
 		}else{
-			var ce = cutsceneEvents[curEventElementIndex];
-
-			var cut_evnts = ce.cutsceneEventData;
+			var cut_evnts = cutsceneEvents[curEventElementIndex].cutsceneEventData;
 			var n_evnts = cut_evnts.Length;
 			for(var i=0; i<n_evnts; i++){
 				if(cut_evnts[i].cutsceneEventType != eCutsceneEventType.SPEAK){
