@@ -108,9 +108,6 @@ public class CameraScroll : MonoBehaviour
 
     public virtual void  Update ()
     {
-        // Compared with the cutscene manager's flags below, so both must be true for the clamp to
-        // be skipped.
-        bool bbc = true;
         // -9919 marks "not yet set". The first Update seeds last_x and last_y from the current
         // position.
         if (last_x == -9919)
@@ -154,7 +151,7 @@ public class CameraScroll : MonoBehaviour
         transform.position = pos;
         // The max-x clamp and the wave check are skipped only while a cutscene is active and that
         // cutscene asks to ignore the limit.
-        if (cutsceneManager != null && cutsceneManager.IsCutsceneActive() == bbc && cutsceneManager.IgnoreMaxX() == bbc)
+        if (cutsceneManager != null && cutsceneManager.IsCutsceneActive() && cutsceneManager.IgnoreMaxX())
             ignoreMaxX= true;
         else
             ignoreMaxX= false;
@@ -204,34 +201,34 @@ public class CameraScroll : MonoBehaviour
             transform.position = pos;
         }
 
-        // At orthographic size 5, z=1 and no offset is applied. At size 2.5, z=0.5 and the camera
+        // At orthographic size 5, zoom_ratio=1 and no offset is applied. At size 2.5, zoom_ratio=0.5 and the camera
         // drops by 0.5.
-        float z = camera.orthographicSize/5.0f;
+        float zoom_ratio = camera.orthographicSize/5.0f;
         pos = transform.position;
-        pos.y = transform.position.y - (1.0f-z);	
+        pos.y = transform.position.y - (1.0f-zoom_ratio);	
         transform.position = pos;
 
 
         if(camera.orthographicSize < 5){
-        float x = 1;
+        float facing = 1;
 
         // A negative x scale means the player faces left, so the lead offset flips.
         if(!(player_transform.localScale.x >=0)){
-            x = -1;
+            facing = -1;
         }
 
-        // f3 maps size 5..2.5 onto 0..1. At size 3.75, f3=0.5 and the camera moves halfway toward
+        // zoom_blend maps size 5..2.5 onto 0..1. At size 3.75, zoom_blend=0.5 and the camera moves halfway toward
         // the player. At 2.5 it centres on the player plus a 1-unit lead in the facing direction.
-        float f3 = camera.orthographicSize - 2.5f;
-        f3 /= (5 - 2.5f);
-        f3 = 1 - f3;
+        float zoom_blend = camera.orthographicSize - 2.5f;
+        zoom_blend /= (5 - 2.5f);
+        zoom_blend = 1 - zoom_blend;
 
         pos = transform.position;
-        pos.x = transform.position.x + ((player_transform.position.x + x)- transform.position.x) * f3;
+        pos.x = transform.position.x + ((player_transform.position.x + facing)- transform.position.x) * zoom_blend;
         transform.position = pos;
 
         pos = transform.position;
-        pos.y = transform.position.y + ((player_transform.position.y + 2) - transform.position.y) * f3;
+        pos.y = transform.position.y + ((player_transform.position.y + 2) - transform.position.y) * zoom_blend;
         transform.position = pos;
         }
 
