@@ -75,9 +75,9 @@ public class CharacterMovement : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		Input = (MogaInput)((Component)this).gameObject.GetComponent(typeof(MogaInput));
+		Input = (MogaInput)gameObject.GetComponent(typeof(MogaInput));
 		// The screen never dims while the demo runs.
-		Screen.sleepTimeout = -1;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		mogaCtrl = GameObject.Find("Controller_Model");
 		mogaCtrlPro = GameObject.Find("Controller_Model_Pro");
 		detectingPlane = GameObject.Find("Detecting");
@@ -281,8 +281,8 @@ public class CharacterMovement : MonoBehaviour
 				}
 				else if (l2Trigger < oldL2Value)
 				{
-					float l2Val2 = oldL2Value - l2Trigger;
-					l2button.transform.Rotate(0f, 0f, l2Val2, Space.Self);
+					float l2Val = oldL2Value - l2Trigger;
+					l2button.transform.Rotate(0f, 0f, l2Val, Space.Self);
 					oldL2Value = l2Trigger;
 				}
 			}
@@ -298,8 +298,8 @@ public class CharacterMovement : MonoBehaviour
 				}
 				else if (r2Trigger < oldR2Value)
 				{
-					float r2Val2 = oldR2Value - r2Trigger;
-					r2button.transform.Rotate(0f, 0f, r2Val2, Space.Self);
+					float r2Val = oldR2Value - r2Trigger;
+					r2button.transform.Rotate(0f, 0f, r2Val, Space.Self);
 					oldR2Value = r2Trigger;
 				}
 			}
