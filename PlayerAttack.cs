@@ -539,21 +539,21 @@ public class PlayerAttack : MonoBehaviour
 		SetState("unblocking");
 	}
 
-	public virtual void SetCurrentPowerAttack(int cpa)
+	public virtual void SetCurrentPowerAttack(int power_attack)
 	{
 		Debug.Log("SetCurrentPowerAttack: " + current_power_attack);
 		// Values outside 1..4 and locked attacks leave the current choice unchanged.
-		if (cpa < 1 || cpa > 4)
+		if (power_attack < 1 || power_attack > 4)
 		{
-			Debug.LogError("ERROR: invalid power attack: " + cpa);
+			Debug.LogError("ERROR: invalid power attack: " + power_attack);
 		}
 		else
 		{
-			if (Mastery.IsComboUnlocked("powerattack" + cpa) == 0)
+			if (Mastery.IsComboUnlocked("powerattack" + power_attack) == 0)
 			{
 				return;
 			}
-			current_power_attack = cpa;
+			current_power_attack = power_attack;
 		}
 	}
 
@@ -1479,8 +1479,7 @@ public class PlayerAttack : MonoBehaviour
 		{
 			yield break;
 		}
-		bool hitTest = enemyTarget.IsHit();
-		if (!hitTest)
+		if (!enemyTarget.IsHit())
 		{
 			yield break;
 		}
