@@ -87,8 +87,6 @@ public class AssassinBossAI : AIFollow
 
 	public override void Update()
 	{
-		bool TRUE = true;
-
 		if(is_companion && transform.animation.IsPlaying(death_anim) && already_dead){
 			if(transform.animation[death_anim].normalizedTime <= .4f)
 				transform.animation[death_anim].normalizedTime = .4f;
@@ -115,25 +113,25 @@ public class AssassinBossAI : AIFollow
 
 		// The nearest-target search starts at a large sentinel. Distances are truncated to int, so
 		// targets within the same whole unit keep whichever came first in the list.
-		int t = 999999;
+		int nearest_dist = 999999;
 		
 		foreach(GameObject poss_target_go in enemy_list)
 		{
-			float d = Vector2.Distance(new Vector2(transform.position.x,transform.position.y),new Vector2(poss_target_go.transform.position.x,poss_target_go.transform.position.y));
-			if(d < t){
+			float poss_dist = Vector2.Distance(new Vector2(transform.position.x,transform.position.y),new Vector2(poss_target_go.transform.position.x,poss_target_go.transform.position.y));
+			if(poss_dist < nearest_dist){
 				InteractiveObject io = (InteractiveObject)poss_target_go.GetComponent(typeof(InteractiveObject));
 				if(io != null){
 					// Only living, active enemies or companions count, and players are taken
 					// unconditionally; objects with neither component are ignored.
 					if(io.is_enemy || io.is_companion){ 
 						if(io.hits < io.hitPoints && io.is_active){
-							t=(int)d;
+							nearest_dist=(int)poss_dist;
 							target_go = poss_target_go;
 							target = poss_target_go.transform;
 						}
 					}
 				}else if(((PlayerAttack)poss_target_go.GetComponent(typeof(PlayerAttack))) != null){
-					t=(int)d;
+					nearest_dist=(int)poss_dist;
 					target_go = poss_target_go;
 					target = poss_target_go.transform;
 				}
@@ -393,32 +391,32 @@ public class AssassinBossAI : AIFollow
 			if(dist_from_target > 10)
 				dist_from_target = 10;
 		
-			Vector3 v2 = dir;
+			Vector3 unscaled_dir = dir;
 
 			dir.x = dir.x * Time.smoothDeltaTime * walk_speed*5;
 			dir.y = dir.y * Time.smoothDeltaTime * walk_speed*5;
 		
-			bool should_not_animate = false;
+			bool moved = false;
 		
 			if(Mathf.Abs(myTransform.position.x - target_position.x) > 2 || (Mathf.Abs(myTransform.position.y - target_position.y) > .4f)){
-				// new2_position is the candidate step. It is dropped unless the animation and leap
+				// next_position is the candidate step. It is dropped unless the animation and leap
 				// checks below allow it.
-				Vector3 new2_position = transform.position;
-				new2_position= new Vector3(transform.position.x + dir.x, transform.position.y + dir.y, transform.position.z); 
+				Vector3 next_position = transform.position;
+				next_position= new Vector3(transform.position.x + dir.x, transform.position.y + dir.y, transform.position.z); 
 			
 				if(!is_melee && state == "attacking" && !isLeaping){
 					if(Mathf.Abs(target.position.x - transform.position.x) >= attack_distance-1){	
-						if(v2.y >= 0)
-							new2_position.y = transform.position.y - Time.smoothDeltaTime * walk_speed*5;	
+						if(unscaled_dir.y >= 0)
+							next_position.y = transform.position.y - Time.smoothDeltaTime * walk_speed*5;	
 						else
-							new2_position.y = transform.position.y + Time.smoothDeltaTime * walk_speed*5;	
+							next_position.y = transform.position.y + Time.smoothDeltaTime * walk_speed*5;	
 						
-						new2_position.x = transform.position.x; 
+						next_position.x = transform.position.x; 
 					}
 				}	
 			
 				if(Mathf.Abs(myTransform.position.x - target_position.x) >= 2){
-					new2_position.x = transform.position.x; 
+					next_position.x = transform.position.x; 
 				}
 			
 				Vector3 new_scale = transform.localScale;
@@ -449,16 +447,16 @@ public class AssassinBossAI : AIFollow
 					!transform.animation.IsPlaying(knockdown_anim) &&
 					!transform.animation.IsPlaying(death_anim) && !isLeaping && isLeapDisabled)
 				{
-					transform.position = new2_position;
-					should_not_animate = true;
+					transform.position = next_position;
+					moved = true;
 				}	
 			}
 
 			// While the player is being hit, a melee boss picks flanking or retreating with equal
 			// odds, which spreads attackers out instead of stacking them.
-			if(player.being_hit == TRUE && is_melee){
-				float r = Random.Range(0f,1f);
-				if(r >= .5f){
+			if(player.being_hit == true && is_melee){
+				float roll = Random.Range(0f,1f);
+				if(roll >= .5f){
 					state = "flanking";
 				}else{
 					state = "retreating";
@@ -550,7 +548,7 @@ public class AssassinBossAI : AIFollow
 					!transform.animation.IsPlaying("attack5") &&
 					!transform.animation.IsPlaying("attack6") && !isLeaping)
 				{ 
-					if(!should_not_animate && idle_anim != string.Empty)
+					if(!moved && idle_anim != string.Empty)
 						anm = idle_anim;
 					else
 						anm = walk_anim;
