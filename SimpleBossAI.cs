@@ -70,31 +70,31 @@ public class SimpleBossAI : InteractiveObject {
 	public override System.Collections.IEnumerator Start() {
 		this.walk_speed = UnityEngine.Random.Range(0.8f * this.moveSpeed, 1.2f * this.moveSpeed);
 		UnityEngine.GameObject player = UnityEngine.GameObject.FindWithTag("Player");
-		this.player = ((PlayerAttack)(((PlayerAttack)player.GetComponent(typeof(PlayerAttack)))));
+		this.player = ((PlayerAttack)player.GetComponent(typeof(PlayerAttack)));
 		if (this.is_companion) {
-			this.enemy_list = ((UnityScript.Lang.Array)(((UnityScript.Lang.Array)(UnityEngine.GameObject.FindGameObjectsWithTag("Enemy")))));
+			this.enemy_list = ((UnityScript.Lang.Array)(UnityEngine.GameObject.FindGameObjectsWithTag("Enemy")));
 			base.transform.animation.Play(this.walk_anim);
 			this.is_triggered = true;
 		}
 		else {
 			if (this.is_enemy) {
-				this.enemy_list = ((UnityScript.Lang.Array)(((UnityScript.Lang.Array)(UnityEngine.GameObject.FindGameObjectsWithTag("Companion")))));
-				this.enemy_list.Push(((UnityEngine.GameObject)(UnityEngine.GameObject.FindWithTag("Player"))));
+				this.enemy_list = ((UnityScript.Lang.Array)(UnityEngine.GameObject.FindGameObjectsWithTag("Companion")));
+				this.enemy_list.Push(UnityEngine.GameObject.FindWithTag("Player"));
 			}
 		}
 		if (!this.is_melee) {
 			this.arrow = UnityEngine.GameObject.Find("arrow");
-			this.arrow_code = ((Projectile)(((Projectile)this.arrow.GetComponent(typeof(Projectile)))));
+			this.arrow_code = ((Projectile)this.arrow.GetComponent(typeof(Projectile)));
 			this.throwing_star = UnityEngine.GameObject.Find("ThrowingStar");
-			this.throwing_star_code = ((Projectile)(((Projectile)this.throwing_star.GetComponent(typeof(Projectile)))));
+			this.throwing_star_code = ((Projectile)this.throwing_star.GetComponent(typeof(Projectile)));
 		}
 		if (this.is_boss) {
 			UnityEngine.GameObject UIGameObject = UnityEngine.GameObject.FindGameObjectWithTag("UI");
-			this.uiContainer = ((UIContainer)(((UIContainer)UIGameObject.GetComponent(typeof(UIContainer)))));
+			this.uiContainer = ((UIContainer)UIGameObject.GetComponent(typeof(UIContainer)));
 		}
-		this.enemies = ((UnityScript.Lang.Array)(((UnityScript.Lang.Array)(UnityEngine.GameObject.FindGameObjectsWithTag("Enemy")))));
+		this.enemies = ((UnityScript.Lang.Array)(UnityEngine.GameObject.FindGameObjectsWithTag("Enemy")));
 		if (this.isOppositeEnemy) {
-			transform.position = new UnityEngine.Vector3(transform.position.x, (float)(transform.position.y - 100), transform.position.z);
+			transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y - 100, transform.position.z);
 		}
 		this.camera_script = ((CameraScroll)(UnityEngine.GameObject.FindWithTag("MainCamera").GetComponent(typeof(CameraScroll))));
 		if (!this.isOppositeEnemy) {
@@ -105,7 +105,7 @@ public class SimpleBossAI : InteractiveObject {
 			this.first_spot = transform.position.x + this.on_screen_move;
 			this.first_speed = (float)-0.05;
 		}
-		this.sfx = ((UnityEngine.AudioSource)(((UnityEngine.AudioSource)this.gameObject.AddComponent("AudioSource"))));
+		this.sfx = ((UnityEngine.AudioSource)this.gameObject.AddComponent("AudioSource"));
 		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
 	
@@ -152,12 +152,12 @@ public class SimpleBossAI : InteractiveObject {
 				float curDistance = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(transform.position.x, transform.position.y), new UnityEngine.Vector2(go.transform.position.x, go.transform.position.y));
 				UnityScript.Lang.UnityRuntimeServices.Update(e, go);
 				if (curDistance < distance) {
-					InteractiveObject obj = ((InteractiveObject)(((InteractiveObject)go.GetComponent(typeof(InteractiveObject))))); 
+					InteractiveObject obj = ((InteractiveObject)go.GetComponent(typeof(InteractiveObject))); 
 					UnityScript.Lang.UnityRuntimeServices.Update(e, go);
 					// A candidate counts if it is a living, active fighter or carries
 					// PlayerAttack; the player is never filtered by hits, so an enemy keeps
 					// targeting the player even when no companion is eligible.
-					if (obj != null && ((obj.is_enemy || obj.is_companion) && (obj.hits < obj.hitPoints && obj.is_active)) || ((PlayerAttack)(((PlayerAttack)go.GetComponent(typeof(PlayerAttack))))) != null) {
+					if (obj != null && ((obj.is_enemy || obj.is_companion) && (obj.hits < obj.hitPoints && obj.is_active)) || ((PlayerAttack)go.GetComponent(typeof(PlayerAttack))) != null) {
 						distance = ((int)(curDistance));
 						this.target_go = go;
 						UnityScript.Lang.UnityRuntimeServices.Update(e, go);
@@ -195,7 +195,7 @@ public class SimpleBossAI : InteractiveObject {
 		if (((!this.is_active && this.isOppositeEnemy) && !this.is_triggered) && !this.reached_first_spot) {
 			if (!(this.target.position.x - transform.position.x <= 9)) {
 				if (this.isOppositeEnemy && !this.did_opposite_enemy) {
-					transform.position = new UnityEngine.Vector3(transform.position.x, (float)(transform.position.y + 100), transform.position.z);
+					transform.position = new UnityEngine.Vector3(transform.position.x, transform.position.y + 100, transform.position.z);
 					this.did_opposite_enemy = true;
 				}
 				this.is_triggered = true;
@@ -536,7 +536,7 @@ public class SimpleBossAI : InteractiveObject {
 						target.animation.Play("flinch");
 					}
 					if (this.is_boss || this.shake_attack) this.camera_script.DoShake(0.25f);
-					InteractiveObject comp = ((InteractiveObject)(((InteractiveObject)this.target_go.GetComponent(typeof(InteractiveObject)))));
+					InteractiveObject comp = ((InteractiveObject)this.target_go.GetComponent(typeof(InteractiveObject)));
 					// A target without InteractiveObject is the player and takes GetHit; fighters
 					// are damaged through the player's HitEnemy.
 					if (comp == null) {
@@ -658,7 +658,7 @@ public class SimpleBossAI : InteractiveObject {
 			this.sfx.PlayOneShot(this.death_sound);
 		}
 		UnityEngine.GameObject pickups = UnityEngine.GameObject.FindWithTag("Pickups");
-		if (pickups != null) ((Pickups)(((Pickups)pickups.GetComponent(typeof(Pickups))))).Drop("coin", transform.position, UnityEngine.Random.Range(1, 10));
+		if (pickups != null) ((Pickups)pickups.GetComponent(typeof(Pickups))).Drop("coin", transform.position, UnityEngine.Random.Range(1, 10));
 		float which_side = UnityEngine.Random.Range(0f, 1f);
 		if (!(which_side <= 0.5f)) {
 			transform.position = new UnityEngine.Vector3(UnityEngine.Random.Range(15, 25), transform.position.y, transform.position.z);
@@ -674,14 +674,14 @@ public class SimpleBossAI : InteractiveObject {
 		if (this.restart_when_dead) {
 			yield return new UnityEngine.WaitForSeconds(2);
 			UnityEngine.GameObject go = UnityEngine.GameObject.FindGameObjectWithTag("CutsceneManager");
-			if (go != null) ((CutsceneManager)(((CutsceneManager)go.GetComponent(typeof(CutsceneManager))))).BeginNextCutscene(false); else UnityEngine.Application.LoadLevel("FrontEnd");
+			if (go != null) ((CutsceneManager)go.GetComponent(typeof(CutsceneManager))).BeginNextCutscene(false); else UnityEngine.Application.LoadLevel("FrontEnd");
 		}
 	}
 	
 	public virtual System.Collections.IEnumerator DoBlink() {
 		float death_blink = (float)0.15;
 		this.not_blinking = false;
-		UnityEngine.GameObject me = ((UnityEngine.GameObject)(((UnityEngine.Transform)transform.Find("unifiedMesh")).gameObject));
+		UnityEngine.GameObject me = transform.Find("unifiedMesh").gameObject;
 		// Hidden 0.02 s per blink, visible gaps shrinking by 25% from 0.15 s: 0.15, 0.1125, 0.084
 		// … about 10 blinks before the gap drops below 0.01 and the mesh stays hidden.
 		while (death_blink > 0.01f) {
@@ -699,7 +699,7 @@ public class SimpleBossAI : InteractiveObject {
 		float pause_val = ((!paused) ? 1 : 0);
 		{
 			UnityEngine.AnimationState current;
-			System.Collections.IEnumerator current_enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(((UnityEngine.Animation)base.transform.animation));
+			System.Collections.IEnumerator current_enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(base.transform.animation);
 			while (current_enumerator.MoveNext()) {
 				current = ((UnityEngine.AnimationState)(current_enumerator.Current));
 				current.speed = pause_val;
