@@ -110,7 +110,6 @@ public class SimpleBossAI : InteractiveObject {
 	}
 	
 	public override void Update() {
-		var _true = true;
 		// A dying companion has its death animation held at 40% once already_dead is set, so it
 		// stays down instead of finishing the clip.
 		if ((this.is_companion && transform.animation.IsPlaying(this.death_anim)) && (this.already_dead && !(transform.animation[this.death_anim].normalizedTime <= (float)0.4))) {
@@ -146,23 +145,23 @@ public class SimpleBossAI : InteractiveObject {
 		int distance = 999999;
 		{
 			UnityEngine.GameObject go;
-			System.Collections.IEnumerator e = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.enemy_list);
-			while (e.MoveNext()) {
-				go = ((UnityEngine.GameObject)(e.Current));
+			System.Collections.IEnumerator candidate_enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.enemy_list);
+			while (candidate_enumerator.MoveNext()) {
+				go = ((UnityEngine.GameObject)(candidate_enumerator.Current));
 				float curDistance = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(transform.position.x, transform.position.y), new UnityEngine.Vector2(go.transform.position.x, go.transform.position.y));
-				UnityScript.Lang.UnityRuntimeServices.Update(e, go);
+				UnityScript.Lang.UnityRuntimeServices.Update(candidate_enumerator, go);
 				if (curDistance < distance) {
 					InteractiveObject obj = ((InteractiveObject)go.GetComponent(typeof(InteractiveObject))); 
-					UnityScript.Lang.UnityRuntimeServices.Update(e, go);
+					UnityScript.Lang.UnityRuntimeServices.Update(candidate_enumerator, go);
 					// A candidate counts if it is a living, active fighter or carries
 					// PlayerAttack; the player is never filtered by hits, so an enemy keeps
 					// targeting the player even when no companion is eligible.
 					if (obj != null && ((obj.is_enemy || obj.is_companion) && (obj.hits < obj.hitPoints && obj.is_active)) || ((PlayerAttack)go.GetComponent(typeof(PlayerAttack))) != null) {
 						distance = ((int)(curDistance));
 						this.target_go = go;
-						UnityScript.Lang.UnityRuntimeServices.Update(e, go);
+						UnityScript.Lang.UnityRuntimeServices.Update(candidate_enumerator, go);
 						this.target = go.transform;
-						UnityScript.Lang.UnityRuntimeServices.Update(e, go);
+						UnityScript.Lang.UnityRuntimeServices.Update(candidate_enumerator, go);
 					}
 				}
 			}
@@ -237,22 +236,22 @@ public class SimpleBossAI : InteractiveObject {
 						if ((enemy.transform.tag == "Untagged")) {
 							continue;
 						}
-						float temp = UnityEngine.Vector3.Distance(enemy.transform.position, this.target.position);
+						float enemy_dist = UnityEngine.Vector3.Distance(enemy.transform.position, this.target.position);
 						UnityScript.Lang.UnityRuntimeServices.Update(enemy_enumerator, enemy);
-						if (!(temp >= closest_1)) {
-							float temp2 = closest_1;
-							closest_1 = temp;
-							closest_2 = temp2;
+						if (!(enemy_dist >= closest_1)) {
+							float previous_closest = closest_1;
+							closest_1 = enemy_dist;
+							closest_2 = previous_closest;
 						}
 						else {
-							if (!(temp >= closest_2)) {
-								closest_2 = temp;
+							if (!(enemy_dist >= closest_2)) {
+								closest_2 = enemy_dist;
 							}
 						}
 						if (!(closest_1 <= closest_2)) {
-							float temp3 = closest_1;
+							float swap = closest_1;
 							closest_1 = closest_2;
-							closest_2 = temp3;
+							closest_2 = swap;
 						}
 					}
 				}
@@ -330,7 +329,7 @@ public class SimpleBossAI : InteractiveObject {
 			}
 			targetDirection = UnityEngine.Vector3.Normalize(targetDirection);
 			float target_dist = UnityEngine.Vector2.Distance(new UnityEngine.Vector2(this.myTransform.position.x, this.myTransform.position.y), new UnityEngine.Vector2(this.target_position.x, this.target_position.y));
-			float ifar_dist = target_dist;
+			float unclamped_dist = target_dist;
 			// Targets more than 30 units away are ignored this frame; the step length itself does
 			// not depend on distance, so the clamp to 10 below only affects the melee reach check.
 			if (!(target_dist <= 30)) {
@@ -347,9 +346,9 @@ public class SimpleBossAI : InteractiveObject {
 			// horizontally only y is adjusted, giving the lane alignment needed for the 0.4 y
 			// tolerance of hits.
 			if (((UnityEngine.Mathf.Abs(this.myTransform.position.x - this.target_position.x) > 2) || !(UnityEngine.Mathf.Abs(this.myTransform.position.y - this.target_position.y) <= (float)0.4))) {
-				UnityEngine.Vector3 new_position = new UnityEngine.Vector3(transform.position.x + targetDirection.x, transform.position.y + targetDirection.y, (transform.position.z + 0));
+				UnityEngine.Vector3 next_position = new UnityEngine.Vector3(transform.position.x + targetDirection.x, transform.position.y + targetDirection.y, (transform.position.z + 0));
 				if (!(UnityEngine.Mathf.Abs(this.myTransform.position.x - this.target_position.x) >= 2)) {
-					new_position.x = transform.position.x;
+					next_position.x = transform.position.x;
 				}
 				UnityEngine.Vector3 newScale = transform.localScale;
 				// Mirror the sprite by negating scale.x so it faces its direction of travel;
@@ -366,15 +365,15 @@ public class SimpleBossAI : InteractiveObject {
 				// Position changes are suppressed while attacking, hurt, knocked down or dying, so
 				// those clips play in place.
 				if ((((!transform.animation.IsPlaying(this.attack_anim) && !transform.animation.IsPlaying(this.hit_anim)) && !transform.animation.IsPlaying(this.knockdown_anim)) && !transform.animation.IsPlaying(this.death_anim))) {
-					transform.position = new_position;
+					transform.position = next_position;
 					moving = true;
 				}
 			}
 			// While the player is reeling, melee fighters back off by flanking or retreating at
 			// random, so they do not chain hits.
-			if (this.player.being_hit == _true && this.is_melee) {
-				float moving_offset = UnityEngine.Random.Range(0f, 1f);
-				if (!(moving_offset >= 0.5f)) {
+			if (this.player.being_hit == true && this.is_melee) {
+				float roll = UnityEngine.Random.Range(0f, 1f);
+				if (!(roll >= 0.5f)) {
 					this.state = "flanking";
 				}
 				else {
@@ -394,12 +393,12 @@ public class SimpleBossAI : InteractiveObject {
 			if (this.anm == this.hit_anim && !(transform.animation[this.hit_anim].time < (float)0.1)) {
 				transform.animation[this.hit_anim].time = (float)0.1;
 			}
-			if (((((!(ifar_dist >= this.attack_distance) && !this.alreadyHit) && this.anm != this.death_anim) && this.anm != this.hit_anim) && this.anm != this.knockdown_anim && !this.following_player)) {
+			if (((((!(unclamped_dist >= this.attack_distance) && !this.alreadyHit) && this.anm != this.death_anim) && this.anm != this.hit_anim) && this.anm != this.knockdown_anim && !this.following_player)) {
 				// Attack needs attacking state, hit_speed seconds since the last hit, and y within
 				// 0.4 so both are in the same lane.
 				if (((this.state != "flanking" && this.state != "retreating") && !(UnityEngine.Time.time - this.last_hit_time <= this.hit_speed))) {
 					if (!(abs_ydiff >= (float)0.4)) {
-						var ready_to_hit = _true;
+						var ready_to_hit = true;
 						// While the target is mid-attack the fighter usually holds off;
 						// Range(0,20) > 1 cancels 18 of 20 times, so it strikes only 1 time in 10.
 						if ((((((target.animation.IsPlaying("lightAttack") || target.animation.IsPlaying("heavyAttack")) || target.animation.IsPlaying("LLLcombo")) || target.animation.IsPlaying("doubleHit")) || target.animation.IsPlaying("chopThrust")) || target.animation.IsPlaying("leapingUppercut")) || target.animation.IsPlaying("doubleSlash") || target.animation.IsPlaying("overheadChop") || target.animation.IsPlaying("tripleThreat") || target.animation.IsPlaying("chopThrustHack") || target.animation.IsPlaying("spinJump") || target.animation.IsPlaying("jumpingAttack")) {
@@ -507,13 +506,12 @@ public class SimpleBossAI : InteractiveObject {
 	}
 	
 	public virtual System.Collections.IEnumerator DoPlayerHit() {
-		var _true = true;
 		// Truncated to whole seconds, so the hit_speed cooldown can be up to one second shorter
 		// than set.
 		this.last_hit_time = (int)UnityEngine.Time.time;
 		// One strike at a time per fighter, no melee strike while the player is already being hit,
 		// none during spinJump, none on a dead player.
-		if (((this.didhit == _true || (this.player.being_hit == _true && this.is_melee)) || (target.animation.IsPlaying("spinJump")) || this.player.is_dead)) { 
+		if (((this.didhit == true || (this.player.being_hit == true && this.is_melee)) || (target.animation.IsPlaying("spinJump")) || this.player.is_dead)) { 
 			yield break;
 		}
 		this.didhit = true;
@@ -681,17 +679,17 @@ public class SimpleBossAI : InteractiveObject {
 	public virtual System.Collections.IEnumerator DoBlink() {
 		float death_blink = (float)0.15;
 		this.not_blinking = false;
-		UnityEngine.GameObject me = transform.Find("unifiedMesh").gameObject;
+		UnityEngine.GameObject mesh = transform.Find("unifiedMesh").gameObject;
 		// Hidden 0.02 s per blink, visible gaps shrinking by 25% from 0.15 s: 0.15, 0.1125, 0.084
 		// … about 10 blinks before the gap drops below 0.01 and the mesh stays hidden.
 		while (death_blink > 0.01f) {
-			me.renderer.enabled = false;
+			mesh.renderer.enabled = false;
 			yield return new UnityEngine.WaitForSeconds(0.02f);
-			me.renderer.enabled = true;
+			mesh.renderer.enabled = true;
 			yield return new UnityEngine.WaitForSeconds(death_blink);
 			death_blink *= 0.75f;
 		}
-		me.renderer.enabled = false;
+		mesh.renderer.enabled = false;
 	}
 	
 	public virtual void HandlePauseAnims(bool paused) {
