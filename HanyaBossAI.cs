@@ -79,7 +79,7 @@ public class HanyaBossAI : AIFollow
 
 	public override System.Collections.IEnumerator Start()
 	{
-		if ((UnityEngine.Object)flameVFX != (UnityEngine.Object)null)
+		if (flameVFX != null)
 		{
 			flameVFX.SetActiveRecursively(false);
 		}
@@ -88,7 +88,7 @@ public class HanyaBossAI : AIFollow
 			Debug.LogError("ERROR: null flameVFX");
 		}
 		GameObject found = GameObject.FindGameObjectWithTag("SpecialFXManagerInGame");
-		if ((UnityEngine.Object)found != (UnityEngine.Object)null)
+		if (found != null)
 		{
 			specialFXManager = (SpecialFXManager)found.GetComponent(typeof(SpecialFXManager));
 		}
@@ -97,7 +97,7 @@ public class HanyaBossAI : AIFollow
 		is_melee = false;
 		is_flying = true;
 		found = GameObject.FindGameObjectWithTag("MCP");
-		if ((UnityEngine.Object)found != (UnityEngine.Object)null)
+		if (found != null)
 		{
 			_MCP = (MCP)found.GetComponent(typeof(MCP));
 		}
@@ -252,7 +252,7 @@ public class HanyaBossAI : AIFollow
 		target_go = GameObject.FindWithTag("Player");
 		target = target_go.transform;
 		following_player = false;
-		if ((UnityEngine.Object)target == (UnityEngine.Object)null && idle_anim != string.Empty)
+		if (target == null && idle_anim != string.Empty)
 		{
 			ChangeState(idle_anim);
 			return;
@@ -284,9 +284,9 @@ public class HanyaBossAI : AIFollow
 			// it.
 			if (!(Mathf.Abs(transform.position.x - first_spot) <= 0.1f) && !reached_first_spot && is_triggered)
 			{
-				Vector3 position2 = transform.position;
-				position2.x = transform.position.x - first_speed * (Time.smoothDeltaTime * 100f);
-				transform.position = position2;
+				Vector3 position = transform.position;
+				position.x = transform.position.x - first_speed * (Time.smoothDeltaTime * 100f);
+				transform.position = position;
 				return;
 			}
 			if (!(Mathf.Abs(transform.position.x - first_spot) > 0.1f) && is_triggered)
