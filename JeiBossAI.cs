@@ -48,10 +48,9 @@ public class JeiBossAI : AIFollow
 
     public virtual void tmp()
     {
-        JeiBossAI jei = this;
-        // s stays 1 unless the boss is left of the player, where it becomes 0. It then picks which
-        // side a melee retreat lands on.
-        int s = 1;
+        // retreatSide stays 1 unless the boss is left of the player, where it becomes 0. It then
+        // picks which side a melee retreat lands on.
+        int retreatSide = 1;
 
 
         // No thinking while dying, stunned, or while an enemy still waits for the player's kill
@@ -123,19 +122,19 @@ public class JeiBossAI : AIFollow
             float closest_enemy_dist = 99999;
             float second_closest_enemy_dist = 99999;
 
-            foreach(GameObject en in enemies)
+            foreach(GameObject enemy in enemies)
             {
                 // Untagged objects are skipped so they never take one of the two closest slots.
-                if(en.transform.tag == "Untagged")
+                if(enemy.transform.tag == "Untagged")
                     continue;
 
-                float enemy_dist = Vector3.Distance(en.transform.position, target.position);
+                float enemy_dist = Vector3.Distance(enemy.transform.position, target.position);
 
                 if(enemy_dist < closest_enemy_dist)
                 {
-                    float dummy = closest_enemy_dist;
+                    float previous_closest = closest_enemy_dist;
                     closest_enemy_dist = enemy_dist;
-                    second_closest_enemy_dist = dummy;
+                    second_closest_enemy_dist = previous_closest;
                 }
                 else if(enemy_dist < second_closest_enemy_dist)
                     second_closest_enemy_dist = enemy_dist;
@@ -144,9 +143,9 @@ public class JeiBossAI : AIFollow
                 // holds for the next comparison.
                 if(closest_enemy_dist > second_closest_enemy_dist)
                 {
-                    float dum = closest_enemy_dist;
+                    float swap = closest_enemy_dist;
                     closest_enemy_dist = second_closest_enemy_dist;
-                    second_closest_enemy_dist = dum;
+                    second_closest_enemy_dist = swap;
                 }
             }
 
@@ -177,7 +176,7 @@ public class JeiBossAI : AIFollow
         // lastSpawnFallen.
         if((wave == 3 && lastSpawnFallen == 0 && survivingSpawnEnemies == 0) || (wave == 3 && ((Time.time - lastSpawnFallen) >= spawnTimer && survivingSpawnEnemies == 0)))
         {
-            jei.SpawnEnemies();
+            SpawnEnemies();
         }
 
         // During a leap the boss ignores all other movement and keeps facing the player with a
@@ -219,7 +218,7 @@ public class JeiBossAI : AIFollow
             Vector3 direct = new Vector3();
 
             if((myTransform.position.x - target.position.x) < 0)
-                s = 0;
+                retreatSide = 0;
 
             if(is_companion && following_player)
                 state = "flanking";
@@ -253,7 +252,7 @@ public class JeiBossAI : AIFollow
                     // (-3..1), so 5 to 9 units. The second is 8 + (-2..2), so 6 to 10 units. The y
                     // offset is -3 to 2.
                     if(is_melee)
-                        if(s == 0)
+                        if(retreatSide == 0)
                             new_position.x = new_position.x + 8;
                         else
                             new_position.x = new_position.x - 8;
@@ -334,39 +333,39 @@ public class JeiBossAI : AIFollow
             if(targetLimitedDist > 30)
                 return;
 
-            float hit_dist = Mathf.Abs(myTransform.position.y - target_position.y);
+            float vertical_dist = Mathf.Abs(myTransform.position.y - target_position.y);
 
             if(targetLimitedDist > 10)
                 targetLimitedDist = 10;
 
-            Vector3 direct2 = direct;
-            // The speed is walk_speed * 5 per second along the normalised direction. direct2 keeps
-            // the unscaled direction for the vertical sidestep below.
+            Vector3 unscaledDirect = direct;
+            // The speed is walk_speed * 5 per second along the normalised direction. unscaledDirect
+            // keeps the unscaled direction for the vertical sidestep below.
             direct.x = direct.x * Time.smoothDeltaTime * walk_speed * 5;
             direct.y = direct.y * Time.smoothDeltaTime * walk_speed * 5;
 
-            bool idle = false;
+            bool moved = false;
 
             if(Mathf.Abs(myTransform.position.x - target_position.x) > 2 || Mathf.Abs(myTransform.position.y - target_position.y) > 0.4f)
             {
-                Vector3 direction = new Vector3(transform.position.x + direct.x, transform.position.y + direct.y, transform.position.z);
+                Vector3 nextPosition = new Vector3(transform.position.x + direct.x, transform.position.y + direct.y, transform.position.z);
 
                 // A ranged attacker already closer than attack_distance - 1 holds its x position
                 // and only lines up vertically with the player.
                 if(!is_melee && state == "attacking")
                     if(Mathf.Abs(target.position.x - transform.position.x) < (attack_distance - 1))
                     {
-                        if(direct2.y < 0)
-                            direction.y = transform.position.y - Time.smoothDeltaTime * walk_speed * 5;
+                        if(unscaledDirect.y < 0)
+                            nextPosition.y = transform.position.y - Time.smoothDeltaTime * walk_speed * 5;
                         else
-                            direction.y = transform.position.y + Time.smoothDeltaTime * walk_speed * 5;
-                        direction.x = transform.position.x;
+                            nextPosition.y = transform.position.y + Time.smoothDeltaTime * walk_speed * 5;
+                        nextPosition.x = transform.position.x;
                     }
 
                 // Within 2 units horizontally only y moves, which stops the enemy jittering around
                 // the target's x.
                 if(Mathf.Abs(myTransform.position.x - target_position.x) < 2)
-                    direction.x = transform.position.x;
+                    nextPosition.x = transform.position.x;
 
                 if(flying_state != "swooping")
                 {
@@ -392,8 +391,8 @@ public class JeiBossAI : AIFollow
                 // so those poses stay in place.
                 if(!transform.animation.IsPlaying(attack_anim) && !transform.animation.IsPlaying(hit_anim) && !transform.animation.IsPlaying(knockdown_anim) && !transform.animation.IsPlaying(death_anim))
                 {
-                    transform.position = direction;
-                    idle = true;
+                    transform.position = nextPosition;
+                    moved = true;
                 }
             }
 
@@ -479,20 +478,20 @@ public class JeiBossAI : AIFollow
             {
                 // A new attack needs the state to be attacking, the hit_speed cooldown to have
                 // passed, and a vertical gap under 0.4.
-                if(state != "flanking" && state != "retreating" && ((Time.time - last_hit_time) > hit_speed) && hit_dist < 0.4f)
+                if(state != "flanking" && state != "retreating" && ((Time.time - last_hit_time) > hit_speed) && vertical_dist < 0.4f)
                 {
-                    bool init = true;
+                    bool canAttack = true;
 
                     // Ranged enemies that are too close do not start a shot.
                     if(!is_melee && actualTargetDist < (attack_distance - 2))
-                        init = false;
+                        canAttack = false;
 
                     // While the player plays any listed attack, Random.Range(0, 20) > 1 holds for
                     // 18 of 20 values. That means a 90% chance of not starting an attack, so the
                     // enemy rarely trades blows.
                     if(target.animation.IsPlaying("lightAttack") || target.animation.IsPlaying("heavyAttack") || target.animation.IsPlaying("LLLcombo") || target.animation.IsPlaying("doubleHit") || target.animation.IsPlaying("chopThrust") || target.animation.IsPlaying("leapingUppercut") || target.animation.IsPlaying("doubleSlash") || target.animation.IsPlaying("overheadChop") || target.animation.IsPlaying("tripleThreat") || target.animation.IsPlaying("chopThrustHack") || target.animation.IsPlaying("spinJump") || target.animation.IsPlaying("jumpingAttack") || target.animation.IsPlaying("shootArrowStraight") || target.animation.IsPlaying("shootArrowUp"))
                         if(Random.Range(0, 20) > 1)
-                            init = false;
+                            canAttack = false;
 
                     // Damage lands only in the 10% to 35% window of an attack animation, and only
                     // within 5 units.
@@ -500,7 +499,7 @@ public class JeiBossAI : AIFollow
                         if((transform.animation.IsPlaying("attack1") && transform.animation["attack1"].normalizedTime >= 0.1f && transform.animation["attack1"].normalizedTime <= 0.35f) || (transform.animation.IsPlaying("attack2") && transform.animation["attack2"].normalizedTime >= 0.1f && transform.animation["attack2"].normalizedTime <= 0.35f) || (transform.animation.IsPlaying("attack3") && transform.animation["attack3"].normalizedTime >= 0.1f && transform.animation["attack3"].normalizedTime <= 0.35f) || (transform.animation.IsPlaying("attack4") && transform.animation["attack4"].normalizedTime >= 0.1f && transform.animation["attack4"].normalizedTime <= 0.35f) || (transform.animation.IsPlaying("attack5") && transform.animation["attack5"].normalizedTime >= 0.1f && transform.animation["attack5"].normalizedTime <= 0.35f) || (transform.animation.IsPlaying("attack6") && transform.animation["attack6"].normalizedTime >= 0.1f && transform.animation["attack6"].normalizedTime <= 0.35f))
                             DoPlayerHit();
 
-                    if(init && !transform.animation.IsPlaying("attack1") && !transform.animation.IsPlaying("attack2") && !transform.animation.IsPlaying("attack3") && !transform.animation.IsPlaying("attack4") && !transform.animation.IsPlaying("attack5") && !transform.animation.IsPlaying("attack6") && !transform.animation.IsPlaying("leapback"))
+                    if(canAttack && !transform.animation.IsPlaying("attack1") && !transform.animation.IsPlaying("attack2") && !transform.animation.IsPlaying("attack3") && !transform.animation.IsPlaying("attack4") && !transform.animation.IsPlaying("attack5") && !transform.animation.IsPlaying("attack6") && !transform.animation.IsPlaying("leapback"))
                     {
                         if(is_melee)
                         {
@@ -532,12 +531,12 @@ public class JeiBossAI : AIFollow
                 }
             }
             else if(anm != death_anim && anm != hit_anim && anm != knockdown_anim && !transform.animation.IsPlaying("attack1") && !transform.animation.IsPlaying("attack2") && !transform.animation.IsPlaying("attack3") && !transform.animation.IsPlaying("attack4") && !transform.animation.IsPlaying("attack5") && !transform.animation.IsPlaying("attack6") && !transform.animation.IsPlaying("leapback"))
-                if(!idle && idle_anim != string.Empty)
+                if(!moved && idle_anim != string.Empty)
                     anm = idle_anim;
                 else
                     anm = walk_anim;
 
-            if(!is_melee && hit_dist > 0.4f && Time.time - last_hit_time > hit_speed && !transform.animation.IsPlaying("attack1") && !transform.animation.IsPlaying("attack2") && !transform.animation.IsPlaying("attack3") && !transform.animation.IsPlaying("attack4") && !transform.animation.IsPlaying("attack5") && !transform.animation.IsPlaying("attack6") && !transform.animation.IsPlaying("leapback"))
+            if(!is_melee && vertical_dist > 0.4f && Time.time - last_hit_time > hit_speed && !transform.animation.IsPlaying("attack1") && !transform.animation.IsPlaying("attack2") && !transform.animation.IsPlaying("attack3") && !transform.animation.IsPlaying("attack4") && !transform.animation.IsPlaying("attack5") && !transform.animation.IsPlaying("attack6") && !transform.animation.IsPlaying("leapback"))
             {
                 anm = walk_anim;
                 state = "attacking";
