@@ -140,8 +140,7 @@ public class Archer : MonoBehaviour
 
     public virtual System.Collections.IEnumerator DoPlayerHit()
     {
-        var bool_wrapper1 = true;
-        if (didhit == bool_wrapper1 || player.being_hit == bool_wrapper1)
+        if (didhit || player.being_hit)
         {
             yield break;
         }

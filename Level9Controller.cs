@@ -103,10 +103,9 @@ public class Level9Controller : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool flag = true;
 		// Casts through every collider under the tap, so the arrow is found even when something
 		// sits in front of it.
-		if (checkInput == flag && Input.GetMouseButtonDown(0))
+		if (checkInput && Input.GetMouseButtonDown(0))
 		{
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit[] hits = null;

@@ -149,12 +149,10 @@ public class MansionHub : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With hasKey true, each comparison hides the arrow of a room whose key the player already
-	/// holds.
+	/// Each comparison hides the arrow of a room whose key the player already holds.
 	/// </summary>
 	public virtual void InitButtons()
 	{
-		bool hasKey = true;
 		if (_MCP == null)
 		{
 			return;
@@ -182,15 +180,15 @@ public class MansionHub : MonoBehaviour
 			{
 				bossArrow.SetActiveRecursively(false);
 			}
-			if (_MCP.HaveMansionKey(eMansionKeys.GREEN) == hasKey && dojoArrow != null)
+			if (_MCP.HaveMansionKey(eMansionKeys.GREEN) && dojoArrow != null)
 			{
 				dojoArrow.SetActiveRecursively(false);
 			}
-			if (_MCP.HaveMansionKey(eMansionKeys.RED) == hasKey && bathArrow != null)
+			if (_MCP.HaveMansionKey(eMansionKeys.RED) && bathArrow != null)
 			{
 				bathArrow.SetActiveRecursively(false);
 			}
-			if (_MCP.HaveMansionKey(eMansionKeys.BLUE) == hasKey && kitchenArrow != null)
+			if (_MCP.HaveMansionKey(eMansionKeys.BLUE) && kitchenArrow != null)
 			{
 				kitchenArrow.SetActiveRecursively(false);
 			}

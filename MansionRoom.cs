@@ -132,8 +132,7 @@ public class MansionRoom : MonoBehaviour
 
 	public virtual void Update()
 	{
-		bool checking = true;
-		if (checkInput == checking)
+		if (checkInput)
 		{
 			// The boss room leaves through a clicked "ExitArrow" collider, not a key pickup;
 			// LoadLevel may be called once for each matching hit.

@@ -19,7 +19,6 @@ public RoninBossAI() {
 }
 
 public override void Update() {
-	bool expected = true;
 	// Nothing runs while dying, knocked down or dead, or while this enemy waits for the player's
 	// kill count to reach enemy_count.
 	if (this.anm == this.death_anim || (this.is_enemy && this.player.num_kills < this.enemy_count) || this.anm == this.knockdown_anim || this.already_dead) return;
@@ -191,7 +190,7 @@ public override void Update() {
 		}
 		// While the player is being hit, a melee boss flanks or retreats with equal odds and
 		// restarts the 30-frame counter.
-		if (this.player.being_hit == expected && this.is_melee)
+		if (this.player.being_hit && this.is_melee)
 		{
 			float roll = Random.Range(0f, 1f);
 			if (roll < 0.5f) this.state = "flanking"; else this.state = "retreating";
@@ -237,7 +236,7 @@ public override void Update() {
 							this.anm = "attack" + Mathf.Floor((float)Random.Range(1, this.numberOfAttacks + 1));
 							MonoBehaviour.print("anm is: " + this.anm);
 						}
-						else if (this.is_melee && this.dragging == expected)
+						else if (this.is_melee && this.dragging)
 						{
 							MonoBehaviour.print("dragging! do attack 3");
 							this.anm = "attack3";

@@ -179,7 +179,6 @@ public class YokaiHub : MonoBehaviour
 
 	public virtual void InitButtons()
 	{
-		bool yeah = true;
 		if (_MCP == null)
 		{
 			return;
@@ -194,15 +193,15 @@ public class YokaiHub : MonoBehaviour
 		GameObject container = GameObject.Find("WallArrow");
 		// An arrow is hidden once its relic is collected, so only paths to unfinished sub-levels
 		// stay open.
-		if (_MCP.HaveShintai(eShintai.CONTAINER) == yeah && container != null)
+		if (_MCP.HaveShintai(eShintai.CONTAINER) && container != null)
 		{
 			container.SetActiveRecursively(false);
 		}
-		if (_MCP.HaveShintai(eShintai.LOCKET) == yeah && locket != null)
+		if (_MCP.HaveShintai(eShintai.LOCKET) && locket != null)
 		{
 			locket.SetActiveRecursively(false);
 		}
-		if (_MCP.HaveShintai(eShintai.VASE) == yeah && vase != null)
+		if (_MCP.HaveShintai(eShintai.VASE) && vase != null)
 		{
 			vase.SetActiveRecursively(false);
 		}
