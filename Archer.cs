@@ -77,8 +77,8 @@ public class Archer : MonoBehaviour
             {
                 distance = 10;
             }
-            direction.x = ((float)distance) * direction.x * Time.smoothDeltaTime * walk_speed;
-            direction.y = ((float)distance) * direction.y * Time.smoothDeltaTime * walk_speed;
+            direction.x = distance * direction.x * Time.smoothDeltaTime * walk_speed;
+            direction.y = distance * direction.y * Time.smoothDeltaTime * walk_speed;
             // Within 2 units on x it stops moving but can still turn to attack.
             if (Mathf.Abs(myTransform.position.x - target.position.x) <= 2)
             {

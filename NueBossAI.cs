@@ -165,7 +165,7 @@ public class NueBossAI : AIFollow
 			}
 			
 			float dist;
-			dist = Vector2.Distance(new Vector2((float)transform.position.x, (float)transform.position.y), new Vector2((float)en.transform.position.x, (float)en.transform.position.y));
+			dist = Vector2.Distance(new Vector2(transform.position.x, transform.position.y), new Vector2(en.transform.position.x, en.transform.position.y));
 			if (dist < closestDistance)
 			{
 				closestDistance = dist;

@@ -49,12 +49,12 @@ public class Projectile : MonoBehaviour {
 	public virtual void  Start () {
 		player = GameObject.FindWithTag("Player").transform;
 		GameObject t1 = GameObject.FindWithTag("Player");
-		player_code = (PlayerAttack)(((PlayerAttack)(t1.GetComponent(typeof(PlayerAttack)))));
+		player_code = (PlayerAttack)t1.GetComponent(typeof(PlayerAttack));
 		// Enemies are collected once here, so enemies spawned later are never candidates.
 		enemies = (UnityScript.Lang.Array)(((object[])GameObject.FindGameObjectsWithTag("Enemy")));
 		default_rotation = transform.rotation;
 		GameObject t2 = GameObject.FindGameObjectWithTag("SpecialFXManagerInGame");
-		if (t2 != null) specialFXManager = (SpecialFXManager)(((SpecialFXManager)(t2.GetComponent(typeof(SpecialFXManager)))));
+		if (t2 != null) specialFXManager = (SpecialFXManager)t2.GetComponent(typeof(SpecialFXManager));
 		start_position = new Vector3(0, 0, 0);
 	}
 	
@@ -92,7 +92,7 @@ public class Projectile : MonoBehaviour {
 					} else if (Vector2.Distance(new Vector2(transform.position.x, transform.position.y), new Vector2(enemy.transform.position.x, enemy.transform.position.y)) >= 3) {
 						//nothing
 					} else {
-						enemy_code = (AIFollow)(((AIFollow)(enemy.GetComponent(typeof(AIFollow)))));
+						enemy_code = (AIFollow)enemy.GetComponent(typeof(AIFollow));
 						{
 							UnityScript.Lang.UnityRuntimeServices.Update(iterator, (object)enemy);
 						}
@@ -142,7 +142,7 @@ public class Projectile : MonoBehaviour {
 						}
 					} else {
 						MonoBehaviour.print(Boo.Lang.Runtime.RuntimeServices.op_Addition("HIT ENEMY",hit_effect));
-						StartCoroutine_Auto(player_code.HitEnemy(closest, (InteractiveObject)(((InteractiveObject)(closest.GetComponent(typeof(InteractiveObject))))), (System.Object)false, (System.Object)false, false, hit_effect, true));
+						StartCoroutine_Auto(player_code.HitEnemy(closest, (InteractiveObject)closest.GetComponent(typeof(InteractiveObject)), (System.Object)false, (System.Object)false, false, hit_effect, true));
 					}
 					// After a hit the projectile goes idle and is parked, not destroyed.
 					is_attacking = false;
