@@ -247,9 +247,8 @@ public class Archer : MonoBehaviour
         }
         // An x of -999 is past the 20-unit chase range, so Update leaves it there even though anm
         // is back to walk.
-        var to = -999;
         Vector3 temp_v3 = transform.position;
-        temp_v3.x = to;
+        temp_v3.x = -999;
         transform.position = temp_v3;
         var other = Random.Range(0, -3);
         Vector3 temp_v4 = transform.position;

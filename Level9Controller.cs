@@ -56,12 +56,10 @@ public class Level9Controller : MonoBehaviour
 		{
 			lerpVal += Time.deltaTime / 2f;
 			Color color = guit.color;
-			float a = Mathf.Lerp(from, to, lerpVal);
-			Color color2 = guit.color;
 			// Color is a struct, so the alpha is set on a copy and the copy is written back to
 			// guit.color.
-			float a2 = (color.a = a);
-			Color color3 = (guit.color = color);
+			color.a = Mathf.Lerp(from, to, lerpVal);
+			guit.color = color;
 			yield return new WaitForEndOfFrame();
 		}
 	}

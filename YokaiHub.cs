@@ -221,10 +221,9 @@ public class YokaiHub : MonoBehaviour
 		yield return StartCoroutine_Auto(HandleFade(0f, 0.5f));
 		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
 		StorageManager.Set("xferScore", pa.GetCurrentScore());
-		string text = levelName;
 		// The cases must match the arrow object names that Update passes in. Any other name fades
 		// out but loads nothing.
-		switch (text)
+		switch (levelName)
 		{
 		case "MistyPathArrow":
 			Application.LoadLevel("Level 12-4 Yokai Misty Path");
@@ -247,8 +246,7 @@ public class YokaiHub : MonoBehaviour
 		System.Collections.IEnumerator enumerator = hubArrows.transform.GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			object i = enumerator.Current;
-			Transform elem = (Transform)i;
+			Transform elem = (Transform)enumerator.Current;
 			if (!elem.active)
 			{
 				continue;
