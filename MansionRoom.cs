@@ -145,7 +145,7 @@ public class MansionRoom : MonoBehaviour
 				{
 					if (hits[i].collider.name == "ExitArrow")
 					{
-						_MCP.SetLevelToLoadByIndex(3);
+						_MCP.SetLevelToLoadByIndex((int)eLevelIndexes.FORREST);
 						Application.LoadLevel("Loading");
 					}
 				}
