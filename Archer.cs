@@ -64,7 +64,7 @@ public class Archer : MonoBehaviour
         float distance = Vector3.Distance(myTransform.position, target.position);
         // Unclamped distance, kept for the 7.5-unit attack test because distance itself is clamped
         // to 10 below.
-        var dist_deter1 = distance;
+        var unclamped_distance = distance;
         // Beyond 20 units nothing moves or animates. Between 10 and 20 the step is capped as if at
         // 10, so the approach slows as it closes in: at distance 6, walk_speed 1 and 0.02s per
         // frame, the step is 0.12 units along the direction.
@@ -86,13 +86,13 @@ public class Archer : MonoBehaviour
             else
             {
                 Vector3 new_pos = new Vector3(transform.position.x + direction.x, transform.position.y + direction.y, transform.position.z);
-                Vector3 scale1 = transform.localScale;
+                Vector3 scale = transform.localScale;
                 // Facing is the sign of localScale.x. A zero x step keeps the current facing.
                 if (direction.x < 0)
                 {
                     if (transform.localScale.x > 0)
                     {
-                        scale1.x = 0 - transform.localScale.x;
+                        scale.x = 0 - transform.localScale.x;
                     }
                 }
                 else
@@ -101,11 +101,11 @@ public class Archer : MonoBehaviour
                     {
                         if (transform.localScale.x < 0)
                         {
-                            scale1.x = 0 - transform.localScale.x;
+                            scale.x = 0 - transform.localScale.x;
                         }
                     }
                 }
-                transform.localScale = scale1;
+                transform.localScale = scale;
                 // Holds position while the attack animation plays.
                 if (transform.animation.IsPlaying(attack_anim))
                 {
@@ -117,7 +117,7 @@ public class Archer : MonoBehaviour
             }
             // A hit or death animation is never replaced here, and no attack starts while
             // alreadyHit is set.
-            if (dist_deter1 >= 7.5 || alreadyHit || anm == death_anim || anm == hit_anim)
+            if (unclamped_distance >= 7.5 || alreadyHit || anm == death_anim || anm == hit_anim)
             {
                 if (anm == death_anim || anm == hit_anim)
                 {
@@ -150,16 +150,16 @@ public class Archer : MonoBehaviour
         // Pushes the player 0.25 units away from the archer's side.
         if (transform.position.x >= target.position.x)
         {
-            var new_x1 = target.position.x - 0.25f;
+            var new_x = target.position.x - 0.25f;
             Vector3 temp_v3 = target.position;
-            temp_v3.x = new_x1;
+            temp_v3.x = new_x;
             target.position = temp_v3;
         }
         else
         {
-            var new_x1 = target.position.x + 0.25f;
+            var new_x = target.position.x + 0.25f;
             Vector3 temp_v3 = target.position;
-            temp_v3.x = new_x1;
+            temp_v3.x = new_x;
             target.position = temp_v3;
         }
         yield return new WaitForSeconds(0.45f);
@@ -179,22 +179,22 @@ public class Archer : MonoBehaviour
         // The knockback is applied even to a dead archer, because the death check comes after it.
         if (transform.localScale.x < 0)
         {
-            var new_x1 = transform.position.x + 2;
+            var new_x = transform.position.x + 2;
             Vector3 temp_v3 = transform.position;
-            temp_v3.x = new_x1;
+            temp_v3.x = new_x;
             transform.position = temp_v3;
         }
         else
         {
-            var new_x1 = transform.position.x - 2;
+            var new_x = transform.position.x - 2;
             Vector3 temp_v3 = transform.position;
-            temp_v3.x = new_x1;
+            temp_v3.x = new_x;
             transform.position = temp_v3;
         }
         // The int overload gives a y offset from -2 to 1.
-        var to = transform.position.y + Random.Range(-2, 2);
+        var new_y = transform.position.y + Random.Range(-2, 2);
         Vector3 temp_v31 = transform.position;
-        temp_v31.y = to;
+        temp_v31.y = new_y;
         transform.position = temp_v31;
         if (transform.animation.IsPlaying(death_anim) || anm == death_anim)
         {
@@ -233,16 +233,16 @@ public class Archer : MonoBehaviour
         var which_side = Random.Range(0f, 1f);
         if (which_side > 0.5f)
         {
-            var v1 = Random.Range(15, 25);
+            var new_x = Random.Range(15, 25);
             Vector3 temp_v1 = transform.position;
-            temp_v1.x = v1;
+            temp_v1.x = new_x;
             transform.position = temp_v1;
         }
         else
         {
-            var v2 = Random.Range(-8, -18);
+            var new_x = Random.Range(-8, -18);
             Vector3 temp_v2 = transform.position;
-            temp_v2.x = v2;
+            temp_v2.x = new_x;
             transform.position = temp_v2;
         }
         // An x of -999 is past the 20-unit chase range, so Update leaves it there even though anm
@@ -250,9 +250,9 @@ public class Archer : MonoBehaviour
         Vector3 temp_v3 = transform.position;
         temp_v3.x = -999;
         transform.position = temp_v3;
-        var other = Random.Range(0, -3);
+        var new_y = Random.Range(0, -3);
         Vector3 temp_v4 = transform.position;
-        temp_v4.y = other;
+        temp_v4.y = new_y;
         transform.position = temp_v4;
         yield break;
     }

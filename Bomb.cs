@@ -19,8 +19,8 @@ public class Bomb : MonoBehaviour
 	public virtual void Start ()
 	{
 		player = GameObject.FindWithTag("Player").transform;
-		GameObject player_prefab = GameObject.FindWithTag("Player");
-		player_code = (PlayerAttack) player_prefab.GetComponent(typeof(PlayerAttack));
+		GameObject player_object = GameObject.FindWithTag("Player");
+		player_code = (PlayerAttack) player_object.GetComponent(typeof(PlayerAttack));
 
 		GameObject obj = GameObject.FindGameObjectWithTag("SpecialFXManagerInGame");
 		if (obj != null)

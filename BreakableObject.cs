@@ -32,11 +32,11 @@ public class BreakableObject : InteractiveObject
 
 		// The level number is read from the scene name after its first six characters, up to a "-"
 		// or the end, so "12-3" there gives 12; a non-numeric part throws.
-		int underscore_pos = Application.loadedLevelName.IndexOf("-");
-		if (underscore_pos == -1)
+		int dash_pos = Application.loadedLevelName.IndexOf("-");
+		if (dash_pos == -1)
 			level_num = int.Parse (Application.loadedLevelName.Substring (6, Application.loadedLevelName.Length - 6));
 		else
-			level_num = int.Parse (Application.loadedLevelName.Substring (6, underscore_pos-6));
+			level_num = int.Parse (Application.loadedLevelName.Substring (6, dash_pos-6));
 	}
 
 	public override void Update () {}
@@ -61,8 +61,8 @@ public class BreakableObject : InteractiveObject
 		}
 		else if (reward.Equals("key") == true)
 		{
-			MansionRoom ms = (MansionRoom) Camera.mainCamera.GetComponent(typeof(MansionRoom));
-			if (ms == null)
+			MansionRoom mansion_room = (MansionRoom) Camera.mainCamera.GetComponent(typeof(MansionRoom));
+			if (mansion_room == null)
 			{
 				Debug.LogError("ERROR: null MansionRoom");
 				// Without a MansionRoom the whole sequence stops here: no animation, sound, blink
@@ -70,7 +70,7 @@ public class BreakableObject : InteractiveObject
 				yield break;
 			}
 
-			ms.ShowRoomItemAtLocation(transform.position);
+			mansion_room.ShowRoomItemAtLocation(transform.position);
 		}
 
 		transform.animation.Play(break_anim);
@@ -92,8 +92,8 @@ public class BreakableObject : InteractiveObject
 		transform.position = new Vector3(-9999, transform.position.y, transform.position.z);
 
 		// hide it with animation
-		GameObject me = transform.Find("unifiedMesh").gameObject;
-		me.renderer.enabled = true;
+		GameObject mesh = transform.Find("unifiedMesh").gameObject;
+		mesh.renderer.enabled = true;
 
 		// Rewinding and replaying for an instant resets the pose before the mesh is hidden.
 		transform.animation.Rewind(break_anim);
@@ -101,27 +101,27 @@ public class BreakableObject : InteractiveObject
 		yield return new WaitForSeconds(0.01f);
         transform.animation.Stop(break_anim);
 
-		me.renderer.enabled = false;
+		mesh.renderer.enabled = false;
 	}
 
 	public virtual IEnumerator DoBlink ()
 	{
 		float death_blink = 0.15f;
-		GameObject me = transform.Find("unifiedMesh").gameObject;
+		GameObject mesh = transform.Find("unifiedMesh").gameObject;
 		
 		// Visible spans shrink by 0.65 each pass, from 0.15 down to about 0.011, giving seven
 		// blinks.
 		while (death_blink > 0.01f)
 		{
-			me.renderer.enabled = false;
+			mesh.renderer.enabled = false;
 			yield return new WaitForSeconds(0.02f);
 			
-			me.renderer.enabled = true;
+			mesh.renderer.enabled = true;
 			yield return new WaitForSeconds(death_blink);
 			
 			death_blink *= 0.65f;
 		}
 		
-		me.renderer.enabled = false;
+		mesh.renderer.enabled = false;
 	}
 }

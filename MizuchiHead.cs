@@ -51,15 +51,15 @@ public class MizuchiHead : AIFollow
 		}
 		
 		camera_target_zoom = (float)6.25;
-		GameObject m;
+		GameObject mcp;
 		// Boss music is requested only on the frame the health bar first turns on, because the bar
 		// is set active just below.
 		if (!uiContainer.bossHealth.active)
 		{
-			m = GameObject.FindGameObjectWithTag("MCP");
-			if (m != null)
+			mcp = GameObject.FindGameObjectWithTag("MCP");
+			if (mcp != null)
 			{
-				((MCP)m.GetComponent(typeof(MCP))).PlayBossMusic();
+				((MCP)mcp.GetComponent(typeof(MCP))).PlayBossMusic();
 			}
 		}
 		

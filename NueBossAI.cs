@@ -149,28 +149,28 @@ public class NueBossAI : AIFollow
 		target = null;
 		enemyAttackRangeTimer += Time.deltaTime;
 		closestDistance = 999999;
-		IEnumerator enemies = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(enemy_list);
-		while (enemies.MoveNext())
+		IEnumerator enemyEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(enemy_list);
+		while (enemyEnumerator.MoveNext())
 		{
-			object mc = enemies.Current;
-			if (!(mc is GameObject))
+			object current = enemyEnumerator.Current;
+			if (!(current is GameObject))
 			{
-				mc = RuntimeServices.Coerce(mc, typeof(GameObject));
+				current = RuntimeServices.Coerce(current, typeof(GameObject));
 			}
-			GameObject en = (GameObject)mc;
+			GameObject enemy = (GameObject)current;
 			// The object named "tomoe" is never chosen as a target.
-			if (en.name.Equals("tomoe"))
+			if (enemy.name.Equals("tomoe"))
 			{
 				continue;
 			}
 			
 			float dist;
-			dist = Vector2.Distance(new Vector2(transform.position.x, transform.position.y), new Vector2(en.transform.position.x, en.transform.position.y));
+			dist = Vector2.Distance(new Vector2(transform.position.x, transform.position.y), new Vector2(enemy.transform.position.x, enemy.transform.position.y));
 			if (dist < closestDistance)
 			{
 				closestDistance = dist;
-				target_go = en;
-				target = en.transform;
+				target_go = enemy;
+				target = enemy.transform;
 			}
 		}
 		
@@ -238,13 +238,13 @@ public class NueBossAI : AIFollow
 		}
 		
 		is_active = true;
-		GameObject m;
+		GameObject mcp;
 		if (!uiContainer.bossHealth.active)
 		{
-			m = GameObject.FindGameObjectWithTag("MCP");
-			if (m != null)
+			mcp = GameObject.FindGameObjectWithTag("MCP");
+			if (mcp != null)
 			{
-				((MCP)m.GetComponent(typeof(MCP))).PlayBossMusic();
+				((MCP)mcp.GetComponent(typeof(MCP))).PlayBossMusic();
 			}
 		}
 		

@@ -48,13 +48,13 @@ public class Projectile : MonoBehaviour {
 
 	public virtual void  Start () {
 		player = GameObject.FindWithTag("Player").transform;
-		GameObject t1 = GameObject.FindWithTag("Player");
-		player_code = (PlayerAttack)t1.GetComponent(typeof(PlayerAttack));
+		GameObject player_object = GameObject.FindWithTag("Player");
+		player_code = (PlayerAttack)player_object.GetComponent(typeof(PlayerAttack));
 		// Enemies are collected once here, so enemies spawned later are never candidates.
 		enemies = (UnityScript.Lang.Array)(((object[])GameObject.FindGameObjectsWithTag("Enemy")));
 		default_rotation = transform.rotation;
-		GameObject t2 = GameObject.FindGameObjectWithTag("SpecialFXManagerInGame");
-		if (t2 != null) specialFXManager = (SpecialFXManager)t2.GetComponent(typeof(SpecialFXManager));
+		GameObject fx_manager_object = GameObject.FindGameObjectWithTag("SpecialFXManagerInGame");
+		if (fx_manager_object != null) specialFXManager = (SpecialFXManager)fx_manager_object.GetComponent(typeof(SpecialFXManager));
 		start_position = new Vector3(0, 0, 0);
 	}
 	
@@ -66,10 +66,10 @@ public class Projectile : MonoBehaviour {
 		// A start_position with a zero x or y counts as unset and skips the 100-unit range limit.
 		if (start_position.x != 0 && start_position.y != 0 && !(Vector3.Distance(start_position, transform.position) <= 100)) UnityEngine.Object.Destroy(gameObject);
 		if (!is_attacking) {
-			Vector3 v = transform.position;
+			Vector3 pos = transform.position;
 			// An idle projectile is parked at y = -99, the same spot it is sent to after a hit.
-			v.y = -(99);
-			transform.position = v;
+			pos.y = -(99);
+			transform.position = pos;
 		} else {
 			target = null;
 			GameObject closest = null;
