@@ -27,7 +27,7 @@ public class Level9Controller : MonoBehaviour
 				, false));
 		checkInput = false;
 		player = GameObject.FindWithTag("Player");
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
 		int xferScore = default(int);
 		// Level 9-1 is the entry level, so it starts the carry-over from zero. Any other level
 		// reads the score saved under "xferScore" and falls back to 0 if nothing is stored.
@@ -38,7 +38,7 @@ public class Level9Controller : MonoBehaviour
 		else
 		{
 			xferScore = RuntimeServices.UnboxInt32(StorageManager.Get("xferScore", 0));
-			pa.SetCurrentScore(xferScore);
+			playerAttack.SetCurrentScore(xferScore);
 		}
 	}
 
@@ -93,8 +93,8 @@ public class Level9Controller : MonoBehaviour
 		yield return StartCoroutine_Auto(HandleFade(0f, 1f));
 		if (Application.loadedLevelName.Contains("Level 9-1"))
 		{
-			PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
-			StorageManager.Set("xferScore", pa.GetCurrentScore());
+			PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+			StorageManager.Set("xferScore", playerAttack.GetCurrentScore());
 		}
 		Application.LoadLevel("Level 9-2 Secret Shrine Cave");
 	}

@@ -60,7 +60,7 @@ public class MansionHub : MonoBehaviour
 		// unlike FadeAndLoadLevel, which checks for null.
 		fade.active = false;
 		player = GameObject.FindWithTag("Player").transform;
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
 		int xferScore = default(int);
 		GameObject wave1a = GameObject.Find("Wave 1a");
 		GameObject wave1b = GameObject.Find("Wave 1b");
@@ -78,7 +78,7 @@ public class MansionHub : MonoBehaviour
 			// and does not overwrite it.
 			yield return new WaitForEndOfFrame();
 			xferScore = RuntimeServices.UnboxInt32(StorageManager.Get("xferScore", 0));
-			pa.SetCurrentScore(xferScore);
+			playerAttack.SetCurrentScore(xferScore);
 			((CameraScroll)Camera.mainCamera.GetComponent(typeof(CameraScroll))).SetWave1Kills(4);
 			yield return new WaitForSeconds(0.1f);
 			go = GameObject.FindGameObjectWithTag("CutsceneManager");
@@ -103,7 +103,7 @@ public class MansionHub : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 			yield return new WaitForEndOfFrame();
 			xferScore = RuntimeServices.UnboxInt32(StorageManager.Get("xferScore", 0));
-			pa.SetCurrentScore(xferScore);
+			playerAttack.SetCurrentScore(xferScore);
 			go = GameObject.FindGameObjectWithTag("UI");
 			((UIContainer)go.GetComponent(typeof(UIContainer))).UpdateAllAlpha(1f);
 			go = GameObject.FindGameObjectWithTag("CutsceneManager");
@@ -220,8 +220,8 @@ public class MansionHub : MonoBehaviour
 		// The score is saved only after the fade to black, so points earned during the fade are
 		// still carried over.
 		yield return StartCoroutine_Auto(HandleFade(0f, 1f));
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
-		StorageManager.Set("xferScore", pa.GetCurrentScore());
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		StorageManager.Set("xferScore", playerAttack.GetCurrentScore());
 		// The argument is the arrow's object name, not a level name; an unmatched name fades out
 		// and loads nothing.
 		switch (levelName)

@@ -63,9 +63,9 @@ public class MansionRoom : MonoBehaviour
 		// The score is restored only after the two-second fade-in ends, and the cutscene begins
 		// after that.
 		yield return StartCoroutine_Auto(HandleFade(1f, 0f));
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
 		int xferScore = RuntimeServices.UnboxInt32(StorageManager.Get("xferScore", 0));
-		pa.SetCurrentScore(xferScore);
+		playerAttack.SetCurrentScore(xferScore);
 		go = GameObject.FindGameObjectWithTag("CutsceneManager");
 		StartCoroutine_Auto(((CutsceneManager)go.GetComponent(typeof(CutsceneManager))).BeginCutscene(0, false));
 	}
@@ -125,8 +125,8 @@ public class MansionRoom : MonoBehaviour
 	public virtual IEnumerator FadeAndLoadHub()
 	{
 		yield return StartCoroutine_Auto(HandleFade(0f, 1f));
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
-		StorageManager.Set("xferScore", pa.GetCurrentScore());
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		StorageManager.Set("xferScore", playerAttack.GetCurrentScore());
 		Application.LoadLevel("Level 3-1 Mansion Hub");
 	}
 

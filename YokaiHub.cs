@@ -38,28 +38,28 @@ public class YokaiHub : MonoBehaviour
 	public virtual bool HaveKilledTree()
 	{
 		GameObject usagi = GameObject.FindWithTag("Player");
-		PlayerAttack pa = (PlayerAttack)usagi.GetComponent(typeof(PlayerAttack));
+		PlayerAttack playerAttack = (PlayerAttack)usagi.GetComponent(typeof(PlayerAttack));
 		// This is true only in stage 2 (all relics collected) and after the player has at least
 		// one kill.
 		bool hammerKilledTree = stage == 2;
 		if (hammerKilledTree)
 		{
-			hammerKilledTree = pa.num_kills > 0;
+			hammerKilledTree = playerAttack.num_kills > 0;
 		}
 		return hammerKilledTree;
 	}
 
 	public virtual System.Collections.IEnumerator Start()
 	{
-		GameObject mcp = GameObject.FindGameObjectWithTag("MCP");
-		if (mcp != null)
+		GameObject obj = GameObject.FindGameObjectWithTag("MCP");
+		if (obj != null)
 		{
-			_MCP = (MCP)mcp.GetComponent(typeof(MCP));
+			_MCP = (MCP)obj.GetComponent(typeof(MCP));
 		}
-		mcp = GameObject.Find("tree");
-		if (mcp != null)
+		obj = GameObject.Find("tree");
+		if (obj != null)
 		{
-			boss = (AIFollow)mcp.GetComponent(typeof(AIFollow));
+			boss = (AIFollow)obj.GetComponent(typeof(AIFollow));
 		}
 		if (boss != null)
 		{
@@ -71,14 +71,14 @@ public class YokaiHub : MonoBehaviour
 			hubArrows.SetActiveRecursively(false);
 		}
 		player = GameObject.FindWithTag("Player").transform;
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
 		int xferScore = default(int);
 		fade = GameObject.Find("Fade");
 		fade.active = false;
 		GameObject wave1a = GameObject.Find("Wave 1a");
 		GameObject wave1b = GameObject.Find("Wave 1b");
 		GameObject wave2 = GameObject.Find("Wave 2");
-		GameObject tree1 = GameObject.Find("tree-unkillable");
+		GameObject unkillableTree = GameObject.Find("tree-unkillable");
 		checkInput = false;
 		// Fades in from opaque over about 2 seconds; see HandleFade.
 		StartCoroutine_Auto(HandleFade(1f, 0f));
@@ -95,30 +95,30 @@ public class YokaiHub : MonoBehaviour
 			{
 				wave1b.SetActiveRecursively(false);
 			}
-			if (tree1 != null)
+			if (unkillableTree != null)
 			{
-				tree1.SetActiveRecursively(false);
+				unkillableTree.SetActiveRecursively(false);
 			}
 			yield return new WaitForEndOfFrame();
 			// The score carried from the previous level is applied after a frame, once the
 			// player's components have started.
 			xferScore = RuntimeServices.UnboxInt32(StorageManager.Get("xferScore", 0));
-			pa.SetCurrentScore(xferScore);
+			playerAttack.SetCurrentScore(xferScore);
 			((CameraScroll)Camera.mainCamera.GetComponent(typeof(CameraScroll))).SetWave1Kills(1);
 			if (boss != null)
 			{
 				boss.enabled = true;
 			}
 			yield return new WaitForSeconds(0.1f);
-			mcp = GameObject.FindGameObjectWithTag("CutsceneManager");
-			StartCoroutine_Auto(((CutsceneManager)mcp.GetComponent(typeof(CutsceneManager))).BeginCutscene(2, false));
+			obj = GameObject.FindGameObjectWithTag("CutsceneManager");
+			StartCoroutine_Auto(((CutsceneManager)obj.GetComponent(typeof(CutsceneManager))).BeginCutscene(2, false));
 		}
 		else if (_MCP != null && _MCP.HaveAnyShintai())
 		{
-			GameObject usagi_s = GameObject.FindWithTag("Player");
-			Vector3 usagiPos = usagi_s.transform.position;
+			GameObject usagi = GameObject.FindWithTag("Player");
+			Vector3 usagiPos = usagi.transform.position;
 			usagiPos.x = -1f;
-			usagi_s.transform.position = usagiPos;
+			usagi.transform.position = usagiPos;
 			stage = -1;
 			if (wave1a != null)
 			{
@@ -132,21 +132,21 @@ public class YokaiHub : MonoBehaviour
 			{
 				wave2.SetActiveRecursively(false);
 			}
-			if (tree1 != null)
+			if (unkillableTree != null)
 			{
-				tree1.transform.animation["idle1"].wrapMode = WrapMode.Loop;
-				tree1.transform.animation["idle1"].speed = 1f;
-				tree1.transform.animation.Play("idle1");
+				unkillableTree.transform.animation["idle1"].wrapMode = WrapMode.Loop;
+				unkillableTree.transform.animation["idle1"].speed = 1f;
+				unkillableTree.transform.animation.Play("idle1");
 			}
 			InitButtons();
 			yield return new WaitForEndOfFrame();
 			yield return new WaitForEndOfFrame();
 			xferScore = RuntimeServices.UnboxInt32(StorageManager.Get("xferScore", 0));
-			pa.SetCurrentScore(xferScore);
-			mcp = GameObject.FindGameObjectWithTag("UI");
-			((UIContainer)mcp.GetComponent(typeof(UIContainer))).UpdateAllAlpha(1f);
-			mcp = GameObject.FindGameObjectWithTag("CutsceneManager");
-			((CutsceneManager)mcp.GetComponent(typeof(CutsceneManager))).SetLetterboxPos(1f, 0f);
+			playerAttack.SetCurrentScore(xferScore);
+			obj = GameObject.FindGameObjectWithTag("UI");
+			((UIContainer)obj.GetComponent(typeof(UIContainer))).UpdateAllAlpha(1f);
+			obj = GameObject.FindGameObjectWithTag("CutsceneManager");
+			((CutsceneManager)obj.GetComponent(typeof(CutsceneManager))).SetLetterboxPos(1f, 0f);
 		}
 		else
 		{
@@ -161,8 +161,8 @@ public class YokaiHub : MonoBehaviour
 			}
 			yield return new WaitForEndOfFrame();
 			((CameraScroll)Camera.mainCamera.GetComponent(typeof(CameraScroll))).SetWave1Kills(5);
-			mcp = GameObject.FindGameObjectWithTag("CutsceneManager");
-			StartCoroutine_Auto(((CutsceneManager)mcp.GetComponent(typeof(CutsceneManager))).BeginCutscene(0, false));
+			obj = GameObject.FindGameObjectWithTag("CutsceneManager");
+			StartCoroutine_Auto(((CutsceneManager)obj.GetComponent(typeof(CutsceneManager))).BeginCutscene(0, false));
 		}
 	}
 
@@ -219,8 +219,8 @@ public class YokaiHub : MonoBehaviour
 		// The fade to half alpha finishes before the score is saved and the level loads. The next
 		// level reads "xferScore".
 		yield return StartCoroutine_Auto(HandleFade(0f, 0.5f));
-		PlayerAttack pa = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
-		StorageManager.Set("xferScore", pa.GetCurrentScore());
+		PlayerAttack playerAttack = (PlayerAttack)player.GetComponent(typeof(PlayerAttack));
+		StorageManager.Set("xferScore", playerAttack.GetCurrentScore());
 		// The cases must match the arrow object names that Update passes in. Any other name fades
 		// out but loads nothing.
 		switch (levelName)

@@ -41,9 +41,9 @@ public class YokaiRoom : MonoBehaviour{
 		// about two seconds.
 		yield return StartCoroutine(HandleFade(1f, 0f));
 		
-		PlayerAttack pa = player.GetComponent(typeof(PlayerAttack)) as PlayerAttack;
+		PlayerAttack playerAttack = player.GetComponent(typeof(PlayerAttack)) as PlayerAttack;
 		int xferScore = (int)StorageManager.Get("xferScore", 0);
-		pa.SetCurrentScore(xferScore);
+		playerAttack.SetCurrentScore(xferScore);
 		
 		go = GameObject.FindGameObjectWithTag("CutsceneManager");
 		StartCoroutine((go.GetComponent(typeof(CutsceneManager)) as CutsceneManager).BeginCutscene(0, false));
@@ -93,8 +93,8 @@ public class YokaiRoom : MonoBehaviour{
 		// Fades only to half opacity, then stores the score under "xferScore", the key Start reads
 		// back.
 		yield return StartCoroutine(HandleFade(0f, 0.5f));
-		PlayerAttack pa = player.GetComponent(typeof(PlayerAttack)) as PlayerAttack;
-		StorageManager.Set("xferScore", pa.GetCurrentScore());
+		PlayerAttack playerAttack = player.GetComponent(typeof(PlayerAttack)) as PlayerAttack;
+		StorageManager.Set("xferScore", playerAttack.GetCurrentScore());
 		Application.LoadLevel("Level 12-1 Yokai Hub");
 	}
 	
@@ -144,9 +144,9 @@ public class YokaiRoom : MonoBehaviour{
 			// Half of deltaTime per frame takes two seconds to reach 1; Mathf.Lerp clamps any
 			// overshoot on the last frame.
 			lerpVal += Time.deltaTime/2;
-			Color c = guit.color;
-			c.a = Mathf.Lerp(from, to, lerpVal);
-			guit.color = c;
+			Color color = guit.color;
+			color.a = Mathf.Lerp(from, to, lerpVal);
+			guit.color = color;
 			yield return new WaitForEndOfFrame();
 		}
 	}
