@@ -5,7 +5,7 @@ using UnityEngine;
 [AddComponentMenu("Player/JavaScript Version")]
 public class CharacterMovement : MonoBehaviour
 {
-	private MogaInput Input;
+	private MogaInput mogaInput;
 
 	private GameObject aButton;
 
@@ -75,7 +75,7 @@ public class CharacterMovement : MonoBehaviour
 	/// </summary>
 	public virtual void Start()
 	{
-		Input = (MogaInput)gameObject.GetComponent(typeof(MogaInput));
+		mogaInput = (MogaInput)gameObject.GetComponent(typeof(MogaInput));
 		// The screen never dims while the demo runs.
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		mogaCtrl = GameObject.Find("Controller_Model");

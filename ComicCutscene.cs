@@ -20,7 +20,7 @@ public class ComicCutscene : MonoBehaviour
 	private float musicVol;
 	public GUIText dbgText = null;
 
-	private MogaInput Input = null;
+	private MogaInput mogaInput = null;
 
 	private float updateInterval = 0.5f;
 	private float accum = 0;
@@ -103,7 +103,7 @@ public class ComicCutscene : MonoBehaviour
 			// true.
 			musicVol = (go.GetComponent(typeof(MCP)) as MCP).GetMusicVolume();
 			(go.GetComponent(typeof(MCP)) as MCP).SetMusicVolume(0);
-			Input = go.GetComponent(typeof(MogaInput)) as MogaInput;
+			mogaInput = go.GetComponent(typeof(MogaInput)) as MogaInput;
 		}
 
 

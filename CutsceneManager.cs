@@ -40,7 +40,7 @@ public class CutsceneManager : MonoBehaviour
 
     public GameObject[] objectsToDeactivate;
 
-    private MogaInput Input;
+    private MogaInput mogaInput;
     private bool forceActorLocationKludge;
     private GameObject forceActor01;
     private GameObject forceActor02;
@@ -142,7 +142,7 @@ public class CutsceneManager : MonoBehaviour
             uiContainer.UpdateAllAlpha(0.0f);
         }
         if (_MCP == null) yield return StartCoroutine(InitMCP());
-        Input = (MogaInput)_MCP.gameObject.GetComponent(typeof(MogaInput));
+        mogaInput = (MogaInput)_MCP.gameObject.GetComponent(typeof(MogaInput));
         
         uiGO = GameObject.FindGameObjectWithTag("SpecialFXManager");
         if (uiGO != null)
@@ -549,13 +549,13 @@ public class CutsceneManager : MonoBehaviour
             else if (curCutSceneData.actorSetups[i].animName.Equals("calculateLevelScore"))
             {
                 // handle high score
-                int highScore = (int)StorageManager.Get("Score" + _MCP.GetLevelSceneName(12), (object)0);
+                int highScore = (int)StorageManager.Get("Score" + _MCP.GetLevelSceneName((int)eLevelIndexes.DEVIL_CAVE), (object)0);
                 PlayerAttack pa = (PlayerAttack)curCutSceneData.actorSetups[i].actor.GetComponent(typeof(PlayerAttack));
                 int curScore = pa.GetCurrentScore();
                 // The stored score only ever rises. Mastery and combos use the current score
                 // whatever the stored value is.
                 if (curScore > highScore)
-                    StorageManager.Set("Score" + _MCP.GetLevelSceneName(12), curScore);
+                    StorageManager.Set("Score" + _MCP.GetLevelSceneName((int)eLevelIndexes.DEVIL_CAVE), curScore);
 
                 // Handle mastery
                 int curLevel = _MCP.GetLevelNumByName(Application.loadedLevelName);

@@ -6,10 +6,10 @@ public class EVRIVIKAd : MonoBehaviour {
 	private GameObject visit_button;
 	private GameObject close_button;
 	
-    private MogaInput Input;
+    private MogaInput mogaInput;
 	public void Awake()
 	{
-        Input = gameObject.GetComponent<MogaInput>();
+        mogaInput = gameObject.GetComponent<MogaInput>();
         // The promotion screen needs only Start and Select, so it registers them itself.
         MogaInput.RegisterInputButton("Start", MogaKeyCode.KEYCODE_BUTTON_START);		// 108
         MogaInput.RegisterInputButton("Select", MogaKeyCode.KEYCODE_BUTTON_SELECT);	// 109

@@ -45,7 +45,7 @@ public class FrontEnd : MonoBehaviour
 	private bool arrowAnimating;
 	private Vector3 endLoc;
 	private GameObject black;
-	private MogaInput Input;
+	private MogaInput mogaInput;
 	public float testAchProg;
 	public int testLeadProg;
 	private UnityScript.Lang.Array helpScreenCoords = new UnityScript.Lang.Array(new object[]{new Vector2(91.22f, -78.2f), new Vector2(105.92f, 95.3f)});
@@ -954,7 +954,7 @@ public class FrontEnd : MonoBehaviour
 		else
 			_MCP = (MCP)mcpObj.GetComponent(typeof(MCP));
 
-		Input = (MogaInput)mcpObj.GetComponent(typeof(MogaInput));
+		mogaInput = (MogaInput)mcpObj.GetComponent(typeof(MogaInput));
 	}
 	
 	public virtual IEnumerator UsagiBowArrowScreen()

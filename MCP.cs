@@ -243,8 +243,7 @@ public class MCP : MonoBehaviour {
 	public void IncrementMaxLevelOpened()
 	{
 		int curMaxOpened = System.Convert.ToInt32(StorageManager.Get("maxLevelLoaded", 1));
-		// 13 is the number of levels in levelNames.
-		if (curMaxOpened >= 13)
+		if (curMaxOpened >= levelNames.Length)
 		{
 			Debug.Log("already at max level");
 		}

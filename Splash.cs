@@ -44,14 +44,14 @@ public class Splash : MonoBehaviour
 	
 	
 	
-	private MogaInput Input;
+	private MogaInput mogaInput;
 	
 	public void Start () 
 	{
 		Debug.Log("********* NOT in GAME STICK");
 		
 		GameObject mcp =  GameObject.FindGameObjectWithTag("MCP");
-		Input = (MogaInput)mcp.GetComponent(typeof(MogaInput));		
+		mogaInput = (MogaInput)mcp.GetComponent(typeof(MogaInput));		
 
 		keyboard = null;
 		extrasMenuOn = false;

@@ -219,7 +219,7 @@ public class UIContainer : MonoBehaviour
 	private GUIDebug guiDebug;
 	private GameObject[] uiScreens;
 	private eUIScreens curUIScreen;
-	private MogaInput Input;
+	private MogaInput mogaInput;
 
 	public IEnumerator InitMCPAndMogaInput()
 	{
@@ -240,7 +240,7 @@ public class UIContainer : MonoBehaviour
 			_MCP = mcp.GetComponent<MCP>();
 
 		// This runs on whichever MCP object was found or created.
-		Input = mcp.GetComponent<MogaInput>();
+		mogaInput = mcp.GetComponent<MogaInput>();
 	}
 
 	public IEnumerator InitGUIDebug()
