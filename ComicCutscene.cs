@@ -404,10 +404,10 @@ public class ComicCutscene : MonoBehaviour
 			
 			foreach(Transform child in duringButtons.transform)
 			{
-				MovieClipBehaviour mcp = child.gameObject.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
-				if(mcp != null)
+				MovieClipBehaviour buttonMCB = child.gameObject.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
+				if(buttonMCB != null)
 				{
-					mcp.movieClip.alpha = 1.0f - lerpVal;
+					buttonMCB.movieClip.alpha = 1.0f - lerpVal;
 				}
 			}
 			yield return new WaitForEndOfFrame();
@@ -455,8 +455,8 @@ public class ComicCutscene : MonoBehaviour
 
 	public virtual IEnumerator HandleReplay(GameObject button)
 	{
-		MovieClipBehaviour mcp = button.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+		MovieClipBehaviour buttonMCB = button.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 		
 		GameObject go = GameObject.FindGameObjectWithTag("MCP");
 		// The comic starts again from its first frame with its music, and the buttons go away.
@@ -476,8 +476,8 @@ public class ComicCutscene : MonoBehaviour
 
 	public virtual IEnumerator StartGame(GameObject button)
 	{
-		MovieClipBehaviour mcp = button.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+		MovieClipBehaviour buttonMCB = button.GetComponent(typeof(MovieClipBehaviour)) as MovieClipBehaviour;
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 		
 		GameObject go = GameObject.FindGameObjectWithTag("MCP");
 		

@@ -116,11 +116,11 @@ public class FrontEnd : MonoBehaviour
 		else
 			GameObject.Find("Map").SetActiveRecursively(false);
 
-		MovieClipBehaviour mcp = null;
+		MovieClipBehaviour buttonMCB = null;
 		foreach(GameObject btn in GameObject.FindGameObjectsWithTag("UIButton")) 
 		{
-			mcp = (MovieClipBehaviour)btn.GetComponent(typeof(MovieClipBehaviour));
-			mcp.movieClip.gotoAndStop(1);
+			buttonMCB = (MovieClipBehaviour)btn.GetComponent(typeof(MovieClipBehaviour));
+			buttonMCB.movieClip.gotoAndStop(1);
 		}
 		
 		waitForButtonClickAnim = false;
@@ -131,40 +131,40 @@ public class FrontEnd : MonoBehaviour
 		uiActive = false;
 		
 		missionText = GameObject.Find("MissionNameText");
-		mcp = (MovieClipBehaviour)missionText.GetComponent(typeof(MovieClipBehaviour));
-		missionTextMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)missionText.GetComponent(typeof(MovieClipBehaviour));
+		missionTextMC = buttonMCB.movieClip;
 		
 		GameObject temp = GameObject.Find("RyoStoreText");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		ryoStoreAmtTextMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		ryoStoreAmtTextMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("CurrentDamageValueText");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		damageUpgradeLVLTextMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		damageUpgradeLVLTextMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("CurrentHealthValueText");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		healthUpgradeLVLTextMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		healthUpgradeLVLTextMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("CurrentArmorValueText");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		armorUpgradeLVLTextMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		armorUpgradeLVLTextMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("DamageUpgradeMeter");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		damageUpgradeMeterMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		damageUpgradeMeterMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("HealthUpgradeMeter");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		healthUpgradeMeterMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		healthUpgradeMeterMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("ArmorUpgradeMeter");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		armorUpgradeMeterMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		armorUpgradeMeterMC = buttonMCB.movieClip;
 		
 		temp = GameObject.Find("HighScoreValueText");
-		mcp = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
-		highScoreTextMC = mcp.movieClip;
+		buttonMCB = (MovieClipBehaviour)temp.GetComponent(typeof(MovieClipBehaviour));
+		highScoreTextMC = buttonMCB.movieClip;
 		
 		curUIScreen = eUIScreens.NUM_UI_SCREENS;
 		
@@ -376,8 +376,8 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual IEnumerator TurnOffScreens(GameObject button)
 	{
-		MovieClipBehaviour mcp = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+		MovieClipBehaviour buttonMCB = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 		
 		ToggleArrows(true);
 
@@ -392,8 +392,8 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual IEnumerator StartGame(GameObject button)
 {
-		MovieClipBehaviour mcp = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+		MovieClipBehaviour buttonMCB = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 		yield return typeof(WaitForEndOfFrame); 
 		black.SetActive(true);
 		yield return typeof(WaitForEndOfFrame); 
@@ -404,8 +404,8 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual IEnumerator StartComic(GameObject button, string comicName)
 	{
-		MovieClipBehaviour mcp = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+		MovieClipBehaviour buttonMCB = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 		yield return typeof(WaitForEndOfFrame); 
 		black.SetActive(true);
 		yield return typeof(WaitForEndOfFrame); 
@@ -453,8 +453,8 @@ public class FrontEnd : MonoBehaviour
 	
 	public virtual IEnumerator GoToScreen(eUIScreens screenID, GameObject button)
 	{
-		MovieClipBehaviour mcp = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));
+		MovieClipBehaviour buttonMCB = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));
 		ToggleArrows(false);
 		
 		pointer.SetActive(false);
@@ -527,8 +527,8 @@ public class FrontEnd : MonoBehaviour
 				}
 				else if(MogaInput.GetKeyDown("b") || MogaInput.GetKeyDown(KeyCode.JoystickButton1))
 				{
-					MovieClipBehaviour mcp = (MovieClipBehaviour)GameObject.Find("BackToSplash").GetComponent(typeof(MovieClipBehaviour));
-					mcp.movieClip.gotoAndStop(2);
+					MovieClipBehaviour buttonMCB = (MovieClipBehaviour)GameObject.Find("BackToSplash").GetComponent(typeof(MovieClipBehaviour));
+					buttonMCB.movieClip.gotoAndStop(2);
 					Application.LoadLevel("Splash");
 				}
 				else if(MogaInput.GetKeyDown("space") || MogaInput.GetKeyDown(KeyCode.JoystickButton0))
@@ -634,8 +634,8 @@ public class FrontEnd : MonoBehaviour
 				else if(MogaInput.GetKeyDown("b") || MogaInput.GetKeyDown(KeyCode.JoystickButton1) || MogaInput.GetKeyDown(KeyCode.Escape))
 				{
 					GameObject button = GameObject.Find("BackButtonUpgrades");
-					MovieClipBehaviour mcp = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
-					yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));	
+					MovieClipBehaviour buttonMCB = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
+					yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));	
 					curPointerIndex = 0;
 					SetPointerPos();				
 					uiActive = false;
@@ -821,8 +821,8 @@ public class FrontEnd : MonoBehaviour
 							break;
 						case "BackToSplash":
 							Debug.Log("go back to splash");
-							MovieClipBehaviour mcp = (MovieClipBehaviour)hit.collider.gameObject.GetComponent(typeof(MovieClipBehaviour));
-							mcp.movieClip.gotoAndStop(2);
+							MovieClipBehaviour buttonMCB = (MovieClipBehaviour)hit.collider.gameObject.GetComponent(typeof(MovieClipBehaviour));
+							buttonMCB.movieClip.gotoAndStop(2);
 							Application.LoadLevel("Splash");
 							return;
 						case "EVRIVIKButton":
@@ -877,8 +877,8 @@ public class FrontEnd : MonoBehaviour
 	public virtual IEnumerator HandleBuyUpgradesScreen(GameObject button)
 	{
 		Debug.Log("HandleBuy Upgrades Screen: " + curPointerIndex);
-		MovieClipBehaviour mcp = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
-		yield return StartCoroutine(HandleButtonClickAnim(mcp.movieClip));	
+		MovieClipBehaviour buttonMCB = (MovieClipBehaviour)button.GetComponent(typeof(MovieClipBehaviour));
+		yield return StartCoroutine(HandleButtonClickAnim(buttonMCB.movieClip));	
 		
 		if(button.name.Contains("Armor"))
 		{
