@@ -201,8 +201,8 @@ public class CameraScroll : MonoBehaviour
             transform.position = pos;
         }
 
-        // At orthographic size 5, zoom_ratio=1 and no offset is applied. At size 2.5, zoom_ratio=0.5 and the camera
-        // drops by 0.5.
+        // At orthographic size 5, zoom_ratio=1 and no offset is applied. At size 2.5,
+        // zoom_ratio=0.5 and the camera drops by 0.5.
         float zoom_ratio = camera.orthographicSize/5.0f;
         pos = transform.position;
         pos.y = transform.position.y - (1.0f-zoom_ratio);	
@@ -217,8 +217,9 @@ public class CameraScroll : MonoBehaviour
             facing = -1;
         }
 
-        // zoom_blend maps size 5..2.5 onto 0..1. At size 3.75, zoom_blend=0.5 and the camera moves halfway toward
-        // the player. At 2.5 it centres on the player plus a 1-unit lead in the facing direction.
+        // zoom_blend maps size 5..2.5 onto 0..1. At size 3.75, zoom_blend=0.5 and the camera moves
+        // halfway toward the player. At 2.5 it centres on the player plus a 1-unit lead in the
+        // facing direction.
         float zoom_blend = camera.orthographicSize - 2.5f;
         zoom_blend /= (5 - 2.5f);
         zoom_blend = 1 - zoom_blend;
